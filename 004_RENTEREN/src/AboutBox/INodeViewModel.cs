@@ -1,0 +1,27 @@
+using CommunityToolkit.Mvvm.Input;
+using SchneiderElectric.BrandIdentity.Controls.StatusControl;
+using RENTEREN.LicenseManager.Desktop.Pages.Common;
+using System;
+using System.Net;
+
+namespace AboutBox {
+	/// <summary>
+	/// View model of a node, with commands for adding, fetching and removing children; disposable.
+	/// </summary>
+	internal interface INodeViewModel : IDisposable {
+		bool IsExpanded { get; }
+		RelayCommand AddCommand { get; }
+		AsyncRelayCommand FetchCommand { get; }
+		AsyncRelayCommand RemoveCommand { get; }
+		ControlStatus NodeStatus { get; set; }
+		void AddChild( IExternalNode node );
+		IPAddress Address();
+		void RemoveChild( IExternalNode node );
+		void Refresh();
+		/// <summary>
+		/// Checks whether the given child may be removed before RemoveChild is called.
+		/// </summary>
+		bool CanRemoveChild( IExternalNode node );
+		void Reset();
+	}
+}

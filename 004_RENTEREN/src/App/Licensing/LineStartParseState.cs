@@ -1,0 +1,23 @@
+using AboutBox;
+namespace App.Licensing
+{
+  internal sealed class LineStartParseState : IParseState
+  {
+    public RENTEREN.LicenseManager.Desktop.Net.Parser.ParseResult Result => RENTEREN.LicenseManager.Desktop.Net.Parser.ParseResult.Incompleted;
+
+    public void Feed(byte value, IRequestParser parser, IRequestMessage message)
+    {
+      if (value != (byte) 10)
+      {
+        parser.SetState((IParseState) new InvalidState());
+      }
+      else
+      {
+        if (0 < message.Length)
+          parser.SetState((IParseState) new FixedLengthParseState(message.Length));
+        else
+          parser.SetState((IParseState) new CompletedParseState());
+      }
+    }
+  }
+}

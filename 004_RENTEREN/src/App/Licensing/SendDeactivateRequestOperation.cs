@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using AboutBox;
+using App.Strings;
+using RENTEREN.LicenseManager.Licensing.DataTypes;
+using RENTEREN.LicenseManager.Licensing.Validation;
+
+namespace App.Licensing
+{
+    /// <summary>
+    /// Same flow as the activation request, but the bytes after the header go to ProcessResponse
+    /// and the result is built into a deactivation response payload.
+    /// </summary>
+    internal sealed class SendDeactivateRequestOperation : ActivationCodec, IMessageSource, IDisposable
+    {
+        private ILicenseService activationManagement;
+        private byte[] receivedPayload;
+
+        public SendDeactivateRequestOperation(ILicenseService am, byte[] payload)
+        {
+            activationManagement = Validator.ThrowIfNull(am, StringTable.StringEntry3());
+            receivedPayload = Validator.ThrowIfNull(payload, StringTable.StringEntry437());
+        }
+
+        public string Title { get; private set; }
+        public OperationMessages.MessageID MessageId { get; private set; }
+        public string Text { get; private set; }
+        public byte[] Response { get; private set; }
+
+        public void Dispose()
+        {
+            activationManagement = null;
+            receivedPayload = null;
+        }
+
+        public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
+        {
+            byte[] response = null;
+            var receivedActivationID = default(ActivationID);
+            // When parsing fails the service is never called, so the operation reports failure and
+            // the message gets an empty activation ID.
+            var isParsed = TryParsePayload(receivedPayload, out receivedActivationID);
+            if (isParsed)
+            {
+                // Skips the fixed 23-byte header that TryParsePayload reads; for a 123-byte file
+                // the service receives the last 100 bytes.
+                var receivedPublicKeyXmlBytes = receivedPayload.Skip(23).ToArray();
+                var postPublicKeyPayload = await activationManagement.ProcessResponse(receivedPublicKeyXmlBytes);
+                // A null result from the service counts as failure, and Response stays null.
+                if (postPublicKeyPayload != null)
+                {
+                    response = postPublicKeyPayload;
+                    postPublicKeyPayload = null;
+                    receivedPublicKeyXmlBytes = null;
+                }
+            }
+            if (response != null)
+            {
+                MessageId = OperationMessages.MessageID.SendDeactivateRequestOperationSuccess;
+                Title = receivedActivationID.Clone().Value;
+                Response = BuildPayload(receivedActivationID, response);
+            }
+            else
+            {
+                MessageId = OperationMessages.MessageID.SendDeactivateRequestOperationFailed;
+            }
+            var formatActivationID = isParsed 
+                ? receivedActivationID.ToString() 
+                : string.Empty;
+            // Placeholder 0 is the activation ID (empty if unparsed) and placeholder 1 is the
+            // service's host ID.
+            Text = string.Format(OperationMessages.MessageTexts[MessageId], formatActivationID, activationManagement.HostId);
+            return response != null;
+        }
+    }
+}

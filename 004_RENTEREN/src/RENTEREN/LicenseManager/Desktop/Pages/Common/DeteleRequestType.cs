@@ -1,0 +1,10 @@
+namespace RENTEREN.LicenseManager.Desktop.Pages.Common {
+	/// <summary>
+	/// Steps of a delete request: asking, deleting or cancelling.
+	/// </summary>
+	internal enum DeteleRequestType {
+		Request,
+		Delete,
+		Cancel
+	}
+}

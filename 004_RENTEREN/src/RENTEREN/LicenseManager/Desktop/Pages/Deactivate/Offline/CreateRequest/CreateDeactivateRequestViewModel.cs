@@ -1,0 +1,142 @@
+using AboutBox;
+using App.Licensing;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
+using RENTEREN.LicenseManager.Desktop.Pages.Common;
+using RENTEREN.LicenseManager.Licensing;
+using RENTEREN.LicenseManager.Licensing.Validation;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CommunityToolkit.Mvvm.Input;
+
+namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
+{
+    /// <summary>
+    /// Offers a menu of installed licences and builds an offline deactivation request for the one
+    /// picked, saving it as a .DRI file.
+    /// </summary>
+    internal sealed class CreateDeactivateRequestViewModel : OfflinePageViewModel, IHandler<ILicense>, IDisposable
+    {
+        private ControlStatus createStatus;
+        private ILicenseService licenseService;
+        private IMessageProcessor requestService;
+        private string selectedID;
+        private ILicense selectedLicense;
+        private readonly AsyncRelayCommand createCommand;
+        private readonly ObservableCollection<IMenuItemViewModel> menuItems = new ObservableCollection<IMenuItemViewModel>();
+        private const string activationSeparator = "{0}-{1}-{2}-{3}-{4}";
+        /// <summary>
+        /// CanCreate disables Create once 32 or more activation IDs are installed.
+        /// </summary>
+        private const int maxActivations = 32;
+        private const string driExtensionFilter = "Deactivate Request Information Files|*.DRI";
+
+        public CreateDeactivateRequestViewModel(ILicenseService licenseService, IMessageProcessor requestService)
+            : base(licenseService, requestService, new FileDialogService())
+        {
+            this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
+            this.requestService = Validator.ThrowIfNull(requestService, nameof(requestService));
+            this.createCommand = new AsyncRelayCommand(Create, CanCreate);
+            UpdateMenuItems();
+        }
+
+        public int ActivatedLicensesCount
+            => this.licenseService.Licenses().Count();
+
+        public AsyncRelayCommand CreateCommand => this.createCommand;
+
+        public ControlStatus CreateStatus
+        {
+            get => this.createStatus;
+            set => this.SetProperty(ref this.createStatus, value, nameof(this.CreateStatus));
+        }
+
+        public ObservableCollection<IMenuItemViewModel> MenuItems => this.menuItems;
+
+        public string SelectedID
+        {
+            get => this.selectedID;
+            set
+            {
+                // Clearing the ID also drops the picked licence, so CanCreate turns false and
+                // Create is never run without one.
+                if (this.SetProperty(ref this.selectedID, value, nameof(this.SelectedID)))
+                {
+                    if (string.IsNullOrEmpty(this.selectedID))
+                    {
+                        this.selectedLicense = null;
+                    }
+
+                    this.CreateCommand.NotifyCanExecuteChanged();
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            this.licenseService = null;
+            this.requestService = null;
+            this.selectedLicense = null;
+        }
+
+        /// <summary>
+        /// Menu callback for a picked licence; the licence is set before SelectedID so CanCreate
+        /// sees it when the command is re-evaluated.
+        /// </summary>
+        public void Handle(ILicense license)
+        {
+            this.selectedLicense = license;
+            this.SelectedID = this.selectedLicense.ActivationID.ToString();
+        }
+
+        private bool CanCreate() => this.selectedLicense != null && this.licenseService.InstalledActivationIds().Count() < maxActivations;
+
+        /// <summary>
+        /// Runs only when CanCreate holds, so selectedLicense is not null here.
+        /// </summary>
+        private async Task Create()
+        {
+            this.CreateStatus = ControlStatus.Fetching;
+
+            // Read before the request runs, since processing the request may change the installed
+            // set.
+            var singleDeactivationRequired = this.licenseService.InstalledActivationIds().Contains(this.selectedLicense.ActivationID);
+            using var licensesToDeactivateService = new DeactivateRequest(this.licenseService, this.selectedLicense);
+            if (await this.requestService.ProcessMessageAsync(licensesToDeactivateService, CancellationToken.None))
+            {
+                this.CreateStatus = ControlStatus.Success;
+
+                // The file is offered only after the request succeeded; the ID and host ID are
+                // passed to SaveFile.
+                var trySaveRequestToFile = this.SaveFile(licensesToDeactivateService.GetRequestData(), this.SelectedID, this.licenseService.HostId().ToString(), driExtensionFilter);
+                // If the save is not completed and the licence was not among the installed IDs,
+                // the pending deactivation is removed; its result is ignored.
+                if (trySaveRequestToFile == false && !singleDeactivationRequired)
+                {
+                    using var singleLicenseToDeactivateService = new RemoveDeactivatingOperation(this.licenseService, this.selectedLicense.ActivationID);
+                    _ = await this.requestService.ProcessMessageAsync(singleLicenseToDeactivateService, CancellationToken.None);
+                }
+            }
+            else
+            {
+                this.CreateStatus = ControlStatus.Fail;
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the list from scratch so repeated calls do not duplicate entries.
+        /// </summary>
+        private void UpdateMenuItems()
+        {
+            this.MenuItems.Clear();
+            foreach (var menuItem in LicenseMenuBuilder.BuildAvailableMenuItems(this.licenseService.Licenses(), this))
+            {
+                this.MenuItems.Add(menuItem);
+            }
+
+            this.OnPropertyChanged(nameof(MenuItems));
+        }
+    }
+}

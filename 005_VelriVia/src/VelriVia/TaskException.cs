@@ -1,0 +1,99 @@
+using System;
+
+namespace VelriVia
+{
+    /// <summary>
+    /// Base for errors that carry a numeric code next to the message.
+    /// </summary>
+    [Serializable]
+    public abstract class TaskException : Exception
+    {
+        private int code;
+
+        protected TaskException()
+        {
+        }
+
+        /// <summary>
+        /// Constructors without a code leave Code at 0.
+        /// </summary>
+        internal TaskException(int code)
+        {
+            this.code = code;
+        }
+
+        internal TaskException(string message) : base(message)
+        {
+        }
+
+        internal TaskException(int code, string message) : base(message)
+        {
+            this.code = code;
+        }
+
+        internal TaskException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        internal TaskException(int code, string message, Exception innerException) : base(message, innerException)
+        {
+            this.code = code;
+        }
+
+        /// <summary>
+        /// The code field is not restored here and GetObjectData does not store it, so Code reads 0
+        /// after a serialization round trip.
+        /// </summary>
+        protected TaskException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+        }
+
+        [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
+        public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        {
+            if (info == null)
+            {
+                throw new ArgumentNullException(Utilities.ResourceStrings.GetString(46378));
+            }
+            base.GetObjectData(info, context);
+        }
+
+        public int Code
+        {
+            get
+            {
+                return code;
+            }
+            set
+            {
+                code = value;
+            }
+        }
+
+        /// <summary>
+        /// Message returns the whole chain, so reading Message and ToString gives the same text.
+        /// </summary>
+        public override string Message
+        {
+            get
+            {
+                return ToString();
+            }
+        }
+
+        /// <summary>
+        /// Writes this message and then every inner message, one per line, with no type names or
+        /// stack traces.
+        /// </summary>
+        public override string ToString()
+        {
+            var builder = new System.Text.StringBuilder();
+            builder.AppendLine(base.Message);
+            for (Exception inner = InnerException; inner != null; inner = inner.InnerException)
+            {
+                builder.AppendLine(inner.Message);
+            }
+            return builder.ToString();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Interop
+{
+    internal interface IProductIdentity
+    {
+        /// <summary>
+        /// Name of the product being licensed.
+        /// </summary>
+        string ProductName { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using RENTEREN.LicenseManager.License.Extensions;
+
+namespace RENTEREN.LicenseManager.License.Primitives
+{
+    internal sealed class LicenseAvailable
+    {
+        public LicenseAvailable(int avaiable)
+        {
+            // Counts run from 0 to 1000 inclusive; anything else throws
+            // ArgumentOutOfRangeException.
+            Value = avaiable.InclusiveBetween(0, 1000);
+        }
+
+        public int Value { get; }
+    }
+}
