@@ -137,8 +137,8 @@ namespace OEGWeb
             {
                 // The manual is expected next to the executable; any failure to open it is shown
                 // to the user instead of closing the app.
-                System.Diagnostics.Process.Start(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
-                    + "\\OMEGA Enterprise Gateway Users Manual.pdf");
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)
+                    + "\\OMEGA Enterprise Gateway Users Manual.pdf") { UseShellExecute = true });
             }
             catch(Exception ex)
             {
