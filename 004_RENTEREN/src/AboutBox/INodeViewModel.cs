@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
-using SchneiderElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 using RENTEREN.LicenseManager.Desktop.Pages.Common;
 using System;
 using System.Net;

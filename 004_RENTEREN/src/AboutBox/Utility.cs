@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SchneiderElectric.BrandIdentity.AboutBox;
+using JaldeMex.BrandIdentity.AboutBox;
 
 namespace AboutBox
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using ZallanexElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 
 namespace RENTEREN.LicenseManager.Converters
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 
-using ZallanexElectric.BrandIdentity.Common.Commands;
+using JaldeMex.BrandIdentity.Common.Commands;
 
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-using ZallanexElectric.BrandIdentity.Common;
+using JaldeMex.BrandIdentity.Common;
 
 namespace RENTEREN.LicenseManager.ViewModels
 {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 
-using ZallanexElectric.BrandIdentity.Common.Commands;
-using static ZallanexElectric.BrandIdentity.Common.Localization.LocalizationManager;
+using JaldeMex.BrandIdentity.Common.Commands;
+using static JaldeMex.BrandIdentity.Common.Localization.LocalizationManager;
 
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;

@@ -3,8 +3,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SchneiderElectric.BrandIdentity.Common.Commands;
-using SchneiderElectric.BrandIdentity.Common.Localization;
+using JaldeMex.BrandIdentity.Common.Commands;
+using JaldeMex.BrandIdentity.Common.Localization;
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;
 using RENTEREN.LicenseManager.License.Primitives;
@@ -60,7 +60,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
             set => SetProperty(ref _checkResult, value);
         }
 
-        public SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus CheckStatus
+        public JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus CheckStatus
         {
             get => _checkStatus;
             set => SetProperty(ref _checkStatus, value);
@@ -78,7 +78,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
 
         public ICommand SaveCommand { get; }
 
-        public SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus SaveStatus
+        public JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus SaveStatus
         {
             get => _saveStatus;
             set => SetProperty(ref _saveStatus, value);
@@ -162,7 +162,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// アクティベーションIDチェックの状態を取得、または設定する。
         /// </summary>
-        private SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus _checkStatus;
+        private JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus _checkStatus;
 
         /// <summary>
         /// サービスコンテナのオブジェクトを取得、または設定する。
@@ -187,7 +187,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// 保存の状態を取得、または設定する。
         /// </summary>
-        private SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus _saveStatus;
+        private JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus _saveStatus;
 
         /// <summary>
         /// 状態を取得、または設定する。
@@ -266,7 +266,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
             if (can == false)
             {
                 CheckResult = null;
-                CheckStatus = SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus.Base;
+                CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Base;
             }
 
             return can;
@@ -297,7 +297,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         {
             // The status is set and the previous licence dropped before awaiting, so a failed
             // check leaves no licence for saving.
-            CheckStatus = SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus.Processing;
+            CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Processing;
             CheckResult = null;
             _license = null;
 
@@ -317,11 +317,11 @@ namespace RENTEREN.LicenseManager.Pages.Check
                 // text.
                 Status = string.Format("{0} / {1} {2}", _license.Available, _license.Volume,
                     LocalizationManager.Instance.Localize("String36"));
-                CheckStatus = SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus.OK;
+                CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.OK;
             }
             else
             {
-                CheckStatus = SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus.NG;
+                CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.NG;
             }
 
             CheckResult = isSuccess;
@@ -344,7 +344,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
                 MenuItems.Add(item);
             }
 
-            SaveStatus = SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus.OK;
+            SaveStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.OK;
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         {
             // Any earlier check outcome is cleared even when the argument is not a licence.
             CheckResult = null;
-            CheckStatus = SchneiderElectric.BrandIdentity.Controls.StatusControl.ControlStatus.Base;
+            CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Base;
             if (obj is ILicense license)
             {
                 // The stored ID is split at '-'. ElementAtOrDefault yields null for missing parts,

@@ -1,4 +1,4 @@
-using SchneiderElectric.BrandIdentity.Common.Localization;
+using JaldeMex.BrandIdentity.Common.Localization;
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;
 using RENTEREN.LicenseManager.Models;

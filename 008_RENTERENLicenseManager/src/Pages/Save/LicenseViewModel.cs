@@ -2,9 +2,9 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
-using ZallanexElectric.BrandIdentity.Common.Commands;
-using static ZallanexElectric.BrandIdentity.Common.Localization.LocalizationManager;
-using ZallanexElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Common.Commands;
+using static JaldeMex.BrandIdentity.Common.Localization.LocalizationManager;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;

@@ -4,8 +4,8 @@ using System.Linq;
 
 using System.Collections.ObjectModel;
 
-using ZallanexElectric.BrandIdentity.Common.Commands;
-using ZallanexElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Common.Commands;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;

@@ -3,13 +3,13 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SchneiderElectric.BrandIdentity.Common.Commands;
+using JaldeMex.BrandIdentity.Common.Commands;
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;
 using RENTEREN.LicenseManager.Operations;
 using RENTEREN.LicenseManager.Services;
 using RENTEREN.LicenseManager.ViewModels;
-using SchneiderElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 using RENTEREN.LicenseManager.License.Primitives;
 
 namespace RENTEREN.LicenseManager.Pages.Deactivate.Software

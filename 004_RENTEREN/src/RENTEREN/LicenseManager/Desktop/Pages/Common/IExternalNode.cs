@@ -1,6 +1,6 @@
 using AboutBox;
 using CommunityToolkit.Mvvm.Input;
-using SchneiderElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 using RENTEREN.LicenseManager.Licensing;
 using RENTEREN.LicenseManager.Licensing.DataTypes;
 using System;

@@ -15,8 +15,8 @@ using App.Strings;
 
 using CommunityToolkit.Mvvm.Input;
 
-using ZallanexElectric.BrandIdentity.AboutBox;
-using ZallanexElectric.BrandIdentity.Common.Localization;
+using JaldeMex.BrandIdentity.AboutBox;
+using JaldeMex.BrandIdentity.Common.Localization;
 
 using RENTEREN.LicenseManager.Desktop.Pages.Common;
 using RENTEREN.LicenseManager.Desktop.Properties;

@@ -1,5 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
-using SchneiderElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 
 namespace RENTEREN.LicenseManager.Desktop.Pages.Save {
 	/// <summary>

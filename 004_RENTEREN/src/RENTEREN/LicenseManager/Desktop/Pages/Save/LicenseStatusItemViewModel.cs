@@ -2,7 +2,7 @@ using AboutBox;
 
 using CommunityToolkit.Mvvm.Input;
 
-using ZallanexElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 
 using RENTEREN.LicenseManager.Desktop.Pages.Common;
 using RENTEREN.LicenseManager.Licensing;

@@ -1,5 +1,5 @@
 using AboutBox;
-using SchneiderElectric.BrandIdentity.Controls.StatusControl;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 using RENTEREN.LicenseManager.Licensing;
 using RENTEREN.LicenseManager.Licensing.DataTypes;
 using System;
