@@ -25,7 +25,7 @@
       private readonly byte[] capabilityRequestBuffer;
 
       [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-      private HostID hostID = new HostID(Resources.AnyMACAddress);
+      private HostID hostID;
 
       [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
       private ILicenseManager licenseManager;

@@ -25,6 +25,13 @@ namespace RENTEREN.LicenseManager.Licensing
         Professional,
         Enterprise,
         Complete,
+        Stock,
+        Opex,
+        Labs,
+        Tier4,
+        BuiltIn,
+        Undefined,
+        Unknown,
     }
 
     /// <summary>
