@@ -131,6 +131,11 @@ namespace RENTEREN.LicenseManager.Themes
 
         private void OnPasswordChanged(object sender, RoutedEventArgs e)
         {
+            // Password is no dependency property, so each part's text is copied to its Text property here.
+            if (sender == _text1) Text1 = _text1.Password;
+            else if (sender == _text2) Text2 = _text2.Password;
+            else if (sender == _text3) Text3 = _text3.Password;
+
             // Focus moves forward once a part holds MaxLength characters, so MaxLength must be set
             // by the template.
             if (sender == _text1 && _text1.Password.Length == _text1.MaxLength)

@@ -1,0 +1,7 @@
+namespace RENTEREN.LicenseManager.Services
+{
+    internal interface IWriteFilterService
+    {
+        bool IsEnabled { get; }
+    }
+}
