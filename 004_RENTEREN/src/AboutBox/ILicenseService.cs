@@ -9,12 +9,12 @@ namespace AboutBox {
 	/// asynchronous actions on them.
 	/// </summary>
 	internal interface ILicenseService {
-		IEnumerable<ILicense> Licenses { get; }
-		IEnumerable<ActivationID> ActivationIds { get; }
-		IEnumerable<ActivationID> InstalledActivationIds { get; }
+		IEnumerable<ILicense> Licenses();
+		IEnumerable<ActivationID> ActivationIds();
+		IEnumerable<ActivationID> InstalledActivationIds();
 		HostID HostId { get; }
 		bool IsConnected { get; }
-		IEnumerable<ILicenseInfo> LicenseInfos { get; }
+		IEnumerable<ILicenseInfo> LicenseInfos();
 		Task<ILicense> GetLicense( ActivationID activationId );
 		/// <summary>
 		/// Exports the given activations for a host as a byte array.

@@ -9,11 +9,11 @@ namespace AboutBox {
 	/// View model of a node, with commands for adding, fetching and removing children; disposable.
 	/// </summary>
 	internal interface INodeViewModel : IDisposable {
-		bool IsExpanded { get; }
-		RelayCommand AddCommand { get; }
-		AsyncRelayCommand FetchCommand { get; }
-		AsyncRelayCommand RemoveCommand { get; }
-		ControlStatus NodeStatus { get; set; }
+		bool CanAdd { get; }
+		RelayCommand DoExecuteCancelCommand { get; }
+		AsyncRelayCommand FetchAllCommand { get; }
+		AsyncRelayCommand DoExecuteCommand { get; }
+		ControlStatus Status { get; set; }
 		void AddChild( IExternalNode node );
 		IPAddress Address();
 		void RemoveChild( IExternalNode node );
@@ -22,6 +22,6 @@ namespace AboutBox {
 		/// Checks whether the given child may be removed before RemoveChild is called.
 		/// </summary>
 		bool CanRemoveChild( IExternalNode node );
-		void Reset();
+		void ValidationPerformed();
 	}
 }

@@ -8,7 +8,7 @@ namespace AboutBox {
 	internal interface IRequestMessage {
 		Int32 Length { get; }
 		Method RequestMethod { get; set; }
-		ResourcePath Path { get; set; }
+		ResourcePath Payload { get; set; }
 		Int32 Id { get; }
 		Int32 Count { get; }
 		StatusCode ResponseStatus { get; }

@@ -58,5 +58,9 @@ namespace AboutBox
         public PartNumber PartNumber { get; }
         public LicenseTier Tier { get; }
         public LicenseVersion Version { get; }
+        /// <summary>
+        /// The claims carry no features, so no feature name is valid for this licence.
+        /// </summary>
+        public bool IsValid(string name) => false;
     }
 }

@@ -25,7 +25,7 @@ namespace AboutBox
 
         protected override void OnContentChanged(object oldContent, object newContent)
         {
-            NavigationExtensions.UpdateNavigation(this);
+            NavigationExtensions.Revertback(this);
 
             if (oldContent is FrameworkElement { DataContext: IDisposable disposable } oldElement)
             {
@@ -36,7 +36,7 @@ namespace AboutBox
 
             if (newContent is FrameworkElement newElement)
             {
-                newElement.DataContext = Activator.CreateInstance(Type.GetType($"RENTEREN.LicenseManager.Desktop.Windows.{newContent}"), licenseService, messageProcessor);
+                newElement.DataContext = Activator.CreateInstance(Type.GetType($"{newContent}Model"), licenseService, messageProcessor);
             }
 
             base.OnContentChanged(oldContent, newContent);

@@ -43,7 +43,7 @@ namespace App.Licensing
         /// </exception>
         public DeviceIdFetcher(IPAddress IPAddress, IHostConnection stream)
         {
-            this.IPAddress = ThrowIfNull(IPAddress, StringTable.StringEntry399());
+            this.IPAddress = IPAddress.ThrowIfNull(StringTable.StringEntry399());
             // The connection is not null-checked here, unlike the address; a null connection goes
             // straight to LicenseClient.
             this.stream = new LicenseClient(stream);
@@ -107,7 +107,7 @@ namespace App.Licensing
                 // response the properties may hold whatever the device returned, not a known-good
                 // set.
                 var w = await stream.GetCatalogAsync();
-                this.HostId = w.HostID;
+                this.HostId = w.HostId;
                 this.Licenses = w.Licenses;
                 this.PartNumbers = w.PartNumbers;
 

@@ -1,3 +1,4 @@
+using NLog;
 namespace App.Licensing
 {
     /// <summary>

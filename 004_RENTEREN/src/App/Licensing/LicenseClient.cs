@@ -23,7 +23,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     /// <summary>
     /// The header value sent with every request.
     /// </summary>
-    private static readonly HeaderValue ClientHeaderValue = new(StringTable.StringEntry447);
+    private static readonly HeaderValue ClientHeaderValue = new(StringTable.StringEntry447());
 
     /// <summary>
     /// The underlying communication client.
@@ -37,7 +37,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     public LicenseClient(IHostConnection communicationClient)
     {
         // The connection is required; every later call dereferences it without a null check.
-        _communicationClient = communicationClient.ThrowIfNull(StringTable.StringEntry400);
+        _communicationClient = communicationClient.ThrowIfNull(StringTable.StringEntry400());
     }
 
     /// <inheritdoc />
@@ -134,7 +134,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         request.Validate(HeaderTokens.ExpiryToken, new HeaderValue(hostId.Value));
         // Part numbers are joined with the same separator the catalog parser splits on, so both
         // sides must stay in step.
-        request.Validate(HeaderTokens.TierToken, new HeaderValue(string.Join(StringTable.StringEntry445, partNumbers)));
+        request.Validate(HeaderTokens.TierToken, new HeaderValue(string.Join(StringTable.StringEntry445(), partNumbers)));
 
         return request.Serialize();
     }
@@ -147,7 +147,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         request.SetPath(ReasonTokens.FifthReasonToken);
         request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
         request.Validate(HeaderTokens.ExpiryToken, new HeaderValue(hostId.Value));
-        request.Validate(HeaderTokens.TierToken, new HeaderValue(string.Join(StringTable.StringEntry445, partNumbers)));
+        request.Validate(HeaderTokens.TierToken, new HeaderValue(string.Join(StringTable.StringEntry445(), partNumbers)));
 
         return request.Serialize();
     }
@@ -162,7 +162,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         request.Validate(HeaderTokens.PartToken, new HeaderValue(source.Value));
         // The declared length is taken from the byte array itself, so it matches the body passed
         // to Receive below.
-        request.Validate(HeaderTokens.ProductKeyToken, new HeaderValue(string.Format(StringTable.StringEntry446, data.Length)));
+        request.Validate(HeaderTokens.ProductKeyToken, new HeaderValue(string.Format(StringTable.StringEntry446(), data.Length)));
         request.Validate(HeaderTokens.ProductNameToken, ProtocolTokens.SeparatorToken);
         // The body is attached after all headers, so the length header is already present when
         // serialized.
@@ -179,7 +179,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         request.SetPath(ReasonTokens.FourthReasonToken);
         request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
         request.Validate(HeaderTokens.PartToken, new HeaderValue(source.Value));
-        request.Validate(HeaderTokens.ProductKeyToken, new HeaderValue(string.Format(StringTable.StringEntry446, data.Length)));
+        request.Validate(HeaderTokens.ProductKeyToken, new HeaderValue(string.Format(StringTable.StringEntry446(), data.Length)));
         request.Validate(HeaderTokens.ProductNameToken, ProtocolTokens.SeparatorToken);
         request.Receive(data);
 
@@ -223,7 +223,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         // Id check alone.
         if (supported && currentVersion.ResponseStatus == StatusCode.Ok)
         {
-            var prefix = new HeaderValue(StringTable.StringEntry444);
+            var prefix = new HeaderValue(StringTable.StringEntry444());
             var hostMinor = currentVersion.Process(HeaderTokens.VersionToken);
 
             if (hostMinor.Value.StartsWith(prefix.Value))

@@ -44,8 +44,8 @@ namespace App.Licensing
         {
             // Both arguments are checked before either field is set, so a failed check leaves no
             // partly built instance in use.
-            this.isolator = ThrowIfNull(isolator, StringTable.StringEntry3());
-            this.license = ThrowIfNull(license, StringTable.StringEntry407());
+            this.isolator = isolator.ThrowIfNull(StringTable.StringEntry3());
+            this.license = license.ThrowIfNull(StringTable.StringEntry407());
         }
 
         #endregion

@@ -71,11 +71,11 @@ namespace App.Licensing
         /// <param name="stream">Represents connection to the host.</param>
         public ProxyDeactivationService(ILicenseService isolator, HostID hostID, IEnumerable<ILicenseBase> licenses, IPAddress IPAddress, IHostConnection stream)
         {
-            this.isolator = ThrowIfNull(isolator, StringTable.StringEntry3());
-            this.IPAddress = ThrowIfNull(IPAddress, StringTable.StringEntry399());
-            this.hostID = ThrowIfNull(hostID, StringTable.StringEntry428());
-            this.licenses = ThrowIfNull(licenses, StringTable.StringEntry258());
-            this.stream = new LicenseClient(ThrowIfNull(stream, StringTable.StringEntry400()));
+            this.isolator = isolator.ThrowIfNull(StringTable.StringEntry3());
+            this.IPAddress = IPAddress.ThrowIfNull(StringTable.StringEntry399());
+            this.hostID = hostID.ThrowIfNull(StringTable.StringEntry428());
+            this.licenses = licenses.ThrowIfNull(StringTable.StringEntry258());
+            this.stream = new LicenseClient(stream.ThrowIfNull(StringTable.StringEntry400()));
         }
 
         #endregion

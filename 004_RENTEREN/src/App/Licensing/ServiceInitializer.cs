@@ -35,7 +35,7 @@ namespace App.Licensing
         {
             // The license service is required; without it neither Refresh nor HostId could be
             // reached.
-            this.deploymentService = ThrowIfNull(deploymentService, StringTable.StringEntry3());
+            this.deploymentService = deploymentService.ThrowIfNull(StringTable.StringEntry3());
         }
 
         #endregion

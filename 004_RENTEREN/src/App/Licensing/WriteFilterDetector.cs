@@ -33,7 +33,7 @@ namespace App.Licensing
         /// </exception>
         public WriteFilterDetector(IBusyState detector)
         {
-            this.detector = ThrowIfNull(detector, StringTable.StringEntry431());
+            this.detector = detector.ThrowIfNull(StringTable.StringEntry431());
         }
 
         #endregion

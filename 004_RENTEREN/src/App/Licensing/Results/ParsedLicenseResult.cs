@@ -35,14 +35,14 @@ internal sealed class ParsedLicenseResult : LicenseResult, ILicenseCatalog, IHos
     {
         try
         {
-            message.ThrowIfNull(StringTable.StringEntry440);
+            message.ThrowIfNull(StringTable.StringEntry440());
 
             // Licenses are read only for a successful reply whose header marks the body as
             // complete; anything else clears the host.
             if (Status == StatusCode.Ok && message.Process(HeaderTokens.ProductNameToken) == ProtocolTokens.TerminatorToken)
             {
                 // Check if the data is serialized correctly otherwise we throw an exception and show default state
-                if (JsonNode.Parse(message.Body) is not JsonArray licenseJSonArray)
+                if (JsonNode.Parse(message.Body()) is not JsonArray licenseJSonArray)
                 {
                     // A body that is valid JSON but not an array gives an empty license list
                     // instead of an error.
@@ -59,7 +59,7 @@ internal sealed class ParsedLicenseResult : LicenseResult, ILicenseCatalog, IHos
                 var parts = message.Process(HeaderTokens.TierToken)
                     .Value.Split(new[]
                     {
-                        StringTable.StringEntry445
+                        StringTable.StringEntry445()
                     }, StringSplitOptions.None)
                     .Select(n => new PartNumber(n));
 

@@ -1661,6 +1661,24 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Deactivate Request Information Files|*.DRI.
+        /// </summary>
+        internal static string OpenDeactivateRequestInformationFile {
+            get {
+                return ResourceManager.GetString("OpenDeactivateRequestInformationFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deactivate Answer Information Files|*.DAI.
+        /// </summary>
+        internal static string SaveDeactivateAnswerInformationFile {
+            get {
+                return ResourceManager.GetString("SaveDeactivateAnswerInformationFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Software on this offline PC.
         /// </summary>
         internal static string SoftwareOfflinePC {

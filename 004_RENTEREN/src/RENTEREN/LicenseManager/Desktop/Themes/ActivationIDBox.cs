@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using RENTEREN.LicenseManager.Licensing.Validation;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ namespace RENTEREN.LicenseManager.Desktop.Net.Licensing {
 	/// 404 for NotFound.
 	/// </summary>
 	internal enum StatusCode {
+		Missing = 0,
 		Ok = 200,
 		BadRequest = 400,
 		NotFound = 404,

@@ -166,7 +166,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Check
                 var available = await _MessageProcessor.ProcessMessageAsync(command, CancellationToken.None);
                 if (available)
                 {
-                    LicenseStatus = new LicenseStatusViewModel(command.LicenseInfo());
+                    LicenseStatus = new LicenseStatusViewModel(command.LicenseInfo);
                     CheckStatus = ControlStatus.Passed;
                 }
                 else

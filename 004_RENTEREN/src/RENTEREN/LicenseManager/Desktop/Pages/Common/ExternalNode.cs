@@ -279,7 +279,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 
 			// Lets the tree-level fetch command re-check whether it can run now that this licence
 			// arrived.
-			nodeTree.FetchCommand.NotifyCanExecuteChanged();
+			nodeTree.FetchAllCommand.NotifyCanExecuteChanged();
 		}
 
 		/// <summary>
@@ -456,7 +456,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 		{
 			MenuItems.Clear();
 
-			foreach (var menuItem in LicenseMenuBuilder.BuildAvailableMenuItems(menuProvider.LicenseInfos, this))
+			foreach (var menuItem in LicenseMenuBuilder.BuildAvailableMenuItems(menuProvider.LicenseInfos(), this))
 			{
 				MenuItems.Add(menuItem);
 			}

@@ -169,7 +169,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
       {
          var result = false;
          // A node with no address can never be removed.
-         var nodeIsValid = node.IPAddress is { } ip;
+         var ip = node.IPAddress; var nodeIsValid = ip != null;
          if (nodeIsValid)
          {
             var isValidIp = !ip.IsLoopbackAddress() && !ip.IsLocalMachineAddress();
@@ -182,7 +182,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
          return result;
       }
 
-      public void ActivateNodes()
+      public void ValidationPerformed()
       {
          foreach (var each in this.RootNodes)
          {

@@ -5,6 +5,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common {
 	internal enum ExternalNodeType {
 		Create,
 		Parent,
-		Child
+		Child,
+		Blank
 	}
 }

@@ -165,7 +165,7 @@ internal sealed class OnlineActivateViewModel : PageViewModel, IDisposable
         bool check = await this.messageProcessor!.ProcessMessageAsync(item, default);
         if (check)
         {
-            this.LicenseStatus = new LicenseStatusViewModel(item.LicenseInfo());
+            this.LicenseStatus = new LicenseStatusViewModel(item.LicenseInfo);
             this.CheckStatus = ControlStatus.Valid;
             // A fresh check result clears any earlier activation result either way.
             this.ActivateStatus = ControlStatus.Unknown;
@@ -198,7 +198,7 @@ internal sealed class OnlineActivateViewModel : PageViewModel, IDisposable
             bool check = await this.messageProcessor!.ProcessMessageAsync(item, default);
             if (check)
             {
-                this.ActivatedLicense = new ActivatedLicenseViewModel(item.GetLicense());
+                this.ActivatedLicense = new ActivatedLicenseViewModel(item.GetLicense);
                 this.ActivateStatus = ControlStatus.Valid;
             }
             else

@@ -109,7 +109,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
 
                 if (success)
                 {
-                    LicenseStatus = new LicenseStatusViewModel(request.LicenseInfo());
+                    LicenseStatus = new LicenseStatusViewModel(request.LicenseInfo);
                     CheckStatus = ControlStatus.Valid;
                     // Any earlier activation result is reset because it belonged to the previous
                     // check.
@@ -145,7 +145,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
 
                     // The answer file is written only on success, using the host ID as a suggested
                     // file name part.
-                    SaveFile(request.Response(), request.Title(), licenseService.HostId().ToString(), StringTable.StringEntry480());
+                    SaveFile(request.Response, request.Title, licenseService.HostId.ToString(), StringTable.StringEntry480());
                 }
                 else
                 {

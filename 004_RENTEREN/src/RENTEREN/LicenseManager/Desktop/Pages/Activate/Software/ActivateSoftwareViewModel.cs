@@ -115,7 +115,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Software
                 {
                     // The license is read from the request before it is disposed at the end of the
                     // using block.
-                    ActivatedLicense = new ActivatedLicenseViewModel(request.GetLicense());
+                    ActivatedLicense = new ActivatedLicenseViewModel(request.GetLicense);
                     ActivateStatus = ControlStatus.Valid;
                     
                     // Rebuilds the menu so the just-activated license is reflected in the list.

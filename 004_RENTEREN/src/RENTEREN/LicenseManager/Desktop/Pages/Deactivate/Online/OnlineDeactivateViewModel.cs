@@ -192,7 +192,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Online
 			{
 				if (await messageProcessor.ProcessMessageAsync(operation, default(CancellationToken)))
 				{
-					LicenseStatus = new LicenseStatusViewModel(operation.LicenseInfo());
+					LicenseStatus = new LicenseStatusViewModel(operation.LicenseInfo);
 					CheckStatus = ControlStatus.Success;
 					// A new check result clears any earlier deactivation status.
 					DeactivateStatus = ControlStatus.None;
@@ -219,7 +219,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Online
 			{
 				if (await messageProcessor.ProcessMessageAsync(service, default(CancellationToken)))
 				{
-					DeactivateLicense = new DeactivateLicenseViewModel(service.ActivatedLicense());
+					DeactivateLicense = new DeactivateLicenseViewModel(service.ActivatedLicense);
 					DeactivateStatus = ControlStatus.Success;
 					// A successful deactivation changes the set of licenses, so the menu is
 					// rebuilt from the service.

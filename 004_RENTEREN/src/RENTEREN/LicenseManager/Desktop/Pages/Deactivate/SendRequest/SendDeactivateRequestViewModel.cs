@@ -111,7 +111,7 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
         if( checkResult )
         {
-            LicenseStatus = new LicenseStatusViewModel( operation.LicenseInfo() );
+            LicenseStatus = new LicenseStatusViewModel( operation.LicenseInfo );
             CheckStatus = ControlStatus.Ok;
             // Any earlier deactivation result is reset, because it belonged to the previous check.
             DeactivateStatus = ControlStatus.None;
@@ -144,7 +144,7 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
             // The answer file is offered for saving only after success; the host ID is passed
             // along with the response and title.
-            SaveFile( operation.Response(), operation.Title(), _activatedLicenses!.HostId().ToString(), Resources.SaveDeactivateAnswerInformationFile! );
+            SaveFile( operation.Response, operation.Title, _activatedLicenses!.HostId.ToString(), Resources.SaveDeactivateAnswerInformationFile! );
         }
         else
         {
@@ -157,7 +157,7 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
     private void OpenFile()
     {
-        var fileName = $"{Resources.OpenDeactivateRequestInformationFile}|{InformationFiles.DeactivateRequestInformationFiles}|*{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFilesExtension}";
+        var fileName = $"{Resources.OpenDeactivateRequestInformationFile}|{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFiles}|*{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFilesExtension}";
         var result = Handle( fileName );
 
         if( !string.IsNullOrEmpty( result ) )

@@ -111,7 +111,7 @@ internal sealed class DeactivateSoftwareViewModel : PageViewModel, IHandler<ILic
 
         if( result )
         {
-            DeactivateLicense = new DeactivateLicenseViewModel( client.ActivatedLicense() );
+            DeactivateLicense = new DeactivateLicenseViewModel( client.ActivatedLicense );
             DeactivateStatus = ControlStatus.Ok;
             // The menu is rebuilt after success so the deactivated license no longer appears among
             // the choices.

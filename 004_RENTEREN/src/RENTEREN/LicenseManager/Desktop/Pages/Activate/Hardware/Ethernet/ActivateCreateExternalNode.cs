@@ -19,7 +19,7 @@ internal sealed class ActivateCreateExternalNode : ExternalNode
 
     private void Create()
     {
-        var address = nodeTree.Address;
+        var address = nodeTree.Address();
         // Each parent gets a new SSL connection and the tree's current address.
         var parent = new ActivateParentExternalNode(menuProvider, context, nodeTree, address, new SslConnection());
         nodeTree.AddChild(parent);
@@ -28,5 +28,5 @@ internal sealed class ActivateCreateExternalNode : ExternalNode
     /// <summary>
     /// Creating is only allowed while the tree is expanded.
     /// </summary>
-    private bool CanCreate() => nodeTree.IsExpanded;
+    private bool CanCreate() => nodeTree.CanAdd;
 }

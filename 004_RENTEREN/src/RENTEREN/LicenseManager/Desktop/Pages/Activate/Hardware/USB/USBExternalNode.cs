@@ -188,7 +188,7 @@ internal sealed class USBExternalNode : ObservableObject, IUSBExternalNode, IHan
     private void Restore()
     {
         MenuItems.Clear();
-        foreach (var item in LicenseMenuBuilder.BuildAvailableMenuItems(_licenseService.LicenseInfos, (IHandler<ILicenseInfo>)this))
+        foreach (var item in LicenseMenuBuilder.BuildAvailableMenuItems(_licenseService.LicenseInfos(), (IHandler<ILicenseInfo>)this))
         {
             MenuItems.Add(item);
         }

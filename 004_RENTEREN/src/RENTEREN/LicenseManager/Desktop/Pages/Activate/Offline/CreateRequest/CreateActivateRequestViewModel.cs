@@ -174,7 +174,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
                 // If the user doesn't save the request file for a new activation, the pending
                 // activation is cancelled again so it leaves no orphan. An ID that was pending
                 // before stays.
-                if (this.SaveFile(command.GetRequestData(), activationID.ToString(), this.product.HostId().ToString(), CreateActivateRequestViewModel.FileFilter) is false && alreadyActivated is false)
+                if (this.SaveFile(command.GetRequestData, activationID.ToString(), this.product.HostId.ToString(), CreateActivateRequestViewModel.FileFilter) is false && alreadyActivated is false)
                 {
                     using (var cancelCommand = new RemoveActivatingOperation(this.product, item.ActivationID))
                     {

@@ -89,7 +89,7 @@ internal sealed class LoadActivateResponseViewModel : OfflinePageViewModel, IDis
         bool check = await this.messageProcessor!.ProcessMessageAsync(item, default);
         if (check)
         {
-            this.ActivatedLicense = new ActivatedLicenseViewModel(item.License());
+            this.ActivatedLicense = new ActivatedLicenseViewModel(item.License);
             this.ActivateStatus = ControlStatus.Valid;
         }
         else

@@ -31,6 +31,6 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
         /// <summary>
         /// Adding is allowed only while the tree is expanded.
         /// </summary>
-        private bool CanCreate() => this.nodeTree.IsExpanded();
+        private bool CanCreate() => this.nodeTree.CanAdd;
     }
 }

@@ -58,8 +58,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
                     var success = await this.context.ProcessMessageAsync(deviceIdFetcher, this.cancellationSource.Token);
                     // Host ID and licences are read even when the fetch failed, so the row shows
                     // whatever was received.
-                    this.HostID = deviceIdFetcher.HostId();
-                    var devicesToLicenses = deviceIdFetcher.Licenses().ToList();
+                    this.HostID = deviceIdFetcher.HostId;
+                    var devicesToLicenses = deviceIdFetcher.Licenses.ToList();
 
                     // The first licence belongs to this row and each further one gets a child row;
                     // with none, License is null and no children are added.
@@ -83,7 +83,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
 
             // Re-evaluates the tree's fetch command once the fetch ends, whether it succeeded or
             // failed.
-            this.nodeTree.FetchCommand().NotifyCanExecuteChanged();
+            this.nodeTree.FetchAllCommand.NotifyCanExecuteChanged();
         }
 
         private void AddLicenseNode(ILicense license)

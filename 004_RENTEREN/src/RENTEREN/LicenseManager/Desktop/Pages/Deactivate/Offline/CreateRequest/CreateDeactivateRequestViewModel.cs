@@ -110,7 +110,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
 
                 // The file is offered only after the request succeeded; the ID and host ID are
                 // passed to SaveFile.
-                var trySaveRequestToFile = this.SaveFile(licensesToDeactivateService.GetRequestData(), this.SelectedID, this.licenseService.HostId().ToString(), driExtensionFilter);
+                var trySaveRequestToFile = this.SaveFile(licensesToDeactivateService.GetRequestData, this.SelectedID, this.licenseService.HostId.ToString(), driExtensionFilter);
                 // If the save is not completed and the licence was not among the installed IDs,
                 // the pending deactivation is removed; its result is ignored.
                 if (trySaveRequestToFile == false && !singleDeactivationRequired)
