@@ -26,7 +26,7 @@ internal sealed class ActivateCreateExternalNode : ExternalNode
     }
 
     /// <summary>
-    /// Creating is only allowed while the tree is expanded.
+    /// Creating is only allowed while the tree holds fewer than 50 devices.
     /// </summary>
     private bool CanCreate() => nodeTree.CanAdd;
 }

@@ -29,7 +29,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
         }
 
         /// <summary>
-        /// Adding is allowed only while the tree is expanded.
+        /// Adding is allowed only while the tree holds fewer than 50 devices.
         /// </summary>
         private bool CanCreate() => this.nodeTree.CanAdd;
     }
