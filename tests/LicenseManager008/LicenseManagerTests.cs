@@ -26,10 +26,11 @@ using RENTEREN.LicenseManager.Primitives;
 using RENTEREN.LicenseManager.Properties;
 using RENTEREN.LicenseManager.Services;
 
+// NLog's configuration, identity.bin beside the tests and the UI culture are shared by the whole process.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests.LicenseManager008
 {
-    // NLog's configuration and identity.bin beside the tests are shared by the whole process.
-    [Collection("Shared process state")]
     public class LicenseManagerTests
     {
         static ActivationID Id(int n) => new ActivationID($"AB1-CD23-EF45-GH67-{n:D4}");
@@ -104,7 +105,14 @@ namespace Tests.LicenseManager008
 
             File.WriteAllBytes(identity, new byte[] { 1, 2, 3, 4 });
             var bootstrap = new BootstrapService();
-            Assert.True(await bootstrap.InitializeAsync(TempFolder(), logs));
+            try
+            {
+                Assert.True(await bootstrap.InitializeAsync(TempFolder(), logs));
+            }
+            finally
+            {
+                File.Delete(identity);
+            }
 
             Assert.False(bootstrap.Container.WriteFilterService.IsEnabled);
             Assert.Empty(bootstrap.Container.LicenseService.Licenses);
