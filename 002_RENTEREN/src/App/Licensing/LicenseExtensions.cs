@@ -66,7 +66,7 @@ namespace App.Licensing
         /// <returns>
         /// The capability request.
         /// </returns>
-        public static byte[] CreateActivationRequest(this ILicenseManager licensing, IEnumerable<ActivationID> activationIDs)
+        public static byte[] CreateActivationRequest(this VelriVia.ILicenseManager licensing, IEnumerable<ActivationID> activationIDs)
         {
             Validator.ThrowIfNull(licensing, nameof(licensing));
 
@@ -86,7 +86,7 @@ namespace App.Licensing
         /// <returns>
         /// The capability request.
         /// </returns>
-        public static byte[] BuildDeactivationRequest(this ILicenseManager licensing, IEnumerable<ActivationID> activationIDs)
+        public static byte[] BuildDeactivationRequest(this VelriVia.ILicenseManager licensing, IEnumerable<ActivationID> activationIDs)
         {
             Validator.ThrowIfNull(licensing, nameof(licensing));
 
@@ -103,7 +103,7 @@ namespace App.Licensing
         /// <returns>
         /// The capability request.
         /// </returns>
-        public static byte[] BuildDefaultRequest(this ILicenseManager licensing)
+        public static byte[] BuildDefaultRequest(this VelriVia.ILicenseManager licensing)
         {
             Validator.ThrowIfNull(licensing, nameof(licensing));
 
@@ -239,7 +239,7 @@ namespace App.Licensing
         /// <returns>
         /// The capability request.
         /// </returns>
-        private static byte[] CreateReadyRequest(this ILicenseManager licensing)
+        private static byte[] CreateReadyRequest(this VelriVia.ILicenseManager licensing)
         {
             var request = licensing.CreateCapabilityRequestOptions();
 
@@ -264,7 +264,7 @@ namespace App.Licensing
         /// <returns>
         /// The capability request.
         /// </returns>
-        private static byte[] CreateCapabilityRequest(this ILicenseManager licensing, IEnumerable<ActivationID> activationIDs, int count)
+        private static byte[] CreateCapabilityRequest(this VelriVia.ILicenseManager licensing, IEnumerable<ActivationID> activationIDs, int count)
         {
             var request = licensing.CreateCapabilityRequestOptions();
 
