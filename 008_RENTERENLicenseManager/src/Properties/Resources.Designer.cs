@@ -4,7 +4,7 @@ namespace RENTEREN.LicenseManager.Properties
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class Resources
+    public class Resources
     {
 
         private static global::System.Resources.ResourceManager resourceMan;
@@ -43,7 +43,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String1
+        public static string String1
         {
             get
             {
@@ -51,7 +51,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String10
+        public static string String10
         {
             get
             {
@@ -59,7 +59,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String11
+        public static string String11
         {
             get
             {
@@ -67,7 +67,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String12
+        public static string String12
         {
             get
             {
@@ -75,7 +75,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String13
+        public static string String13
         {
             get
             {
@@ -83,7 +83,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String14
+        public static string String14
         {
             get
             {
@@ -91,7 +91,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String15
+        public static string String15
         {
             get
             {
@@ -99,7 +99,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String16
+        public static string String16
         {
             get
             {
@@ -107,7 +107,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String17
+        public static string String17
         {
             get
             {
@@ -115,7 +115,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String18
+        public static string String18
         {
             get
             {
@@ -123,7 +123,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String19
+        public static string String19
         {
             get
             {
@@ -131,7 +131,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String2
+        public static string String2
         {
             get
             {
@@ -139,7 +139,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String20
+        public static string String20
         {
             get
             {
@@ -147,7 +147,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String21
+        public static string String21
         {
             get
             {
@@ -155,7 +155,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String22
+        public static string String22
         {
             get
             {
@@ -163,7 +163,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String23
+        public static string String23
         {
             get
             {
@@ -171,7 +171,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String24
+        public static string String24
         {
             get
             {
@@ -179,7 +179,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String25
+        public static string String25
         {
             get
             {
@@ -187,7 +187,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String26
+        public static string String26
         {
             get
             {
@@ -195,7 +195,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String27
+        public static string String27
         {
             get
             {
@@ -203,7 +203,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String28
+        public static string String28
         {
             get
             {
@@ -211,7 +211,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String29
+        public static string String29
         {
             get
             {
@@ -219,7 +219,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String3
+        public static string String3
         {
             get
             {
@@ -227,7 +227,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String30
+        public static string String30
         {
             get
             {
@@ -235,7 +235,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String31
+        public static string String31
         {
             get
             {
@@ -243,7 +243,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String32
+        public static string String32
         {
             get
             {
@@ -251,7 +251,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String33
+        public static string String33
         {
             get
             {
@@ -259,7 +259,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String34
+        public static string String34
         {
             get
             {
@@ -267,7 +267,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String35
+        public static string String35
         {
             get
             {
@@ -275,7 +275,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String36
+        public static string String36
         {
             get
             {
@@ -283,7 +283,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String37
+        public static string String37
         {
             get
             {
@@ -291,7 +291,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String38
+        public static string String38
         {
             get
             {
@@ -299,7 +299,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String39
+        public static string String39
         {
             get
             {
@@ -307,7 +307,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String4
+        public static string String4
         {
             get
             {
@@ -315,7 +315,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String40
+        public static string String40
         {
             get
             {
@@ -323,7 +323,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String41
+        public static string String41
         {
             get
             {
@@ -331,7 +331,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String42
+        public static string String42
         {
             get
             {
@@ -339,7 +339,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String43
+        public static string String43
         {
             get
             {
@@ -347,7 +347,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String44
+        public static string String44
         {
             get
             {
@@ -355,7 +355,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String45
+        public static string String45
         {
             get
             {
@@ -363,7 +363,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String46
+        public static string String46
         {
             get
             {
@@ -371,7 +371,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String47
+        public static string String47
         {
             get
             {
@@ -379,7 +379,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String48
+        public static string String48
         {
             get
             {
@@ -387,7 +387,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String49
+        public static string String49
         {
             get
             {
@@ -395,7 +395,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String5
+        public static string String5
         {
             get
             {
@@ -403,7 +403,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String50
+        public static string String50
         {
             get
             {
@@ -411,7 +411,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String51
+        public static string String51
         {
             get
             {
@@ -419,7 +419,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String52
+        public static string String52
         {
             get
             {
@@ -427,7 +427,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String53
+        public static string String53
         {
             get
             {
@@ -435,7 +435,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String54
+        public static string String54
         {
             get
             {
@@ -443,7 +443,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String55
+        public static string String55
         {
             get
             {
@@ -451,7 +451,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String56
+        public static string String56
         {
             get
             {
@@ -459,7 +459,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String57
+        public static string String57
         {
             get
             {
@@ -467,7 +467,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String58
+        public static string String58
         {
             get
             {
@@ -475,7 +475,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String59
+        public static string String59
         {
             get
             {
@@ -483,7 +483,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String6
+        public static string String6
         {
             get
             {
@@ -491,7 +491,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String60
+        public static string String60
         {
             get
             {
@@ -499,7 +499,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String61
+        public static string String61
         {
             get
             {
@@ -507,7 +507,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String62
+        public static string String62
         {
             get
             {
@@ -515,7 +515,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String63
+        public static string String63
         {
             get
             {
@@ -523,7 +523,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String64
+        public static string String64
         {
             get
             {
@@ -531,7 +531,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String65
+        public static string String65
         {
             get
             {
@@ -539,7 +539,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String7
+        public static string String7
         {
             get
             {
@@ -547,7 +547,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String8
+        public static string String8
         {
             get
             {
@@ -555,7 +555,7 @@ namespace RENTEREN.LicenseManager.Properties
             }
         }
 
-        internal static string String9
+        public static string String9
         {
             get
             {
