@@ -1,0 +1,160 @@
+extern alias desktop;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using desktop::AboutBox;
+using desktop::App.Licensing;
+using desktop::RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.Ethernet;
+using desktop::RENTEREN.LicenseManager.Desktop.Pages.Common;
+using desktop::RENTEREN.LicenseManager.Desktop.Pages.Save;
+using RENTEREN.LicenseManager.Licensing;
+using LicenseClient = desktop::LicensingClient.LicenseClient;
+
+namespace Tests.Desktop004
+{
+    public class DesktopTests
+    {
+        static readonly IMessageProcessor Processor = new OperationDispatcher(new FileLogger(Directory.CreateTempSubdirectory()));
+
+        static ILicenseService Service() => new LicenseClient(LicenseProvider.CreateComponent(
+            new byte[] { 1, 2, 3, 4 }, Directory.CreateTempSubdirectory(), new Uri("http://127.0.0.1:9/"), new Uri("http://127.0.0.1:9/")));
+
+        static ExternalNode[] Devices(ExternalNodeContext page) => page.ExternalNodes.Where(n => n.Type == ExternalNodeType.Parent).Cast<ExternalNode>().ToArray();
+
+        [Fact]
+        public void EthernetPageProposesTheNextFreeAddress()
+        {
+            using var page = new ActivateEthernetViewModel(Service(), Processor);
+            var create = page.ExternalNodes.Single();
+
+            for (var i = 0; i < 3; i++)
+                create.CreateCommand.Execute(null);
+
+            Assert.Equal(new[] { "0.0.0.0", "0.0.0.1", "0.0.0.2" }, Devices(page).Select(n => n.IPAddress.ToString()));
+            Assert.Same(create, page.ExternalNodes.Last());
+        }
+
+        [Fact]
+        public void EthernetPageTakesAtMostFiftyDevices()
+        {
+            using var page = new ActivateEthernetViewModel(Service(), Processor);
+            var create = page.ExternalNodes.Single();
+
+            while (create.CreateCommand.CanExecute(null))
+                create.CreateCommand.Execute(null);
+
+            Assert.Equal(50, Devices(page).Length);
+        }
+
+        [Theory]
+        [InlineData("0", false)]
+        [InlineData("9", true)]
+        public void EthernetDeviceWithATakenAddressCannotBeFetched(string octet4, bool fetchable)
+        {
+            using var page = new ActivateEthernetViewModel(Service(), Processor);
+            var create = page.ExternalNodes.Single();
+            create.CreateCommand.Execute(null);
+            create.CreateCommand.Execute(null);
+            var devices = Devices(page);
+
+            devices[1].Octet4 = octet4;
+
+            Assert.All(devices, n => Assert.Equal(fetchable, n.FetchCommand.CanExecute(null)));
+        }
+
+        [Fact]
+        public async Task SavedLicenceIsListedAndRemoved()
+        {
+            var component = new TestComponent();
+            var service = new LicenseClient(component);
+            var license = new TestLicense(TestLicense.NewId());
+
+            Assert.True(await Processor.ProcessMessageAsync(new SaveOperation(service, license)));
+            using var page = new SaveViewModel(service, Processor);
+            var row = Assert.IsType<LicenseStatusItemViewModel>(page.Licenses.Single());
+            await row.RemoveCommand.ExecuteAsync(null);
+
+            Assert.Empty(page.Licenses);
+            Assert.Empty(service.LicenseInfos());
+            Assert.Empty(component.Saved);
+        }
+
+        [Fact]
+        public async Task RowStaysWhenStorageDoesNotHoldTheLicence()
+        {
+            var component = new TestComponent();
+            var service = new LicenseClient(component);
+            await Processor.ProcessMessageAsync(new SaveOperation(service, new TestLicense(TestLicense.NewId())));
+            component.Saved.Clear();
+
+            using var page = new SaveViewModel(service, Processor);
+            await ((LicenseStatusItemViewModel)page.Licenses.Single()).RemoveCommand.ExecuteAsync(null);
+
+            Assert.Single(page.Licenses);
+        }
+
+        [WindowsFact]
+        public async Task OfflineRequestFileRoundTrips()
+        {
+            var service = new LicenseClient(new TestComponent());
+            using var request = new ActivateRequest(service, TestLicense.NewId());
+            Assert.True(await Processor.ProcessMessageAsync(request));
+
+            using var response = new LoadActivateResponseOperation(service, request.GetRequestData);
+
+            Assert.True(await Processor.ProcessMessageAsync(response));
+            Assert.Contains(response.License, service.Licenses());
+        }
+
+        [Fact]
+        public async Task ResponseShorterThanAnActivationIDIsRefused()
+        {
+            using var response = new LoadActivateResponseOperation(new LicenseClient(new TestComponent()), new byte[22]);
+
+            Assert.False(await Processor.ProcessMessageAsync(response));
+            Assert.Equal(OperationMessages.MessageID.LoadActivateResponseOperationFailed, response.MessageId);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task ResponseIsLoadedOnlyWhileNoDeactivationIsPending(bool deactivationPending)
+        {
+            var component = new TestComponent();
+            var id = TestLicense.NewId();
+            component.Activating.Add(id);
+            if (deactivationPending)
+                component.Deactivating.Add(id);
+
+            var license = await new LicenseClient(component).ActivateLicense(id, TestComponent.Request);
+
+            Assert.Equal(deactivationPending, license == null);
+            Assert.Equal(deactivationPending, component.Activating.Any());
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task StartOperationsFollowTheComponent(bool succeeds)
+        {
+            var component = new TestComponent { Initialized = succeeds, Synchronized = succeeds };
+            component.Saved.Add(TestLicense.NewId());
+            var service = new LicenseClient(component);
+
+            Assert.Equal(succeeds, await Processor.ProcessMessageAsync(new ServiceInitializer(service)));
+            Assert.Equal(succeeds, await Processor.ProcessMessageAsync(new LicenseSynchronizer(service)));
+            Assert.Equal(succeeds ? 1 : 0, service.LicenseInfos().Count());
+            Assert.Equal(succeeds, service.IsConnected);
+        }
+
+        [Fact]
+        public async Task StartFailsWithoutTheIdentityFile()
+        {
+            Assert.False(File.Exists(Path.Combine(AppContext.BaseDirectory, "identity.bin")));
+
+            Assert.False(await new StartupController().StartAsync());
+            Assert.False(StartupController.IsLicenseValid());
+        }
+    }
+}
