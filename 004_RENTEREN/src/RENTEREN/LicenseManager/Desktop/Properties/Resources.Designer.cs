@@ -11,7 +11,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
+    public class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -25,7 +25,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         ///   Returns the cached ResourceManager instance used by this class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("RENTEREN.LicenseManager.Desktop.Properties.Resources", typeof(Resources).Assembly);
@@ -40,7 +40,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         ///   resource lookups using this strongly typed resource class.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to About License Manager.
         /// </summary>
-        internal static string AboutLicenseManager {
+        public static string AboutLicenseManager {
             get {
                 return ResourceManager.GetString("AboutLicenseManager", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate.
         /// </summary>
-        internal static string Activate {
+        public static string Activate {
             get {
                 return ResourceManager.GetString("Activate", resourceCulture);
             }
@@ -71,7 +71,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a license.
         /// </summary>
-        internal static string ActivateALicense {
+        public static string ActivateALicense {
             get {
                 return ResourceManager.GetString("ActivateALicense", resourceCulture);
             }
@@ -80,7 +80,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a software.
         /// </summary>
-        internal static string ActivateASoftware {
+        public static string ActivateASoftware {
             get {
                 return ResourceManager.GetString("ActivateASoftware", resourceCulture);
             }
@@ -89,7 +89,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to 1. Activate a software license.
         /// </summary>
-        internal static string ActivateASoftwareLicense {
+        public static string ActivateASoftwareLicense {
             get {
                 return ResourceManager.GetString("ActivateASoftwareLicense", resourceCulture);
             }
@@ -98,7 +98,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a software license to confirm the license&apos;s expiry date.
         /// </summary>
-        internal static string ActivateASoftwareLicenseDetails {
+        public static string ActivateASoftwareLicenseDetails {
             get {
                 return ResourceManager.GetString("ActivateASoftwareLicenseDetails", resourceCulture);
             }
@@ -107,7 +107,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to 2. Activate devices.
         /// </summary>
-        internal static string ActivateDevices {
+        public static string ActivateDevices {
             get {
                 return ResourceManager.GetString("ActivateDevices", resourceCulture);
             }
@@ -116,7 +116,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Confirm the activation ID while connected to devices via USB or Ethernet to bind them to the activation ID.
         /// </summary>
-        internal static string ActivateDevicesDetails {
+        public static string ActivateDevicesDetails {
             get {
                 return ResourceManager.GetString("ActivateDevicesDetails", resourceCulture);
             }
@@ -125,7 +125,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to use the USB connection.
         /// </summary>
-        internal static string ActivateDevicesDetailsUSB {
+        public static string ActivateDevicesDetailsUSB {
             get {
                 return ResourceManager.GetString("ActivateDevicesDetailsUSB", resourceCulture);
             }
@@ -134,7 +134,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate devices via Ethernet.
         /// </summary>
-        internal static string ActivateDevicesViaEthernet {
+        public static string ActivateDevicesViaEthernet {
             get {
                 return ResourceManager.GetString("ActivateDevicesViaEthernet", resourceCulture);
             }
@@ -143,7 +143,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to confirm the activation ID while connected via Ethernet to the device.
         /// </summary>
-        internal static string ActivateDevicesViaEthernetDetails {
+        public static string ActivateDevicesViaEthernetDetails {
             get {
                 return ResourceManager.GetString("ActivateDevicesViaEthernetDetails", resourceCulture);
             }
@@ -152,7 +152,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate devices via USB.
         /// </summary>
-        internal static string ActivateDevicesViaUSB {
+        public static string ActivateDevicesViaUSB {
             get {
                 return ResourceManager.GetString("ActivateDevicesViaUSB", resourceCulture);
             }
@@ -161,7 +161,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to confirm the activation ID while connected via USB to the device.
         /// </summary>
-        internal static string ActivateDevicesViaUSBDetails {
+        public static string ActivateDevicesViaUSBDetails {
             get {
                 return ResourceManager.GetString("ActivateDevicesViaUSBDetails", resourceCulture);
             }
@@ -170,7 +170,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activated on.
         /// </summary>
-        internal static string ActivatedOn {
+        public static string ActivatedOn {
             get {
                 return ResourceManager.GetString("ActivatedOn", resourceCulture);
             }
@@ -179,7 +179,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate later.
         /// </summary>
-        internal static string ActivateLater {
+        public static string ActivateLater {
             get {
                 return ResourceManager.GetString("ActivateLater", resourceCulture);
             }
@@ -188,7 +188,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activating.
         /// </summary>
-        internal static string Activating {
+        public static string Activating {
             get {
                 return ResourceManager.GetString("Activating", resourceCulture);
             }
@@ -197,7 +197,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activating failed!.
         /// </summary>
-        internal static string ActivatingFailed {
+        public static string ActivatingFailed {
             get {
                 return ResourceManager.GetString("ActivatingFailed", resourceCulture);
             }
@@ -206,7 +206,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to [Activation ID]&lt;br /&gt;Software number.
         /// </summary>
-        internal static string ActivationID {
+        public static string ActivationID {
             get {
                 return ResourceManager.GetString("ActivationID", resourceCulture);
             }
@@ -215,7 +215,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to  This activation ID is incorrect!.
         /// </summary>
-        internal static string ActivationIDIncorrect {
+        public static string ActivationIDIncorrect {
             get {
                 return ResourceManager.GetString("ActivationIDIncorrect", resourceCulture);
             }
@@ -224,7 +224,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activation is successful!.
         /// </summary>
-        internal static string ActivationSuccessful {
+        public static string ActivationSuccessful {
             get {
                 return ResourceManager.GetString("ActivationSuccessful", resourceCulture);
             }
@@ -233,7 +233,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to 3. Add a new device for the license.
         /// </summary>
-        internal static string AddNewDevice {
+        public static string AddNewDevice {
             get {
                 return ResourceManager.GetString("AddNewDevice", resourceCulture);
             }
@@ -242,7 +242,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to All devices have been activated!.
         /// </summary>
-        internal static string AllDevicesActivated {
+        public static string AllDevicesActivated {
             get {
                 return ResourceManager.GetString("AllDevicesActivated", resourceCulture);
             }
@@ -251,7 +251,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to All devices are no longer activated!.
         /// </summary>
-        internal static string AllDevicesDeactivated {
+        public static string AllDevicesDeactivated {
             get {
                 return ResourceManager.GetString("AllDevicesDeactivated", resourceCulture);
             }
@@ -260,7 +260,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to This activation ID has already been used.
         /// </summary>
-        internal static string AlreadyUsed {
+        public static string AlreadyUsed {
             get {
                 return ResourceManager.GetString("AlreadyUsed", resourceCulture);
             }
@@ -269,7 +269,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Available.
         /// </summary>
-        internal static string Available {
+        public static string Available {
             get {
                 return ResourceManager.GetString("Available", resourceCulture);
             }
@@ -278,7 +278,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
-        internal static string Cancel {
+        public static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
             }
@@ -287,7 +287,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Check.
         /// </summary>
-        internal static string Check {
+        public static string Check {
             get {
                 return ResourceManager.GetString("Check", resourceCulture);
             }
@@ -296,7 +296,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Enter the activation ID to check the status.
         /// </summary>
-        internal static string CheckActivationIDDetails {
+        public static string CheckActivationIDDetails {
             get {
                 return ResourceManager.GetString("CheckActivationIDDetails", resourceCulture);
             }
@@ -305,7 +305,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Check the status of the activation.
         /// </summary>
-        internal static string CheckActivationIDStatus {
+        public static string CheckActivationIDStatus {
             get {
                 return ResourceManager.GetString("CheckActivationIDStatus", resourceCulture);
             }
@@ -314,7 +314,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Checking.
         /// </summary>
-        internal static string Checking {
+        public static string Checking {
             get {
                 return ResourceManager.GetString("Checking", resourceCulture);
             }
@@ -323,7 +323,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Checking failed!.
         /// </summary>
-        internal static string CheckingFailed {
+        public static string CheckingFailed {
             get {
                 return ResourceManager.GetString("CheckingFailed", resourceCulture);
             }
@@ -332,7 +332,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Click to fetch the device&apos;s ID.
         /// </summary>
-        internal static string ClickToFetchDeviceID {
+        public static string ClickToFetchDeviceID {
             get {
                 return ResourceManager.GetString("ClickToFetchDeviceID", resourceCulture);
             }
@@ -341,7 +341,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Contact customer support.
         /// </summary>
-        internal static string ContactSupport {
+        public static string ContactSupport {
             get {
                 return ResourceManager.GetString("ContactSupport", resourceCulture);
             }
@@ -350,7 +350,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate.
         /// </summary>
-        internal static string Deactivate {
+        public static string Deactivate {
             get {
                 return ResourceManager.GetString("Deactivate", resourceCulture);
             }
@@ -359,7 +359,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate a license.
         /// </summary>
-        internal static string DeactivateALicense {
+        public static string DeactivateALicense {
             get {
                 return ResourceManager.GetString("DeactivateALicense", resourceCulture);
             }
@@ -368,7 +368,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate a software license to confirm the license&apos;s expiry date.
         /// </summary>
-        internal static string DeactivateASoftwareDetails {
+        public static string DeactivateASoftwareDetails {
             get {
                 return ResourceManager.GetString("DeactivateASoftwareDetails", resourceCulture);
             }
@@ -377,7 +377,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate a software license.
         /// </summary>
-        internal static string DeactivateASoftwareLicense {
+        public static string DeactivateASoftwareLicense {
             get {
                 return ResourceManager.GetString("DeactivateASoftwareLicense", resourceCulture);
             }
@@ -386,7 +386,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate devices via Ethernet.
         /// </summary>
-        internal static string DeactivateDevicesViaEthernet {
+        public static string DeactivateDevicesViaEthernet {
             get {
                 return ResourceManager.GetString("DeactivateDevicesViaEthernet", resourceCulture);
             }
@@ -395,7 +395,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to while connected via Ethernet to the device.
         /// </summary>
-        internal static string DeactivateDevicesViaEthernetDetails {
+        public static string DeactivateDevicesViaEthernetDetails {
             get {
                 return ResourceManager.GetString("DeactivateDevicesViaEthernetDetails", resourceCulture);
             }
@@ -404,7 +404,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivated on.
         /// </summary>
-        internal static string DeactivatedOn {
+        public static string DeactivatedOn {
             get {
                 return ResourceManager.GetString("DeactivatedOn", resourceCulture);
             }
@@ -413,7 +413,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivating.
         /// </summary>
-        internal static string Deactivating {
+        public static string Deactivating {
             get {
                 return ResourceManager.GetString("Deactivating", resourceCulture);
             }
@@ -422,7 +422,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivating failed!.
         /// </summary>
-        internal static string DeactivatingFailed {
+        public static string DeactivatingFailed {
             get {
                 return ResourceManager.GetString("DeactivatingFailed", resourceCulture);
             }
@@ -431,7 +431,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivating Successful!.
         /// </summary>
-        internal static string DeactivationSuccessful {
+        public static string DeactivationSuccessful {
             get {
                 return ResourceManager.GetString("DeactivationSuccessful", resourceCulture);
             }
@@ -440,7 +440,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Device ID.
         /// </summary>
-        internal static string DeviceID {
+        public static string DeviceID {
             get {
                 return ResourceManager.GetString("DeviceID", resourceCulture);
             }
@@ -449,7 +449,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Do not disconnect the connection to the device during activation.
         /// </summary>
-        internal static string DoNotDisconnect {
+        public static string DoNotDisconnect {
             get {
                 return ResourceManager.GetString("DoNotDisconnect", resourceCulture);
             }
@@ -458,7 +458,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Ethernet.
         /// </summary>
-        internal static string Ethernet {
+        public static string Ethernet {
             get {
                 return ResourceManager.GetString("Ethernet", resourceCulture);
             }
@@ -467,7 +467,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Expiration Date.
         /// </summary>
-        internal static string ExpirationDate {
+        public static string ExpirationDate {
             get {
                 return ResourceManager.GetString("ExpirationDate", resourceCulture);
             }
@@ -476,7 +476,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Failed to connect.
         /// </summary>
-        internal static string FailedToConnect {
+        public static string FailedToConnect {
             get {
                 return ResourceManager.GetString("FailedToConnect", resourceCulture);
             }
@@ -485,7 +485,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Fail to fetch the device&apos;s ID. Make sure the device is connected via USB.
         /// </summary>
-        internal static string FailToFetchDeviceID {
+        public static string FailToFetchDeviceID {
             get {
                 return ResourceManager.GetString("FailToFetchDeviceID", resourceCulture);
             }
@@ -494,7 +494,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Finish.
         /// </summary>
-        internal static string Finish {
+        public static string Finish {
             get {
                 return ResourceManager.GetString("Finish", resourceCulture);
             }
@@ -503,7 +503,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activation ID.
         /// </summary>
-        internal static string GetDeivceIDs_Details_1 {
+        public static string GetDeivceIDs_Details_1 {
             get {
                 return ResourceManager.GetString("GetDeivceIDs_Details_1", resourceCulture);
             }
@@ -512,7 +512,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Model number.
         /// </summary>
-        internal static string GetDeivceIDs_Details_2 {
+        public static string GetDeivceIDs_Details_2 {
             get {
                 return ResourceManager.GetString("GetDeivceIDs_Details_2", resourceCulture);
             }
@@ -521,7 +521,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Device part number and version.
         /// </summary>
-        internal static string GetDeivceIDs_Details_3 {
+        public static string GetDeivceIDs_Details_3 {
             get {
                 return ResourceManager.GetString("GetDeivceIDs_Details_3", resourceCulture);
             }
@@ -530,7 +530,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Volume serial number.
         /// </summary>
-        internal static string GetDeivceIDs_Details_4 {
+        public static string GetDeivceIDs_Details_4 {
             get {
                 return ResourceManager.GetString("GetDeivceIDs_Details_4", resourceCulture);
             }
@@ -539,7 +539,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Get device ID(s).
         /// </summary>
-        internal static string GetDeviceIDs {
+        public static string GetDeviceIDs {
             get {
                 return ResourceManager.GetString("GetDeviceIDs", resourceCulture);
             }
@@ -548,7 +548,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Hardware.
         /// </summary>
-        internal static string Hardware {
+        public static string Hardware {
             get {
                 return ResourceManager.GetString("Hardware", resourceCulture);
             }
@@ -557,7 +557,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Main page.
         /// </summary>
-        internal static string Home {
+        public static string Home {
             get {
                 return ResourceManager.GetString("Home", resourceCulture);
             }
@@ -566,7 +566,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to How to activate.
         /// </summary>
-        internal static string HowToActivate {
+        public static string HowToActivate {
             get {
                 return ResourceManager.GetString("HowToActivate", resourceCulture);
             }
@@ -575,7 +575,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to How to connect via ethernet.
         /// </summary>
-        internal static string HowToConnect {
+        public static string HowToConnect {
             get {
                 return ResourceManager.GetString("HowToConnect", resourceCulture);
             }
@@ -584,7 +584,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to How to deactivate.
         /// </summary>
-        internal static string HowToDeactivate {
+        public static string HowToDeactivate {
             get {
                 return ResourceManager.GetString("HowToDeactivate", resourceCulture);
             }
@@ -593,7 +593,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to How to export device IDs.
         /// </summary>
-        internal static string HowtoExportDeviceIDs {
+        public static string HowtoExportDeviceIDs {
             get {
                 return ResourceManager.GetString("HowtoExportDeviceIDs", resourceCulture);
             }
@@ -602,7 +602,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to I confirm.
         /// </summary>
-        internal static string IConfirm {
+        public static string IConfirm {
             get {
                 return ResourceManager.GetString("IConfirm", resourceCulture);
             }
@@ -611,7 +611,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to IP Address.
         /// </summary>
-        internal static string IPAddress {
+        public static string IPAddress {
             get {
                 return ResourceManager.GetString("IPAddress", resourceCulture);
             }
@@ -620,7 +620,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Learn more.
         /// </summary>
-        internal static string LearnMore {
+        public static string LearnMore {
             get {
                 return ResourceManager.GetString("LearnMore", resourceCulture);
             }
@@ -629,7 +629,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to License file.
         /// </summary>
-        internal static string LicenseFile {
+        public static string LicenseFile {
             get {
                 return ResourceManager.GetString("LicenseFile", resourceCulture);
             }
@@ -638,7 +638,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Model.
         /// </summary>
-        internal static string Model {
+        public static string Model {
             get {
                 return ResourceManager.GetString("Model", resourceCulture);
             }
@@ -647,7 +647,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Name.
         /// </summary>
-        internal static string Name {
+        public static string Name {
             get {
                 return ResourceManager.GetString("Name", resourceCulture);
             }
@@ -656,7 +656,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Overwrite.
         /// </summary>
-        internal static string Overwrite {
+        public static string Overwrite {
             get {
                 return ResourceManager.GetString("Overwrite", resourceCulture);
             }
@@ -665,7 +665,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Part Number.
         /// </summary>
-        internal static string PartNumber {
+        public static string PartNumber {
             get {
                 return ResourceManager.GetString("PartNumber", resourceCulture);
             }
@@ -674,7 +674,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Permanent.
         /// </summary>
-        internal static string Permanent {
+        public static string Permanent {
             get {
                 return ResourceManager.GetString("Permanent", resourceCulture);
             }
@@ -683,7 +683,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to These are the possible causes.
         /// </summary>
-        internal static string PossibleCauses {
+        public static string PossibleCauses {
             get {
                 return ResourceManager.GetString("PossibleCauses", resourceCulture);
             }
@@ -693,7 +693,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         ///   Looks up a localized string similar to 1) Internet connection is unstable.
         ///2) Internet Explorer proxy setting affects PC activation..
         /// </summary>
-        internal static string PossibleCausesDetails {
+        public static string PossibleCausesDetails {
             get {
                 return ResourceManager.GetString("PossibleCausesDetails", resourceCulture);
             }
@@ -702,7 +702,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Proceed to activation.
         /// </summary>
-        internal static string ProceedToActivation {
+        public static string ProceedToActivation {
             get {
                 return ResourceManager.GetString("ProceedToActivation", resourceCulture);
             }
@@ -711,7 +711,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Process overview.
         /// </summary>
-        internal static string ProcessOverview {
+        public static string ProcessOverview {
             get {
                 return ResourceManager.GetString("ProcessOverview", resourceCulture);
             }
@@ -720,7 +720,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate devices.
         /// </summary>
-        internal static string ProcessOverview_ActivateDevices {
+        public static string ProcessOverview_ActivateDevices {
             get {
                 return ResourceManager.GetString("ProcessOverview_ActivateDevices", resourceCulture);
             }
@@ -729,7 +729,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Finish.
         /// </summary>
-        internal static string ProcessOverview_Finish {
+        public static string ProcessOverview_Finish {
             get {
                 return ResourceManager.GetString("ProcessOverview_Finish", resourceCulture);
             }
@@ -738,7 +738,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Get device ID.
         /// </summary>
-        internal static string ProcessOverview_GetDeviceID {
+        public static string ProcessOverview_GetDeviceID {
             get {
                 return ResourceManager.GetString("ProcessOverview_GetDeviceID", resourceCulture);
             }
@@ -747,7 +747,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Retrieving device ID....
         /// </summary>
-        internal static string RetrievingDeviceID {
+        public static string RetrievingDeviceID {
             get {
                 return ResourceManager.GetString("RetrievingDeviceID", resourceCulture);
             }
@@ -756,7 +756,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Retry.
         /// </summary>
-        internal static string Retry {
+        public static string Retry {
             get {
                 return ResourceManager.GetString("Retry", resourceCulture);
             }
@@ -765,7 +765,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Saved device IDs.
         /// </summary>
-        internal static string SavedIDs {
+        public static string SavedIDs {
             get {
                 return ResourceManager.GetString("SavedIDs", resourceCulture);
             }
@@ -774,7 +774,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Here are the lists of device IDs saved on this PC while connected via Ethernet..
         /// </summary>
-        internal static string SavedIDsDetails {
+        public static string SavedIDsDetails {
             get {
                 return ResourceManager.GetString("SavedIDsDetails", resourceCulture);
             }
@@ -783,7 +783,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Saved this ID..
         /// </summary>
-        internal static string SavedThisID {
+        public static string SavedThisID {
             get {
                 return ResourceManager.GetString("SavedThisID", resourceCulture);
             }
@@ -792,7 +792,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Save this ID.
         /// </summary>
-        internal static string SaveThisID {
+        public static string SaveThisID {
             get {
                 return ResourceManager.GetString("SaveThisID", resourceCulture);
             }
@@ -801,7 +801,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to See all saved IDs.
         /// </summary>
-        internal static string SeeAllSavedID {
+        public static string SeeAllSavedID {
             get {
                 return ResourceManager.GetString("SeeAllSavedID", resourceCulture);
             }
@@ -810,7 +810,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select an activated activation ID.
         /// </summary>
-        internal static string SelectActivatedActivationID {
+        public static string SelectActivatedActivationID {
             get {
                 return ResourceManager.GetString("SelectActivatedActivationID", resourceCulture);
             }
@@ -819,7 +819,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select the saved activation ID.
         /// </summary>
-        internal static string SelectSavedActivationID {
+        public static string SelectSavedActivationID {
             get {
                 return ResourceManager.GetString("SelectSavedActivationID", resourceCulture);
             }
@@ -828,7 +828,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software.
         /// </summary>
-        internal static string Software {
+        public static string Software {
             get {
                 return ResourceManager.GetString("Software", resourceCulture);
             }
@@ -837,7 +837,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Start the USB activation process.
         /// </summary>
-        internal static string StartTheUSBActiationProcess {
+        public static string StartTheUSBActiationProcess {
             get {
                 return ResourceManager.GetString("StartTheUSBActiationProcess", resourceCulture);
             }
@@ -846,7 +846,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Status.
         /// </summary>
-        internal static string Status {
+        public static string Status {
             get {
                 return ResourceManager.GetString("Status", resourceCulture);
             }
@@ -855,7 +855,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Status of activation ID.
         /// </summary>
-        internal static string StatusOfActivationID {
+        public static string StatusOfActivationID {
             get {
                 return ResourceManager.GetString("StatusOfActivationID", resourceCulture);
             }
@@ -864,7 +864,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Success.
         /// </summary>
-        internal static string Success {
+        public static string Success {
             get {
                 return ResourceManager.GetString("Success", resourceCulture);
             }
@@ -873,7 +873,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to The license has expired.
         /// </summary>
-        internal static string TheLicenseHasExpired {
+        public static string TheLicenseHasExpired {
             get {
                 return ResourceManager.GetString("TheLicenseHasExpired", resourceCulture);
             }
@@ -882,7 +882,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to There is no available license.
         /// </summary>
-        internal static string ThereIsNoAvailableLicense {
+        public static string ThereIsNoAvailableLicense {
             get {
                 return ResourceManager.GetString("ThereIsNoAvailableLicense", resourceCulture);
             }
@@ -891,7 +891,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Tier.
         /// </summary>
-        internal static string Tier {
+        public static string Tier {
             get {
                 return ResourceManager.GetString("Tier", resourceCulture);
             }
@@ -900,7 +900,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Unable to activate.
         /// </summary>
-        internal static string UnableToActivate {
+        public static string UnableToActivate {
             get {
                 return ResourceManager.GetString("UnableToActivate", resourceCulture);
             }
@@ -909,7 +909,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Unable to check.
         /// </summary>
-        internal static string UnableToCheck {
+        public static string UnableToCheck {
             get {
                 return ResourceManager.GetString("UnableToCheck", resourceCulture);
             }
@@ -918,7 +918,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Unable to deactivate.
         /// </summary>
-        internal static string UnableToDeactivate {
+        public static string UnableToDeactivate {
             get {
                 return ResourceManager.GetString("UnableToDeactivate", resourceCulture);
             }
@@ -927,7 +927,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to USB.
         /// </summary>
-        internal static string USB {
+        public static string USB {
             get {
                 return ResourceManager.GetString("USB", resourceCulture);
             }
@@ -936,7 +936,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Version.
         /// </summary>
-        internal static string Version {
+        public static string Version {
             get {
                 return ResourceManager.GetString("Version", resourceCulture);
             }
@@ -945,7 +945,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to via Ethernet.
         /// </summary>
-        internal static string ViaEthernet {
+        public static string ViaEthernet {
             get {
                 return ResourceManager.GetString("ViaEthernet", resourceCulture);
             }
@@ -954,7 +954,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Set your PC to 192.168.10.50 and find the above device&apos;s IP address in IE through &apos;http://device.ip.address/license_tool/device_ids&apos;..
         /// </summary>
-        internal static string ViaEthernetDetails {
+        public static string ViaEthernetDetails {
             get {
                 return ResourceManager.GetString("ViaEthernetDetails", resourceCulture);
             }
@@ -963,7 +963,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to via USB.
         /// </summary>
-        internal static string ViaUSB {
+        public static string ViaUSB {
             get {
                 return ResourceManager.GetString("ViaUSB", resourceCulture);
             }
@@ -972,7 +972,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Check if the device is connected via USB.
         /// </summary>
-        internal static string ViaUSBDetails {
+        public static string ViaUSBDetails {
             get {
                 return ResourceManager.GetString("ViaUSBDetails", resourceCulture);
             }
@@ -981,7 +981,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Volume ID.
         /// </summary>
-        internal static string Volume {
+        public static string Volume {
             get {
                 return ResourceManager.GetString("Volume", resourceCulture);
             }
@@ -990,7 +990,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to What are device IDs.
         /// </summary>
-        internal static string WhatAreDeviceIDs {
+        public static string WhatAreDeviceIDs {
             get {
                 return ResourceManager.GetString("WhatAreDeviceIDs", resourceCulture);
             }
@@ -999,7 +999,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to What is this.
         /// </summary>
-        internal static string WhatIsThis {
+        public static string WhatIsThis {
             get {
                 return ResourceManager.GetString("WhatIsThis", resourceCulture);
             }
@@ -1008,7 +1008,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to What would you like to activate?.
         /// </summary>
-        internal static string WhatWouldYouLiceToActivate {
+        public static string WhatWouldYouLiceToActivate {
             get {
                 return ResourceManager.GetString("WhatWouldYouLiceToActivate", resourceCulture);
             }
@@ -1017,7 +1017,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to What would you like to deactivate?.
         /// </summary>
-        internal static string WhatWouldYouLiceToDeactivate {
+        public static string WhatWouldYouLiceToDeactivate {
             get {
                 return ResourceManager.GetString("WhatWouldYouLiceToDeactivate", resourceCulture);
             }
@@ -1026,7 +1026,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to What would you like to do?.
         /// </summary>
-        internal static string WhatWouldYouLikeToDo {
+        public static string WhatWouldYouLikeToDo {
             get {
                 return ResourceManager.GetString("WhatWouldYouLikeToDo", resourceCulture);
             }
@@ -1035,7 +1035,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a software license to run your software.
         /// </summary>
-        internal static string ActivateLicenseDetail {
+        public static string ActivateLicenseDetail {
             get {
                 return ResourceManager.GetString("ActivateLicenseDetail", resourceCulture);
             }
@@ -1044,7 +1044,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Confirm the license to get the activation ID.
         /// </summary>
-        internal static string ActivateOnThisPCDetail {
+        public static string ActivateOnThisPCDetail {
             get {
                 return ResourceManager.GetString("ActivateOnThisPCDetail", resourceCulture);
             }
@@ -1053,7 +1053,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate your software license.
         /// </summary>
-        internal static string ActivateSoftwareLicense {
+        public static string ActivateSoftwareLicense {
             get {
                 return ResourceManager.GetString("ActivateSoftwareLicense", resourceCulture);
             }
@@ -1062,7 +1062,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate the purchased software license for an offline device..
         /// </summary>
-        internal static string ActivateThePurchasedSoftwareLicenseForAnOfflineDevice {
+        public static string ActivateThePurchasedSoftwareLicenseForAnOfflineDevice {
             get {
                 return ResourceManager.GetString("ActivateThePurchasedSoftwareLicenseForAnOfflineDevice", resourceCulture);
             }
@@ -1071,7 +1071,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate the software.
         /// </summary>
-        internal static string ActivateTheSoftware {
+        public static string ActivateTheSoftware {
             get {
                 return ResourceManager.GetString("ActivateTheSoftware", resourceCulture);
             }
@@ -1080,7 +1080,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select an activation request file to activate the offline PC&apos;s license.
         /// </summary>
-        internal static string ActivateTheSoftwareLicenseOnOfflineDetail {
+        public static string ActivateTheSoftwareLicenseOnOfflineDetail {
             get {
                 return ResourceManager.GetString("ActivateTheSoftwareLicenseOnOfflineDetail", resourceCulture);
             }
@@ -1089,7 +1089,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please wait for activation or deactivation to finish..
         /// </summary>
-        internal static string ActivatingDeactivatingInProgress {
+        public static string ActivatingDeactivatingInProgress {
             get {
                 return ResourceManager.GetString("ActivatingDeactivatingInProgress", resourceCulture);
             }
@@ -1098,7 +1098,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Check failure.
         /// </summary>
-        internal static string CheckFailure {
+        public static string CheckFailure {
             get {
                 return ResourceManager.GetString("CheckFailure", resourceCulture);
             }
@@ -1107,7 +1107,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Check failure reason.
         /// </summary>
-        internal static string CheckFailureReason {
+        public static string CheckFailureReason {
             get {
                 return ResourceManager.GetString("CheckFailureReason", resourceCulture);
             }
@@ -1116,7 +1116,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Create.
         /// </summary>
-        internal static string Create {
+        public static string Create {
             get {
                 return ResourceManager.GetString("Create", resourceCulture);
             }
@@ -1125,7 +1125,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Creat a deactivation request file for offline PC.
         /// </summary>
-        internal static string CreateDeactivationRequestFile {
+        public static string CreateDeactivationRequestFile {
             get {
                 return ResourceManager.GetString("CreateDeactivationRequestFile", resourceCulture);
             }
@@ -1134,7 +1134,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Get a deactivation request file to deactivate the offline PC&apos;s software license..
         /// </summary>
-        internal static string CreateDeactivationRequestFileDetail {
+        public static string CreateDeactivationRequestFileDetail {
             get {
                 return ResourceManager.GetString("CreateDeactivationRequestFileDetail", resourceCulture);
             }
@@ -1143,7 +1143,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Create a deactivation requtivation request file.
         /// </summary>
-        internal static string CreateDeactivationRequestFileTitle {
+        public static string CreateDeactivationRequestFileTitle {
             get {
                 return ResourceManager.GetString("CreateDeactivationRequestFileTitle", resourceCulture);
             }
@@ -1152,7 +1152,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to create request file.
         /// </summary>
-        internal static string CreateRequestFile {
+        public static string CreateRequestFile {
             get {
                 return ResourceManager.GetString("CreateRequestFile", resourceCulture);
             }
@@ -1161,7 +1161,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Create the activation request file.
         /// </summary>
-        internal static string CreateTheActivationRequestFile {
+        public static string CreateTheActivationRequestFile {
             get {
                 return ResourceManager.GetString("CreateTheActivationRequestFile", resourceCulture);
             }
@@ -1170,7 +1170,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Confirm the license to get the license ID..
         /// </summary>
-        internal static string DeactivateLicenseDetail {
+        public static string DeactivateLicenseDetail {
             get {
                 return ResourceManager.GetString("DeactivateLicenseDetail", resourceCulture);
             }
@@ -1179,7 +1179,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate the purchased software license.
         /// </summary>
-        internal static string DeactivatePurchasedSoftwareLicense {
+        public static string DeactivatePurchasedSoftwareLicense {
             get {
                 return ResourceManager.GetString("DeactivatePurchasedSoftwareLicense", resourceCulture);
             }
@@ -1188,7 +1188,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to 2. Deactivate software license.
         /// </summary>
-        internal static string DeactivateSoftwareLicense {
+        public static string DeactivateSoftwareLicense {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareLicense", resourceCulture);
             }
@@ -1197,7 +1197,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a deactivation request file to deactivate the offline PC&apos;s license.
         /// </summary>
-        internal static string DeactivateSoftwareLicenseOfflineDetail {
+        public static string DeactivateSoftwareLicenseOfflineDetail {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareLicenseOfflineDetail", resourceCulture);
             }
@@ -1206,7 +1206,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate software license on an offline PC.
         /// </summary>
-        internal static string DeactivateSoftwareLicenseOfflineTitle {
+        public static string DeactivateSoftwareLicenseOfflineTitle {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareLicenseOfflineTitle", resourceCulture);
             }
@@ -1215,7 +1215,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate the software license without internet connection..
         /// </summary>
-        internal static string DeactivateSoftwareLicenseWithoutInternetConnection {
+        public static string DeactivateSoftwareLicenseWithoutInternetConnection {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareLicenseWithoutInternetConnection", resourceCulture);
             }
@@ -1224,7 +1224,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a deactivation response file to complete deactivation on the offline PC&apos;s license.
         /// </summary>
-        internal static string DeactivateSoftwareLicenseWithResponseFile {
+        public static string DeactivateSoftwareLicenseWithResponseFile {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareLicenseWithResponseFile", resourceCulture);
             }
@@ -1233,7 +1233,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Complete deactivaing a software license on an offline PC.
         /// </summary>
-        internal static string DeactivateSoftwareLicenseWithResponseFileTitle {
+        public static string DeactivateSoftwareLicenseWithResponseFileTitle {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareLicenseWithResponseFileTitle", resourceCulture);
             }
@@ -1242,7 +1242,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to You can deactivate the software license without internet connection..
         /// </summary>
-        internal static string DeactivateSoftwareWithoutInternetConnection {
+        public static string DeactivateSoftwareWithoutInternetConnection {
             get {
                 return ResourceManager.GetString("DeactivateSoftwareWithoutInternetConnection", resourceCulture);
             }
@@ -1251,7 +1251,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate the software.
         /// </summary>
-        internal static string DeactivateTheSoftware {
+        public static string DeactivateTheSoftware {
             get {
                 return ResourceManager.GetString("DeactivateTheSoftware", resourceCulture);
             }
@@ -1260,7 +1260,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to I did not request to deactivate this offline PC..
         /// </summary>
-        internal static string DidNotRequestToDeactivate {
+        public static string DidNotRequestToDeactivate {
             get {
                 return ResourceManager.GetString("DidNotRequestToDeactivate", resourceCulture);
             }
@@ -1269,7 +1269,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Exists a deactivating license.
         /// </summary>
-        internal static string ExistsDeactivatingLicense {
+        public static string ExistsDeactivatingLicense {
             get {
                 return ResourceManager.GetString("ExistsDeactivatingLicense", resourceCulture);
             }
@@ -1278,7 +1278,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a license to deactivate..
         /// </summary>
-        internal static string InitiateLicenseDeactivate {
+        public static string InitiateLicenseDeactivate {
             get {
                 return ResourceManager.GetString("InitiateLicenseDeactivate", resourceCulture);
             }
@@ -1287,7 +1287,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Initiate a software license.
         /// </summary>
-        internal static string InitiateLicenseDeactivation {
+        public static string InitiateLicenseDeactivation {
             get {
                 return ResourceManager.GetString("InitiateLicenseDeactivation", resourceCulture);
             }
@@ -1296,7 +1296,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please input an activation ID..
         /// </summary>
-        internal static string InputActivationID {
+        public static string InputActivationID {
             get {
                 return ResourceManager.GetString("InputActivationID", resourceCulture);
             }
@@ -1305,7 +1305,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Invalid file.
         /// </summary>
-        internal static string InvalidFile {
+        public static string InvalidFile {
             get {
                 return ResourceManager.GetString("InvalidFile", resourceCulture);
             }
@@ -1314,7 +1314,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please select valid deactivation response file..
         /// </summary>
-        internal static string InvalidFileSelected {
+        public static string InvalidFileSelected {
             get {
                 return ResourceManager.GetString("InvalidFileSelected", resourceCulture);
             }
@@ -1323,7 +1323,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to License expired.
         /// </summary>
-        internal static string LicenseExpired {
+        public static string LicenseExpired {
             get {
                 return ResourceManager.GetString("LicenseExpired", resourceCulture);
             }
@@ -1332,7 +1332,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Licenses requested on this offline PC.
         /// </summary>
-        internal static string LicensesRequestedOnThisPC {
+        public static string LicensesRequestedOnThisPC {
             get {
                 return ResourceManager.GetString("LicensesRequestedOnThisPC", resourceCulture);
             }
@@ -1341,7 +1341,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Licenses that have been activated on this offline PC.
         /// </summary>
-        internal static string LicensesThatActivatedOnThisPC {
+        public static string LicensesThatActivatedOnThisPC {
             get {
                 return ResourceManager.GetString("LicensesThatActivatedOnThisPC", resourceCulture);
             }
@@ -1350,7 +1350,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to No available licenses.
         /// </summary>
-        internal static string NoAvailableLiceses {
+        public static string NoAvailableLiceses {
             get {
                 return ResourceManager.GetString("NoAvailableLiceses", resourceCulture);
             }
@@ -1359,7 +1359,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to No more licensing available.
         /// </summary>
-        internal static string NoMoreLicense {
+        public static string NoMoreLicense {
             get {
                 return ResourceManager.GetString("NoMoreLicense", resourceCulture);
             }
@@ -1368,13 +1368,13 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to This software license has never been requested.
         /// </summary>
-        internal static string NotRequestedActvationID {
+        public static string NotRequestedActvationID {
             get {
                 return ResourceManager.GetString("NotRequestedActvationID", resourceCulture);
             }
         }
         
-        internal static string NotRequestedByThisPC {
+        public static string NotRequestedByThisPC {
             get {
                 return ResourceManager.GetString("NotRequestedByThisPC", resourceCulture);
             }
@@ -1383,7 +1383,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software for an offline device.
         /// </summary>
-        internal static string OfflineActivateSoftware {
+        public static string OfflineActivateSoftware {
             get {
                 return ResourceManager.GetString("OfflineActivateSoftware", resourceCulture);
             }
@@ -1392,7 +1392,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate your license on an offline PC..
         /// </summary>
-        internal static string OfflineActivateSoftwareDetail {
+        public static string OfflineActivateSoftwareDetail {
             get {
                 return ResourceManager.GetString("OfflineActivateSoftwareDetail", resourceCulture);
             }
@@ -1401,7 +1401,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a software license on an offline PC.
         /// </summary>
-        internal static string OfflineActivateTitle {
+        public static string OfflineActivateTitle {
             get {
                 return ResourceManager.GetString("OfflineActivateTitle", resourceCulture);
             }
@@ -1410,7 +1410,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a software license on an offline PC.
         /// </summary>
-        internal static string OfflineActivationTitle {
+        public static string OfflineActivationTitle {
             get {
                 return ResourceManager.GetString("OfflineActivationTitle", resourceCulture);
             }
@@ -1419,7 +1419,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate the purchased software license for an offline device..
         /// </summary>
-        internal static string OfflineDeactivatePurchasedSoftwareLicense {
+        public static string OfflineDeactivatePurchasedSoftwareLicense {
             get {
                 return ResourceManager.GetString("OfflineDeactivatePurchasedSoftwareLicense", resourceCulture);
             }
@@ -1428,7 +1428,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate the software license for an offline device..
         /// </summary>
-        internal static string OfflineDeactivateSoftwareLicense {
+        public static string OfflineDeactivateSoftwareLicense {
             get {
                 return ResourceManager.GetString("OfflineDeactivateSoftwareLicense", resourceCulture);
             }
@@ -1437,7 +1437,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to 2. Deactivate the software license.
         /// </summary>
-        internal static string OfflineStartLicensing {
+        public static string OfflineStartLicensing {
             get {
                 return ResourceManager.GetString("OfflineStartLicensing", resourceCulture);
             }
@@ -1446,7 +1446,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select an activated ID.
         /// </summary>
-        internal static string SelectActivatedID {
+        public static string SelectActivatedID {
             get {
                 return ResourceManager.GetString("SelectActivatedID", resourceCulture);
             }
@@ -1455,7 +1455,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select an activation request file.
         /// </summary>
-        internal static string SelectActivationRequestFile {
+        public static string SelectActivationRequestFile {
             get {
                 return ResourceManager.GetString("SelectActivationRequestFile", resourceCulture);
             }
@@ -1464,7 +1464,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a deactivation request file.
         /// </summary>
-        internal static string SelectDeactivationRequestFile {
+        public static string SelectDeactivationRequestFile {
             get {
                 return ResourceManager.GetString("SelectDeactivationRequestFile", resourceCulture);
             }
@@ -1473,7 +1473,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a deactivation response file.
         /// </summary>
-        internal static string SelectDeactivationResponseFile {
+        public static string SelectDeactivationResponseFile {
             get {
                 return ResourceManager.GetString("SelectDeactivationResponseFile", resourceCulture);
             }
@@ -1482,7 +1482,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select an ID.
         /// </summary>
-        internal static string SelectID {
+        public static string SelectID {
             get {
                 return ResourceManager.GetString("SelectID", resourceCulture);
             }
@@ -1491,7 +1491,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Select a request file.
         /// </summary>
-        internal static string SelectRequestFile {
+        public static string SelectRequestFile {
             get {
                 return ResourceManager.GetString("SelectRequestFile", resourceCulture);
             }
@@ -1500,7 +1500,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software for an offline device.
         /// </summary>
-        internal static string SoftwareForAnOfflineDevice {
+        public static string SoftwareForAnOfflineDevice {
             get {
                 return ResourceManager.GetString("SoftwareForAnOfflineDevice", resourceCulture);
             }
@@ -1509,7 +1509,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software for this offline device.
         /// </summary>
-        internal static string SoftwareForOfflineDevice {
+        public static string SoftwareForOfflineDevice {
             get {
                 return ResourceManager.GetString("SoftwareForOfflineDevice", resourceCulture);
             }
@@ -1518,7 +1518,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software on this offline PC.
         /// </summary>
-        internal static string SoftwareOnThisOfflinePC {
+        public static string SoftwareOnThisOfflinePC {
             get {
                 return ResourceManager.GetString("SoftwareOnThisOfflinePC", resourceCulture);
             }
@@ -1527,7 +1527,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software on this PC.
         /// </summary>
-        internal static string SoftwareOnThisPC {
+        public static string SoftwareOnThisPC {
             get {
                 return ResourceManager.GetString("SoftwareOnThisPC", resourceCulture);
             }
@@ -1536,7 +1536,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activate a software license to run your software..
         /// </summary>
-        internal static string SoftwareOnThisPCDetail {
+        public static string SoftwareOnThisPCDetail {
             get {
                 return ResourceManager.GetString("SoftwareOnThisPCDetail", resourceCulture);
             }
@@ -1545,7 +1545,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software on this offline PC.
         /// </summary>
-        internal static string SoftwareOnThisPCOffline {
+        public static string SoftwareOnThisPCOffline {
             get {
                 return ResourceManager.GetString("SoftwareOnThisPCOffline", resourceCulture);
             }
@@ -1554,7 +1554,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software on this PC.
         /// </summary>
-        internal static string SoftwareOnThisPCSmall {
+        public static string SoftwareOnThisPCSmall {
             get {
                 return ResourceManager.GetString("SoftwareOnThisPCSmall", resourceCulture);
             }
@@ -1563,7 +1563,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software on this PC.
         /// </summary>
-        internal static string SoftwarOnThisPC {
+        public static string SoftwarOnThisPC {
             get {
                 return ResourceManager.GetString("SoftwarOnThisPC", resourceCulture);
             }
@@ -1572,7 +1572,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Start software licensing.
         /// </summary>
-        internal static string StartSoftwareLicensing {
+        public static string StartSoftwareLicensing {
             get {
                 return ResourceManager.GetString("StartSoftwareLicensing", resourceCulture);
             }
@@ -1581,7 +1581,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Successful.
         /// </summary>
-        internal static string Successful {
+        public static string Successful {
             get {
                 return ResourceManager.GetString("Successful", resourceCulture);
             }
@@ -1590,7 +1590,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Write Files(*.bin)|*.bin.
         /// </summary>
-        internal static string WriteFilter {
+        public static string WriteFilter {
             get {
                 return ResourceManager.GetString("WriteFilter", resourceCulture);
             }
@@ -1600,7 +1600,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to About HMI License Manager.
         /// </summary>
-        internal static string AboutHMILicenseManager {
+        public static string AboutHMILicenseManager {
             get {
                 return ResourceManager.GetString("AboutHMILicenseManager", resourceCulture);
             }
@@ -1609,7 +1609,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activation Failed.
         /// </summary>
-        internal static string ActivationFailed {
+        public static string ActivationFailed {
             get {
                 return ResourceManager.GetString("ActivationFailed", resourceCulture);
             }
@@ -1618,7 +1618,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Activation failure reason.
         /// </summary>
-        internal static string ActivationFailureReason {
+        public static string ActivationFailureReason {
             get {
                 return ResourceManager.GetString("ActivationFailureReason", resourceCulture);
             }
@@ -1627,7 +1627,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Please select saved file.
         /// </summary>
-        internal static string SelectTheSavedFile {
+        public static string SelectTheSavedFile {
             get {
                 return ResourceManager.GetString("SelectTheSavedFile", resourceCulture);
             }
@@ -1636,7 +1636,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivation Failed!.
         /// </summary>
-        internal static string DeactivationFailed {
+        public static string DeactivationFailed {
             get {
                 return ResourceManager.GetString("DeactivationFailed", resourceCulture);
             }
@@ -1645,7 +1645,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to For Offline Device.
         /// </summary>
-        internal static string ForOfflineDevice {
+        public static string ForOfflineDevice {
             get {
                 return ResourceManager.GetString("ForOfflineDevice", resourceCulture);
             }
@@ -1654,7 +1654,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Invalid information file.
         /// </summary>
-        internal static string InvalidInformationFile {
+        public static string InvalidInformationFile {
             get {
                 return ResourceManager.GetString("InvalidInformationFile", resourceCulture);
             }
@@ -1663,7 +1663,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate Request Information Files|*.DRI.
         /// </summary>
-        internal static string OpenDeactivateRequestInformationFile {
+        public static string OpenDeactivateRequestInformationFile {
             get {
                 return ResourceManager.GetString("OpenDeactivateRequestInformationFile", resourceCulture);
             }
@@ -1672,7 +1672,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Deactivate Answer Information Files|*.DAI.
         /// </summary>
-        internal static string SaveDeactivateAnswerInformationFile {
+        public static string SaveDeactivateAnswerInformationFile {
             get {
                 return ResourceManager.GetString("SaveDeactivateAnswerInformationFile", resourceCulture);
             }
@@ -1681,7 +1681,7 @@ namespace RENTEREN.LicenseManager.Desktop.Properties {
         /// <summary>
         ///   Looks up a localized string similar to Software on this offline PC.
         /// </summary>
-        internal static string SoftwareOfflinePC {
+        public static string SoftwareOfflinePC {
             get {
                 return ResourceManager.GetString("SoftwareOfflinePC", resourceCulture);
             }
