@@ -64,6 +64,22 @@ namespace Tests.Desktop004
         }
 
         [Fact]
+        public async Task LicencePickedOnAnEthernetRowRequeriesTheExecuteCommand()
+        {
+            var service = new LicenseClient(new TestComponent());
+            await Processor.ProcessMessageAsync(new SaveOperation(service, new TestLicense(TestLicense.NewId())));
+            using var page = new ActivateEthernetViewModel(service, Processor);
+            page.ExternalNodes.Single().CreateCommand.Execute(null);
+            var requeried = false;
+            page.DoExecuteCommand.CanExecuteChanged += (_, _) => requeried = true;
+
+            Devices(page).Single().MenuItems.Single().MenuItems.Single().MenuItems.Single().SelectCommand.Execute(null);
+
+            Assert.True(requeried);
+            Assert.NotEmpty(Devices(page).Single().Version);
+        }
+
+        [Fact]
         public async Task SavedLicenceIsListedAndRemoved()
         {
             var component = new TestComponent();

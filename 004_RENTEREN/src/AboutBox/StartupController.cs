@@ -51,7 +51,8 @@ namespace AboutBox
 
             using (var initializer = new ServiceInitializer(_licenseService))
             {
-                if (!await _messageProcessor.ProcessMessageAsync(initializer))
+                _isLicenseValid = await _messageProcessor.ProcessMessageAsync(initializer);
+                if (!_isLicenseValid)
                 {
                     return false;
                 }
@@ -64,7 +65,7 @@ namespace AboutBox
 
             using (var synchronizer = new LicenseSynchronizer(_licenseService))
             {
-                _isLicenseValid = await _messageProcessor.ProcessMessageAsync(synchronizer);
+                await _messageProcessor.ProcessMessageAsync(synchronizer);
             }
 
             return true;

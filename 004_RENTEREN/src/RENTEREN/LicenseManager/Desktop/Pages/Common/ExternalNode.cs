@@ -277,9 +277,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 				UpdateErrorState();
 			}
 
-			// Lets the tree-level fetch command re-check whether it can run now that this licence
+			// Lets the tree-level execute command re-check whether it can run now that this licence
 			// arrived.
-			nodeTree.FetchAllCommand.NotifyCanExecuteChanged();
+			nodeTree.DoExecuteCommand.NotifyCanExecuteChanged();
 		}
 
 		/// <summary>

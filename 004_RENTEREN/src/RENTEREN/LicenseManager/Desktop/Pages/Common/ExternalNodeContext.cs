@@ -169,7 +169,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
       {
          var result = false;
          // A node with no address can never be removed.
-         var ip = node.IPAddress; var nodeIsValid = ip != null;
+         var ip = node.IPAddress;
+         var nodeIsValid = ip != null;
          if (nodeIsValid)
          {
             var isValidIp = !ip.IsLoopbackAddress() && !ip.IsLocalMachineAddress();

@@ -71,6 +71,11 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
 
                     if (success)
                     {
+                        foreach (var partNumber in deviceIdFetcher.PartNumbers)
+                        {
+                            this.partNumbers.Add(partNumber);
+                        }
+
                         this.UpdateErrorState();
                         this.FetchStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Success;
                     }
@@ -81,9 +86,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
                 }
             }
 
-            // Re-evaluates the tree's fetch command once the fetch ends, whether it succeeded or
+            // Re-evaluates the tree's execute command once the fetch ends, whether it succeeded or
             // failed.
-            this.nodeTree.FetchAllCommand.NotifyCanExecuteChanged();
+            this.nodeTree.DoExecuteCommand.NotifyCanExecuteChanged();
         }
 
         private void AddLicenseNode(ILicense license)

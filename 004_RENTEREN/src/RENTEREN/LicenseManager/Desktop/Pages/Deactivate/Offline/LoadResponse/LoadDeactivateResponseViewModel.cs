@@ -110,7 +110,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.LoadResponse
 		private void SelectFile()
 		{
 			// Empty or null means the dialog was cancelled, and the current selection is kept.
-			string text = Handle(".DAI");
+			string text = Handle("Deactivate Answer Information Files|*.DAI");
 			if (!string.IsNullOrEmpty(text))
 			{
 				responseData = HandleAsync(text);
