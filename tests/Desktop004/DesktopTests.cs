@@ -2,12 +2,20 @@ extern alias desktop;
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using desktop::AboutBox;
 using desktop::App.Licensing;
 using desktop::RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.Ethernet;
+using desktop::RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB;
 using desktop::RENTEREN.LicenseManager.Desktop.Pages.Common;
+using desktop::RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Online;
+using desktop::RENTEREN.LicenseManager.Desktop.Pages.Deactivate.SendRequest;
 using desktop::RENTEREN.LicenseManager.Desktop.Pages.Save;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
+using NLog;
+using NLog.Targets;
 using RENTEREN.LicenseManager.Licensing;
 using LicenseClient = desktop::LicensingClient.LicenseClient;
 
@@ -108,6 +116,70 @@ namespace Tests.Desktop004
             await ((LicenseStatusItemViewModel)page.Licenses.Single()).RemoveCommand.ExecuteAsync(null);
 
             Assert.Single(page.Licenses);
+        }
+
+        sealed class Notes : IMessageNotifier
+        {
+            public readonly List<string> Calls = new();
+            public void Info(OperationMessages.MessageID id, string text) => Calls.Add("Info");
+            public void Error(OperationMessages.MessageID id, string text) => Calls.Add("Error");
+        }
+
+        static bool Requeried(ICommand command, Action change)
+        {
+            var raised = false;
+            command.CanExecuteChanged += (_, _) => raised = true;
+            change();
+            return raised;
+        }
+
+        [Fact]
+        public async Task SuccessIsLoggedAsInfoAndFailureAsError()
+        {
+            var notes = new Notes();
+            var service = new LicenseClient(new TestComponent());
+            var license = new TestLicense(TestLicense.NewId());
+            await new OperationDispatcher(notes).ProcessMessageAsync(new SaveOperation(service, license));
+            await new OperationDispatcher(notes).ProcessMessageAsync(new RemoveOperation(new LicenseClient(new TestComponent()), license));
+            Assert.Equal(new[] { "Info", "Error" }, notes.Calls);
+
+            var logger = new FileLogger(Directory.CreateTempSubdirectory());
+            var memory = new MemoryTarget { Layout = "${level}" };
+            LogManager.Configuration.AddRuleForAllLevels(memory);
+            LogManager.ReconfigExistingLoggers();
+            logger.Info(OperationMessages.MessageID.SaveOperationSuccess, "saved");
+            logger.Error(OperationMessages.MessageID.SaveOperationFailed, "not saved");
+            Assert.Equal(new[] { "Info", "Error" }, memory.Logs);
+        }
+
+        [Fact]
+        public async Task CancelAfterARunHasEndedDoesNothing()
+        {
+            using var usb = new ActivateUSBViewModel(Service(), Processor);
+            await usb.ActivateCommand.ExecuteAsync(null);
+            usb.ActivateCancelCommand.Execute(null);
+
+            using var ethernet = new ActivateEthernetViewModel(Service(), Processor);
+            await ethernet.DoExecuteCommand.ExecuteAsync(null);
+            ethernet.DoExecuteCancelCommand.Execute(null);
+        }
+
+        [Fact]
+        public void StatusChangesRequeryTheCommandsThatReadThem()
+        {
+            using var usb = new ActivateUSBViewModel(Service(), Processor);
+            Assert.True(Requeried(usb.FolderSelectCommand, () => usb.Status = ControlStatus.Loading));
+            Assert.False(usb.FolderSelectCommand.CanExecute(null));
+
+            using var send = new SendDeactivateRequestViewModel(Service(), Processor);
+            Assert.True(Requeried(send.FileSelectCommand, () => send.DeactivateStatus = ControlStatus.Busy));
+            Assert.False(send.FileSelectCommand.CanExecute(null));
+
+            using var online = new OnlineDeactivateViewModel(Service(), Processor);
+            online.Handle(new TestLicense(TestLicense.NewId()));
+            Assert.True(online.CheckCommand.CanExecute(null));
+            Assert.True(Requeried(online.CheckCommand, () => online.ActivationID = ""));
+            Assert.False(online.CheckCommand.CanExecute(null));
         }
 
         [WindowsFact]

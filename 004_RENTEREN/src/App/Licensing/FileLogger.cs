@@ -45,24 +45,22 @@ namespace App.Licensing
         }
 
         /// <summary>
-        /// Records an event message at error level.
+        /// Records an event message at information level.
         /// </summary>
         /// <param name="eventId">The event identifier to log.</param>
         /// <param name="message">An event message.</param>
         public void Info(AboutBox.OperationMessages.MessageID eventId, string message)
         {
-            // This method named Info writes at Error level, as its summary states.
-            this.logger.Error(string.Format(App.Strings.StringTable.StringEntry460(), (int)eventId, message));
+            this.logger.Info(string.Format(App.Strings.StringTable.StringEntry460(), (int)eventId, message));
         }
         /// <summary>
-        /// Records an event message at information level.
+        /// Records an event message at error level.
         /// </summary>
         /// <param name="eventId">The event to log.</param>
         /// <param name="message">An event message.</param>
         public void Error(AboutBox.OperationMessages.MessageID eventId, string message)
         {
-            // This method named Error writes at Info level, as its summary states.
-            this.logger.Info(string.Format(App.Strings.StringTable.StringEntry460(), (int)eventId, message));
+            this.logger.Error(string.Format(App.Strings.StringTable.StringEntry460(), (int)eventId, message));
         }
 
         /// <summary>

@@ -53,11 +53,11 @@ namespace App.Licensing
             // already tells success from failure.
             if (result)
             {
-                _handler.Error(holder.MessageId, holder.Text);
+                _handler.Info(holder.MessageId, holder.Text);
             }
             else
             {
-                _handler.Info(holder.MessageId, holder.Text);
+                _handler.Error(holder.MessageId, holder.Text);
             }
 
             // The operation's result is returned as is, whichever notifier method ran.

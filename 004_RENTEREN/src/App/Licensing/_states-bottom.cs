@@ -55,9 +55,13 @@ namespace App.Licensing
             }
             else if (input == '\r')
             {
-                // A CR before any colon ends the header lines and hands control back to line-start
-                // parsing, so an empty name is how the header block finishes.
-                fsm.SetState(new LineStartParseState());
+                // A CR on an empty line ends the header lines and hands control back to line-start
+                // parsing, so an empty name is how the header block finishes; a name with no colon
+                // makes the reply invalid.
+                if (this.key.Length == 0)
+                    fsm.SetState(new LineStartParseState());
+                else
+                    fsm.SetState(new InvalidState());
             }
             else
             {

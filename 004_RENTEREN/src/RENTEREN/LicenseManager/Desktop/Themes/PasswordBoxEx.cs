@@ -13,9 +13,9 @@ namespace RENTEREN.LicenseManager.Desktop.Themes
         public static readonly DependencyProperty IsPasswordBoundProperty = DependencyProperty.RegisterAttached(StringTable.StringEntry40(), typeof(bool), typeof(PasswordBoxEx), new FrameworkPropertyMetadata(false, OnPasswordPropertyChanged));
         /// <summary>
         /// Two-way by default, so edits in the box flow back to the bound source without setting
-        /// Mode.
+        /// Mode. The default is null, so a bound empty string is a change that turns on listening.
         /// </summary>
-        public static readonly DependencyProperty PasswordProperty = DependencyProperty.RegisterAttached(StringTable.StringEntry41(), typeof(string), typeof(PasswordBoxEx), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, InnerPasswordChanged));
+        public static readonly DependencyProperty PasswordProperty = DependencyProperty.RegisterAttached(StringTable.StringEntry41(), typeof(string), typeof(PasswordBoxEx), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, InnerPasswordChanged));
 
         public static bool GetIsPasswordBound(DependencyObject dp)
         {

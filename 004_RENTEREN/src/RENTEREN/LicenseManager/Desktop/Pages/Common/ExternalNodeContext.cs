@@ -214,8 +214,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
          }
          finally
          {
-            // The field still points at the disposed source after this, so a later Cancel hits a
-            // disposed source.
+            // The field is cleared with the source disposed, so a later Cancel does nothing.
+            this.CancellationSource = null;
             cancellationSource.Dispose();
          }
       }

@@ -64,6 +64,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Online
 					{
 						license = null;
 					}
+					CheckCommand.NotifyCanExecuteChanged();
 					DeactivateCommand.NotifyCanExecuteChanged();
 				}
 			}

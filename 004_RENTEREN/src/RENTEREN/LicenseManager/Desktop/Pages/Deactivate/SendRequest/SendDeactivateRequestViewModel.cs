@@ -60,7 +60,11 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
     public ControlStatus CheckStatus
     {
         get => _checkStatus;
-        set => SetProperty( ref _checkStatus, value );
+        set
+        {
+            if( SetProperty( ref _checkStatus, value ) )
+                _selectCommand.NotifyCanExecuteChanged();
+        }
     }
 
     public AsyncRelayCommand DeactivateCommand => _deactivateCommand;
@@ -68,7 +72,11 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
     public ControlStatus DeactivateStatus
     {
         get => _deactivateStatus;
-        set => SetProperty( ref _deactivateStatus, value );
+        set
+        {
+            if( SetProperty( ref _deactivateStatus, value ) )
+                _selectCommand.NotifyCanExecuteChanged();
+        }
     }
 
     public RelayCommand FileSelectCommand => _selectCommand;
@@ -105,6 +113,8 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
     private async Task Check()
     {
         CheckStatus = ControlStatus.Busy;
+        // Busy disables deactivation until the check has ended.
+        DeactivateCommand.NotifyCanExecuteChanged();
 
         using var operation = new InquireFromPayloadOperation( _activatedLicenses!, _licenseInformationBuffer );
         var checkResult = await _deactivationService!.ProcessMessageAsync( operation, default );
@@ -162,10 +172,10 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
         if( !string.IsNullOrEmpty( result ) )
         {
-            // Null here means the file could not be read as request information. The path and
-            // statuses are then left unchanged.
-            _licenseInformationBuffer = HandleAsync( result )!;
-            var invalid = _licenseInformationBuffer == null;
+            // Null here means the file could not be read as request information. The buffer, path
+            // and statuses are then left unchanged.
+            var buffer = HandleAsync( result );
+            var invalid = buffer == null;
 
             if( invalid )
             {
@@ -175,6 +185,7 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
             {
                 // A new file resets both statuses, so the check has to run again before
                 // deactivation is enabled.
+                _licenseInformationBuffer = buffer;
                 SelectedFilePath = result;
                 CheckStatus = ControlStatus.None;
                 CheckCommand.NotifyCanExecuteChanged();

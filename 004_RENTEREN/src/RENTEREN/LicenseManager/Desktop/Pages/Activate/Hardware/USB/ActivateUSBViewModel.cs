@@ -104,7 +104,10 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
             }
             set
             {
-                this.SetProperty(ref this.status, value);
+                if (this.SetProperty(ref this.status, value))
+                {
+                    this.FolderSelectCommand.NotifyCanExecuteChanged();
+                }
             }
         }
 
@@ -124,6 +127,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
         {
             this.items.Remove(item);
             this.ExternalNodes.Remove(item);
+            this.ActivateCommand.NotifyCanExecuteChanged();
         }
 
         /// <summary>
@@ -145,12 +149,14 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
             this.Status = ControlStatus.Loading;
 
             // The source is stored in the field before any node starts, so the cancel command can
-            // reach it; it is disposed when this method returns.
+            // reach it; the field is cleared once the nodes have finished and the source is
+            // disposed when this method returns.
             using var source = this.cancellationTokenSource = new CancellationTokenSource();
 
             // All nodes run at once on the same token, and the page status is set only after every
             // node has finished.
             await Task.WhenAll(this.ExternalNodes.Select(this.ActiveAsync));
+            this.cancellationTokenSource = null;
 
             // One failed or cancelled node is enough to mark the whole run as an error.
             if (this.ExternalNodes.All(x => x.Status is ControlStatus.Success))
@@ -165,7 +171,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
 
         private void OnCancelActivate()
         {
-            // Before the first activation the source is null, so the cancel does nothing.
+            // Outside an activation run the source is null, so the cancel does nothing.
             this.cancellationTokenSource?.Cancel();
         }
 
@@ -181,6 +187,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
                 // Nodes from the previous folder are disposed before the new folder is read.
                 this.ClearItems();
                 this.AddItems(new DirectoryInfo(dialog.SelectedPath));
+                this.ActivateCommand.NotifyCanExecuteChanged();
             }
         }
 

@@ -115,19 +115,24 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
         {
             Validator.ThrowIfNull(item, nameof(item));
 
-            // Cleared only if the cancel completes; an exception leaves the page busy.
+            // Cleared when the cancel ends, whether it completes or throws.
             this.IsBusy = true;
 
-            using (var command = new RemoveActivatingOperation(this.product, item.ActivationID))
+            try
             {
-                // The row is removed only when the cancel succeeds and the row is still listed.
-                if (await this.navigationService.ProcessMessageAsync(command, CancellationToken.None) && this.ActivatingActivationIDs.Contains(item))
+                using (var command = new RemoveActivatingOperation(this.product, item.ActivationID))
                 {
-                    this.ActivatingActivationIDs.Remove(item);
+                    // The row is removed only when the cancel succeeds and the row is still listed.
+                    if (await this.navigationService.ProcessMessageAsync(command, CancellationToken.None) && this.ActivatingActivationIDs.Contains(item))
+                    {
+                        this.ActivatingActivationIDs.Remove(item);
+                    }
                 }
             }
-
-            this.IsBusy = false;
+            finally
+            {
+                this.IsBusy = false;
+            }
         }
 
         private ActivatingActivationIDItemViewModel Create(ActivationID activationID)

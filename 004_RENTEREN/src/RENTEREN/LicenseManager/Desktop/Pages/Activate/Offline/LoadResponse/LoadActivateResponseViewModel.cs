@@ -52,7 +52,13 @@ internal sealed class LoadActivateResponseViewModel : OfflinePageViewModel, IDis
     public ControlStatus ActivateStatus
     {
         get => this.activateStatus;
-        set => this.SetProperty(ref this.activateStatus, value);
+        set
+        {
+            if (this.SetProperty(ref this.activateStatus, value))
+            {
+                this.fileSelectCommand.NotifyCanExecuteChanged();
+            }
+        }
     }
 
     public RelayCommand FileSelectCommand => this.fileSelectCommand;
@@ -107,17 +113,18 @@ internal sealed class LoadActivateResponseViewModel : OfflinePageViewModel, IDis
         string? file = this.Handle(ActivateFilter);
         if (!string.IsNullOrEmpty(file))
         {
-            this.selectedResponse = this.HandleAsync(file!);
+            byte[]? response = this.HandleAsync(file!);
 
-            // An unreadable file leaves the previous path and status untouched and only shows an
-            // error.
-            if (this.selectedResponse is null)
+            // An unreadable file leaves the previous response, path and status untouched and only
+            // shows an error.
+            if (response is null)
             {
                 _ = MessageBox.Show(Resources.InvalidInformationFile, null, MessageBoxButton.OK,
                     MessageBoxImage.Error);
             }
             else
             {
+                this.selectedResponse = response;
                 this.SelectedFilePath = file;
                 // A newly loaded file clears the result of any earlier activation.
                 this.ActivateStatus = ControlStatus.Unknown;

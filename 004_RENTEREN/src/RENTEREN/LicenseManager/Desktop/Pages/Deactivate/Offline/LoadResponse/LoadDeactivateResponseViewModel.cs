@@ -47,7 +47,10 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.LoadResponse
 			}
 			set
 			{
-				SetProperty(ref deactivateStatus, value, "DeactivateStatus");
+				if (SetProperty(ref deactivateStatus, value, "DeactivateStatus"))
+				{
+					fileSelectCommand.NotifyCanExecuteChanged();
+				}
 			}
 		}
 
@@ -81,8 +84,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.LoadResponse
 		}
 
 		/// <summary>
-		/// Only the path is tested; SelectFile sets the path only after the file's data was read as
-		/// non-null.
+		/// Only the path is tested; SelectFile sets the path and the data only after the file's data
+		/// was read as non-null.
 		/// </summary>
 		private bool CanDeactivate()
 		{
@@ -113,9 +116,10 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.LoadResponse
 			string text = Handle("Deactivate Answer Information Files|*.DAI");
 			if (!string.IsNullOrEmpty(text))
 			{
-				responseData = HandleAsync(text);
-				if (responseData != null)
+				byte[] data = HandleAsync(text);
+				if (data != null)
 				{
+					responseData = data;
 					SelectedFilePath = text;
 					// A new file clears the previous result so the user can run deactivation
 					// again.
