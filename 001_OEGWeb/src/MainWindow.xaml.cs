@@ -30,7 +30,11 @@ namespace OEGWeb
             // Runs off the UI thread because starting the service can block for up to 60 seconds.
             Task.Run(() =>
             {
-                CheckOEGStatus();
+                // When the gateway can't be run, the wait text holds the reason and stays shown.
+                if (!CheckOEGStatus())
+                {
+                    return;
+                }
 
                 var url = string.Empty;
                 if (GlobalParameters.Instance.EnableHTTPS)
@@ -58,7 +62,7 @@ namespace OEGWeb
             SetSilent(wbOEG, true);
         }
 
-        private void CheckOEGStatus()
+        private bool CheckOEGStatus()
         {
             // The service name must match exactly; the comparison is case-sensitive.
             _oegController = ServiceController.GetServices()
@@ -70,27 +74,28 @@ namespace OEGWeb
                 {
                     tbWait.Text = @"Omega enterprise gateway is not installed on this machine. Please install omega enterprise gateway and try again.";
                 });
+                return false;
             }
 
-            // A service that is already running is left alone and the wait below is skipped.
-            if (_oegController.Status != ServiceControllerStatus.Running)
+            // A service that is already running is left alone and the start and wait below are
+            // skipped.
+            if (_oegController.Status == ServiceControllerStatus.Running)
             {
-                _oegController.Start();
-            }
-            else
-            {
-                return;
+                return true;
             }
 
             var timeout = new TimeSpan(0, 0, 60);
             try
             {
-                // Throws if the service has not reached Running within the timeout.
+                // Start throws when the service can't be started, for example without the right to
+                // control services; WaitForStatus throws if the service has not reached Running
+                // within the timeout.
+                _oegController.Start();
                 _oegController.WaitForStatus(ServiceControllerStatus.Running, timeout);
             }
             catch
             {
-                //Exception occurred wait for status
+                //Exception occurred starting or waiting for status
                 if (_oegController.Status == ServiceControllerStatus.Stopped)
                 {
                     // The error text is shown only when the service ended up stopped, not while it
@@ -99,8 +104,11 @@ namespace OEGWeb
                     {
                         tbWait.Text = @"Fail to start Omega Enterprise Gateway service. Please try to use windows service console to start the service and try again.";
                     });
+                    return false;
                 }
             }
+
+            return true;
         }
 
         /// <summary>
