@@ -335,7 +335,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         {
            // Saves the licence kept from the last successful check.
            var operation = new LicenseSaveOperation(this._container.LicenseService, this._license);
-            await this._container.OperationService.ExecuteAsync(operation);
+            bool isSuccess = await this._container.OperationService.ExecuteAsync(operation);
             // The list is rebuilt from storage so it shows the saved entry.
             MenuItems.Clear();
             foreach (IMenuItemViewModel item in _container.LicenseService.DataStorage.Licenses.ToActivateMenuItems(
@@ -344,7 +344,9 @@ namespace RENTEREN.LicenseManager.Pages.Check
                 MenuItems.Add(item);
             }
 
-            SaveStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.OK;
+            SaveStatus = isSuccess
+                ? JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.OK
+                : JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.NG;
         }
 
         /// <summary>
