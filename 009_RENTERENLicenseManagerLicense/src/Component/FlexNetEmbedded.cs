@@ -388,6 +388,9 @@ namespace RENTEREN.LicenseManager.License.Component
             catch (HttpRequestException)
             {
             }
+            catch (TaskCanceledException)
+            {
+            }
             catch (XmlException)
             {
 
@@ -431,8 +434,8 @@ namespace RENTEREN.LicenseManager.License.Component
 
                 string name = feature.Name;
                 string version = feature.Version;
-                // `.Value` throws InvalidOperationException when StartDate is null, and that
-                // exception is not among those caught here.
+                // `.Value` throws InvalidOperationException when StartDate is null; it is caught
+                // below, so a feature with no start date is skipped.
                 DateTime startDate = feature.StartDate.Value;
                 DateTime? endDate = feature.Expiration;
                 // The status requires both that the feature is acquirable now and that no clock
@@ -455,6 +458,9 @@ namespace RENTEREN.LicenseManager.License.Component
             catch (ArgumentException)
             {
             }
+            catch (InvalidOperationException)
+            {
+            }
 
             return result;
         }
@@ -466,9 +472,8 @@ namespace RENTEREN.LicenseManager.License.Component
                 if (disposing)
                 {
                     _source = null;
-                    // This throws NullReferenceException if InitializeAsync never assigned
-                    // _licensing.
-                    _licensing.Dispose();
+                    // _licensing is null if InitializeAsync never assigned it.
+                    _licensing?.Dispose();
                     _licensing = null;
                 }
                 _disposedValue = true;
@@ -555,7 +560,8 @@ namespace RENTEREN.LicenseManager.License.Component
                             .ProcessCapabilityResponse(capResp)
                             .FeatureCollection
                             .Select(x => CreateFeature(x))
-                            .Where(x => x != null && x.ActivationID.Equals(activationID));
+                            .Where(x => x != null && x.ActivationID.Equals(activationID))
+                            .ToList();
                 }
                 catch (HttpRequestException)
                 {
