@@ -73,6 +73,12 @@ namespace VelriVia
         /// <exception cref="SerializationException">The class name is null or System.Exception.HResult is zero (0).</exception>
         protected ElvavelException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+            Code = info.GetInt32(nameof(Code));
+            SystemCode = info.GetInt32(nameof(SystemCode));
+            Category = (ErrorCategory)info.GetValue(nameof(Category), typeof(ErrorCategory));
+            Location = info.GetInt32(nameof(Location));
+            Report = info.GetString(nameof(Report));
+            statusInformation = (List<IStatusInformation>)info.GetValue(nameof(StatusInformation), typeof(List<IStatusInformation>));
         }
 
         /// <summary>
@@ -113,10 +119,15 @@ namespace VelriVia
                 throw new ArgumentNullException("info");
             }
 
-            // Only the base Exception state is written; Code, SystemCode, Category, Location,
-            // Report and status information are not serialized and come back as defaults after
-            // deserialization.
+            // Code, SystemCode, Category, Location, Report and status information are written
+            // beside the base Exception state and restored by the deserialization constructor.
             base.GetObjectData(info, context);
+            info.AddValue(nameof(Code), Code);
+            info.AddValue(nameof(SystemCode), SystemCode);
+            info.AddValue(nameof(Category), Category);
+            info.AddValue(nameof(Location), Location);
+            info.AddValue(nameof(Report), Report);
+            info.AddValue(nameof(StatusInformation), statusInformation, typeof(List<IStatusInformation>));
         }
 
         /// <summary>

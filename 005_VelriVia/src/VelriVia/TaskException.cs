@@ -41,11 +41,12 @@ namespace VelriVia
         }
 
         /// <summary>
-        /// The code field is not restored here and GetObjectData does not store it, so Code reads 0
-        /// after a serialization round trip.
+        /// The code field is restored here from what GetObjectData stored, so Code survives a
+        /// serialization round trip.
         /// </summary>
         protected TaskException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
         {
+            code = info.GetInt32(nameof(Code));
         }
 
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
@@ -56,6 +57,7 @@ namespace VelriVia
                 throw new ArgumentNullException(Utilities.ResourceStrings.GetString(46378));
             }
             base.GetObjectData(info, context);
+            info.AddValue(nameof(Code), code);
         }
 
         public int Code
@@ -91,6 +93,12 @@ namespace VelriVia
             builder.AppendLine(base.Message);
             for (Exception inner = InnerException; inner != null; inner = inner.InnerException)
             {
+                if (inner is TaskException || inner is TaskManagerException)
+                {
+                    // Its Message already holds the rest of the chain, one line apiece.
+                    builder.Append(inner.Message);
+                    break;
+                }
                 builder.AppendLine(inner.Message);
             }
             return builder.ToString();
