@@ -137,10 +137,10 @@ namespace Tests.Desktop004
         public async Task SuccessIsLoggedAsInfoAndFailureAsError()
         {
             var notes = new Notes();
-            var service = new LicenseClient(new TestComponent());
+            var dispatcher = new OperationDispatcher(notes);
             var license = new TestLicense(TestLicense.NewId());
-            await new OperationDispatcher(notes).ProcessMessageAsync(new SaveOperation(service, license));
-            await new OperationDispatcher(notes).ProcessMessageAsync(new RemoveOperation(new LicenseClient(new TestComponent()), license));
+            await dispatcher.ProcessMessageAsync(new SaveOperation(new LicenseClient(new TestComponent()), license));
+            await dispatcher.ProcessMessageAsync(new RemoveOperation(new LicenseClient(new TestComponent()), license));
             Assert.Equal(new[] { "Info", "Error" }, notes.Calls);
 
             var logger = new FileLogger(Directory.CreateTempSubdirectory());
