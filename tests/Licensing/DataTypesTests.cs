@@ -1,7 +1,7 @@
 using System;
 using RENTEREN.LicenseManager.Licensing.DataTypes;
 
-namespace tests.Licensing002;
+namespace Tests.Licensing;
 
 public class DataTypesTests
 {

@@ -1,6 +1,6 @@
 using System;
 
-namespace tests.Licensing002;
+namespace Tests.Licensing;
 
 // ActivationID keeps its value through DPAPI (ProtectedData), which exists on Windows only.
 public sealed class WindowsFactAttribute : FactAttribute

@@ -29,7 +29,7 @@ using RENTEREN.LicenseManager.Services;
 // NLog's configuration, identity.bin beside the tests and the UI culture are shared by the whole process.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Tests.LicenseManager008
+namespace Tests.LicenseManager
 {
     public class LicenseManagerTests
     {

@@ -19,7 +19,7 @@ using NLog.Targets;
 using RENTEREN.LicenseManager.Licensing;
 using LicenseClient = desktop::LicensingClient.LicenseClient;
 
-namespace Tests.Desktop004
+namespace Tests.Desktop
 {
     public class DesktopTests
     {

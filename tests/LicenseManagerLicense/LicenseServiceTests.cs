@@ -7,7 +7,7 @@ using RENTEREN.LicenseManager.License.Models;
 using RENTEREN.LicenseManager.License.Primitives;
 using RENTEREN.LicenseManager.License.Services;
 
-namespace Tests.License009
+namespace Tests.LicenseManagerLicense
 {
     public class LicenseServiceTests
     {

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using RENTEREN.LicenseManager.Licensing;
 using RENTEREN.LicenseManager.Licensing.DataTypes;
 
-namespace Tests.Desktop004
+namespace Tests.Desktop
 {
     /// <summary>
     /// The tests' own licence component: it keeps its lists in memory, and its manager accepts a

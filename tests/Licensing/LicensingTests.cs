@@ -6,12 +6,12 @@ using App.Licensing;
 using RENTEREN.LicenseManager.Licensing;
 using RENTEREN.LicenseManager.Licensing.DataTypes;
 
-namespace tests.Licensing002;
+namespace Tests.Licensing;
 
 public sealed class LicensingTests : IDisposable
 {
     private readonly byte[] identity = { 1, 2, 3, 4, 5, 6, 7, 8 };
-    private readonly DirectoryInfo storage = Directory.CreateTempSubdirectory("licensing002-");
+    private readonly DirectoryInfo storage = Directory.CreateTempSubdirectory("licensing-");
     private readonly HostID hostID = new("00000A1B2C3D4E5F");
     private readonly Uri closedServer = ClosedPort();
 
