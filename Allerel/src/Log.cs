@@ -31,7 +31,7 @@ namespace Allerel
 			}
 		}
 		#endregion
-		internal static void Output(string p)
+		internal static void Output(string message)
 		{
 			try
 			{
@@ -40,8 +40,8 @@ namespace Allerel
 				lock (typeof(Log))
 				{
 					DateTime dtNow = DateTime.Now;
-					p = string.Format("{0:00}/{1:00}/{2:0000} {3:00}:{4:00}:{5:00} {6}\r\n", dtNow.Day, dtNow.Month, dtNow.Year, dtNow.Hour, dtNow.Minute, dtNow.Second, p);
-					File.AppendAllText(LOG_FILE_NAME, p, System.Text.Encoding.ASCII);
+					message = string.Format("{0:00}/{1:00}/{2:0000} {3:00}:{4:00}:{5:00} {6}\r\n", dtNow.Day, dtNow.Month, dtNow.Year, dtNow.Hour, dtNow.Minute, dtNow.Second, message);
+					File.AppendAllText(LOG_FILE_NAME, message, System.Text.Encoding.ASCII);
 				}
 			}
 			catch (Exception ex)
@@ -50,13 +50,13 @@ namespace Allerel
 			}
 		}
 
-		internal static void Output(int iError, string strFormat, params object[] ao)
+		internal static void Output(int iError, string strFormat, params object[] args)
 		{
 			try
 			{
 				// Bad format or arguments are caught below and reported on the console instead of
 				// logged.
-				strFormat = string.Format(strFormat, ao);
+				strFormat = string.Format(strFormat, args);
 				// iError 5 gives "Error Code: 05 (...)".
 				string strNew = string.Format("Error Code: {0:00} ({1})", iError, strFormat);
 				Output(strNew);
