@@ -42,8 +42,7 @@ namespace Utilities
                 {
                     if (description.Equals(GetEnumDescription(candidate)))
                     {
-                        Enum found = candidate;
-                        return found;
+                        return candidate;
                     }
                 }
             }
