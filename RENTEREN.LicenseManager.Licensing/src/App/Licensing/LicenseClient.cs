@@ -115,8 +115,7 @@ namespace App.Licensing
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public ILicense Activate(ActivationID activationID)
         {
-            ActivationID requestedId = activationID;
-            Validator.ThrowIfNull(requestedId, aw.be.ae());
+            Validator.ThrowIfNull(activationID, aw.be.ae());
             Validator.ThrowIfNull(hostId, aw.be.aj());
             ILicense license = null;
             try
@@ -125,7 +124,7 @@ namespace App.Licensing
                 // results persist across calls only through that directory.
                 using (VelriVia.ILicensing licensing = VelriVia.LicensingFactory.GetLicensing(identityData, storageDirectory.FullName, hostId.Value))
                 {
-                    byte[] request = LicenseExtensions.CreateActivationRequest(licensing.LicenseManager, new List<ActivationID>() { requestedId });
+                    byte[] request = LicenseExtensions.CreateActivationRequest(licensing.LicenseManager, new List<ActivationID>() { activationID });
                     using (VelriVia.IComm comm = VelriVia.CommFactory.Create(serverUri.AbsoluteUri))
                     {
                         comm.SendBinaryMessage(request, out byte[] response);
@@ -139,7 +138,7 @@ namespace App.Licensing
                             {
                                 // The reply may carry several licences; only the one matching the
                                 // requested ID is returned, or null if none match.
-                                license = LicenseExtensions.GetLicensesFromCollection(capabilityResponse.FeatureCollection).FirstOrDefault(item => item.ActivationID == requestedId);
+                                license = LicenseExtensions.GetLicensesFromCollection(capabilityResponse.FeatureCollection).FirstOrDefault(item => item.ActivationID == activationID);
                             }
                         }
                     }
@@ -254,8 +253,7 @@ namespace App.Licensing
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public ILicense LoadActivateResponse(ActivationID activationID, byte[] responseData)
         {
-            ActivationID targetId = activationID;
-            Validator.ThrowIfNull(targetId, aw.be.ae());
+            Validator.ThrowIfNull(activationID, aw.be.ae());
             Validator.ThrowIfNull(responseData, aw.be.aK());
             ILicense license = null;
             try
@@ -268,7 +266,7 @@ namespace App.Licensing
                         VelriVia.ICapabilityResponse capabilityResponse = ((VelriVia.ICapabilities)licensing.LicenseManager).ProcessCapabilityResponse(responseData);
                         if (!capabilityResponse.Status.Any())
                         {
-                            license = LicenseExtensions.GetLicensesFromCollection(capabilityResponse.FeatureCollection).FirstOrDefault(item => item.ActivationID == targetId);
+                            license = LicenseExtensions.GetLicensesFromCollection(capabilityResponse.FeatureCollection).FirstOrDefault(item => item.ActivationID == activationID);
                         }
                     }
                 }
@@ -306,15 +304,13 @@ namespace App.Licensing
         public byte[] SendActivateRequest(byte[] requestData)
         {
             Validator.ThrowIfNull(requestData, aw.be.ak());
-            byte[] response = SendMessage(requestData);
-            return response;
+            return SendMessage(requestData);
         }
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
         public byte[] SendDeactivateRequest(byte[] requestData)
         {
             Validator.ThrowIfNull(requestData, aw.be.ak());
-            byte[] response = SendMessage(requestData);
-            return response;
+            return SendMessage(requestData);
         }
         /// <summary>
         /// Sends raw bytes to the licensing server and returns the reply, or null on any failure.
