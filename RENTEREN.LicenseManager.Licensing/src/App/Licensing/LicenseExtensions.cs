@@ -296,28 +296,28 @@ namespace App.Licensing
         {
             Validator.ThrowIfNull(featureCollection, nameof(featureCollection));
 
-            var localFeatures = new List<FeatureLicense>();
+            var licenses = new List<FeatureLicense>();
 
             foreach (var feature in featureCollection)
             {
 #pragma warning disable CA1031 // Do not catch general exception types
                 try
                 {
-                    var featureList = new LicenseFeature(feature, includeData);
+                    var licenseFeature = new LicenseFeature(feature, includeData);
                     var license = new FeatureLicense(feature);
                     // Features that share an activation ID are grouped under one FeatureLicense,
                     // in the order they were first seen.
-                    var existingFeature = localFeatures.FirstOrDefault(l => l.ActivationID == license.ActivationID);
+                    var existingLicense = licenses.FirstOrDefault(l => l.ActivationID == license.ActivationID);
 
-                    if (existingFeature != null)
+                    if (existingLicense != null)
                     {
-                        existingFeature.AddFeature(featureList);
+                        existingLicense.AddFeature(licenseFeature);
                     }
                     else
                     {
-                        license.AddFeature(featureList);
+                        license.AddFeature(licenseFeature);
 
-                        localFeatures.Add(license);
+                        licenses.Add(license);
                     }
                 }
                 catch
@@ -326,7 +326,7 @@ namespace App.Licensing
 #pragma warning restore CA1031 // Do not catch general exception types
             }
 
-            return localFeatures;
+            return licenses;
         }
 
         /// <summary>
