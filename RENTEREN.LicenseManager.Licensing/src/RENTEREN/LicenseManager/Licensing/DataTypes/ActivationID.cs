@@ -149,9 +149,9 @@ namespace RENTEREN.LicenseManager.Licensing.DataTypes
         {
             var value = false;
 
-            if (obj is ActivationID value2)
+            if (obj is ActivationID other)
             {
-                value = this.hashCode == value2.hashCode;
+                value = this.hashCode == other.hashCode;
             }
 
             return value;
