@@ -6,7 +6,7 @@ namespace Interop
 {
     internal sealed class HandleCollection : ClientBase, IEnumerable<IntPtr>
     {
-        public HandleCollection(ILicenseDetails unwrapMethod, SafeNativeHandle2 prov)
+        public HandleCollection(ILicenseDetails unwrapMethod, SafeObjectHandle prov)
             : base(unwrapMethod)
         {
             m_parentProv = prov;

@@ -2,17 +2,17 @@ using System;
 
 namespace Interop
 {
-    internal sealed class SafeNativeHandle2 : SafeHandleBase
+    internal sealed class SafeObjectHandle : SafeHandleBase
     {
         private bool m_fReleaseKeyOnlyWhenFlagIsSet;
 
-        public SafeNativeHandle2(ILicenseDetails unwrapMethod, IntPtr handle)
+        public SafeObjectHandle(ILicenseDetails unwrapMethod, IntPtr handle)
             : base(unwrapMethod)
         {
             SetHandle(handle);
         }
 
-        public SafeNativeHandle2(ILicenseDetails unwrapMethod, IntPtr handle, bool fReleaseKeyOnlyWhenFlagIsSet)
+        public SafeObjectHandle(ILicenseDetails unwrapMethod, IntPtr handle, bool fReleaseKeyOnlyWhenFlagIsSet)
             : base(unwrapMethod)
         {
             SetHandle(handle);
