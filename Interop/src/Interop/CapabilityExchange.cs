@@ -127,7 +127,7 @@ namespace Interop {
             ICapabilityResponse response;
 
             // Validate response data
-            if (responseData == null || (int)ByteArrayLength.GetLength(responseData) == 0)
+            if (responseData == null || ByteArrayLength.GetLength(responseData) == 0)
             {
                 // Null and zero-length responses are both rejected before the message type is
                 // read.

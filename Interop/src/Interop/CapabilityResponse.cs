@@ -33,7 +33,7 @@ namespace Interop
 		{
 			serverName = string.Empty;
 			serverUri = string.Empty;
-			serverId = new KeyValuePair<HostIdEnum, string>((HostIdEnum)MessageCodes.GetValue(624), (string)null);
+			serverId = new KeyValuePair<HostIdEnum, string>((HostIdEnum)MessageCodes.GetValue(624), null);
 			NullableDateTimeResetter.Reset(ref servedTime);
 			// Each reader consumes the next value from the same reader, so the sequence of these
 			// calls must match the layout of the response. Reordering, adding or removing a call

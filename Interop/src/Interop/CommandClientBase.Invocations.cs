@@ -5,10 +5,10 @@ namespace Interop {
         internal Boolean InvokeWithStatusAndValue(System.IntPtr handle, System.IntPtr sessionHandle, Byte[] data, out Boolean status, out UInt32 value, System.IntPtr errorHandle) {
             // Outputs get their defaults before any I/O, so a caller sees them set even when the
             // call fails or the transport throws.
-            status = (MessageCodes.GetCode((int)2552) != 0);
-            value = (UInt32)(MessageCodes.GetCode((int)2556));
+            status = (MessageCodes.GetCode(2552) != 0);
+            value = (UInt32)(MessageCodes.GetCode(2556));
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2560)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2560)));
                 // Request fields go out in a fixed order that the service decodes positionally.
                 // Adding, removing or reordering a write changes the message format. On a 64-bit
                 // process, ToInt32 throws OverflowException for a handle that does not fit in 32
@@ -44,7 +44,7 @@ namespace Interop {
 
         internal Boolean InvokeWithBuffer(System.IntPtr handle, System.IntPtr sessionHandle, Byte[] data, System.IntPtr objectHandle, System.IntPtr errorHandle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2564)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2564)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteBytes(data);
@@ -70,7 +70,7 @@ namespace Interop {
         /// </summary>
         internal Boolean InvokeWithTwoHandles(System.IntPtr handle, System.IntPtr objectHandle, System.IntPtr errorHandle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2568)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2568)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
@@ -86,7 +86,7 @@ namespace Interop {
         /// </summary>
         internal Boolean InvokeWithTwoHandlesDisposing(System.IntPtr handle, System.IntPtr objectHandle, System.IntPtr errorHandle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2572)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2572)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
@@ -109,7 +109,7 @@ namespace Interop {
         /// </summary>
         internal Boolean InvokeWithHandle(System.IntPtr handle, System.IntPtr errorHandle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2576)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2576)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
@@ -129,7 +129,7 @@ namespace Interop {
             // On failure the caller gets IntPtr.Zero rather than a stale value.
             resultHandle = System.IntPtr.Zero;
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2580)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2580)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 using (Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray())) {
@@ -149,9 +149,9 @@ namespace Interop {
 
         internal Boolean InvokeWithStringArgsOut(System.IntPtr handle, System.IntPtr parentHandle, System.String key, System.String text, out Int32 result, System.IntPtr errorHandle) {
             // The result keeps this default unless the service reports success.
-            result = MessageCodes.GetCode((int)2584);
+            result = MessageCodes.GetCode(2584);
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2588)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2588)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)parentHandle.ToInt32());
                 // Strings are encoded by the writer in key-then-text order, and the service reads
@@ -174,9 +174,9 @@ namespace Interop {
         /// The returned value is unsigned, and the preset default is kept when the call fails.
         /// </summary>
         internal Boolean InvokeWithUintOut(System.IntPtr handle, System.IntPtr sessionHandle, System.IntPtr objectHandle, out UInt32 result, System.IntPtr errorHandle) {
-            result = (UInt32)(MessageCodes.GetCode((int)2592));
+            result = (UInt32)(MessageCodes.GetCode(2592));
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2596)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2596)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
@@ -197,9 +197,9 @@ namespace Interop {
         /// operation code.
         /// </summary>
         internal Boolean InvokeWithIntOut(System.IntPtr handle, System.IntPtr sessionHandle, System.IntPtr objectHandle, out Int32 result, System.IntPtr errorHandle) {
-            result = MessageCodes.GetCode((int)2600);
+            result = MessageCodes.GetCode(2600);
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2604)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2604)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
@@ -217,7 +217,7 @@ namespace Interop {
 
         internal System.String ReadStringResult(System.IntPtr handle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2608)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2608)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
                 try {
@@ -236,7 +236,7 @@ namespace Interop {
 
         internal System.String ReadStringResultAlt(System.IntPtr handle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2612)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2612)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
                 try {
@@ -256,7 +256,7 @@ namespace Interop {
             // buffer.
             bytes = null;
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2616)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2616)));
                 writer.WriteUInt32((UInt32)handle.ToInt32());
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
@@ -279,7 +279,7 @@ namespace Interop {
             // blocks elsewhere.
             Protocol.RequestWriter writer = new Protocol.RequestWriter();
             try {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2620)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2620)));
                 // This request carries no leading handle; the session handle is the first field
                 // after the operation code.
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
@@ -307,7 +307,7 @@ namespace Interop {
         internal Boolean InvokeWithBytesHandleOutAlt(out IntPtr objectHandle, System.IntPtr sessionHandle, Byte[] data, System.IntPtr errorHandle) {
             objectHandle = System.IntPtr.Zero;
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2624)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2624)));
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteBytes(data);
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
@@ -328,7 +328,7 @@ namespace Interop {
         internal Boolean InvokeWithHandleResult(out IntPtr objectHandle, System.IntPtr sessionHandle, System.IntPtr errorHandle) {
             objectHandle = System.IntPtr.Zero;
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2628)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2628)));
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 using (Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray())) {
@@ -344,7 +344,7 @@ namespace Interop {
 
         internal Boolean InvokeWithRefHandle(ref IntPtr objectHandle, System.IntPtr errorHandle) {
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2632)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2632)));
                 // The handle is both sent and replaced. The caller's value changes only on
                 // success; on failure, it keeps the handle it passed in.
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
@@ -369,7 +369,7 @@ namespace Interop {
         internal Boolean InvokeWithHandleAndResult(System.IntPtr objectHandle, out IntPtr resultHandle, System.IntPtr errorHandle) {
             resultHandle = System.IntPtr.Zero;
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2636)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2636)));
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
@@ -395,7 +395,7 @@ namespace Interop {
         internal Boolean InvokeWithHandleOutResult(out IntPtr objectHandle, System.IntPtr sessionHandle, System.IntPtr errorHandle) {
             objectHandle = System.IntPtr.Zero;
             using (Protocol.RequestWriter writer = new Protocol.RequestWriter()) {
-                writer.WriteUInt16((UInt16)(MessageCodes.GetCode((int)2640)));
+                writer.WriteUInt16((UInt16)(MessageCodes.GetCode(2640)));
                 writer.WriteUInt32((UInt32)sessionHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 using (Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray())) {

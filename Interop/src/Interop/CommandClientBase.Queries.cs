@@ -29,7 +29,7 @@ namespace Interop
                     bool success = Convert.ToBoolean(response.ReadStatus());
                     if (success)
                     {
-                        value = (int)(response.ReadInt32());
+                        value = response.ReadInt32();
                     }
 
                     return success; 
@@ -147,7 +147,7 @@ namespace Interop
                 request.WriteUInt32((uint)handle.ToInt32());
                 using (Protocol.ResponseReader response = Transport.Send(ref RequestId, request.ToArray()))
                 {
-                    return (int)response.ReadInt32();
+                    return response.ReadInt32();
                 }
             }
         }
@@ -262,7 +262,7 @@ namespace Interop
                     {
                         // The three reads must keep this order (int, string, int), since the reply
                         // is read one field at a time from the front.
-                        status = (int)(response.ReadInt32());
+                        status = response.ReadInt32();
                     }
                     
                     if (success)
@@ -272,7 +272,7 @@ namespace Interop
                     
                     if (success)
                     {
-                        detail = (int)(response.ReadInt32());
+                        detail = response.ReadInt32();
                     }
 
                     return success;
