@@ -63,7 +63,7 @@ namespace Interop
             }   // auto dispose
         }
 
-        internal int GetHandleCount2(IntPtr hHandle)
+        internal int GetHandleCount(IntPtr hHandle)
         {
             using (RequestWriter packed = new RequestWriter())
             {
@@ -74,7 +74,7 @@ namespace Interop
             }   // auto dispose
         }
 
-        internal bool TryGetHandle2(out IntPtr ptr, IntPtr hFdSess)
+        internal bool TryGetHandle(out IntPtr ptr, IntPtr hFdSess)
         {
             // The output is reset to zero first, so a failed call leaves IntPtr.Zero rather than a
             // stale value.
@@ -158,7 +158,7 @@ namespace Interop
             }   // auto dispose
         }
 
-        internal IntPtr GetHandleValue4(IntPtr hHandle)
+        internal IntPtr GetHandleValue(IntPtr hHandle)
         {
             using (RequestWriter packed = new RequestWriter())
             {

@@ -54,7 +54,7 @@ namespace Interop
             }
         }
 
-        internal string GetDescription2(IntPtr handle)
+        internal string GetDescription(IntPtr handle)
         {
             using (Protocol.RequestWriter request = new Protocol.RequestWriter())
             {
@@ -67,7 +67,7 @@ namespace Interop
             }
         }
 
-        internal string GetLabel2(IntPtr handle)
+        internal string GetLabel(IntPtr handle)
         {
             using (Protocol.RequestWriter request = new Protocol.RequestWriter())
             {
@@ -155,7 +155,7 @@ namespace Interop
         /// <summary>
         /// Returns a 32-bit address for the handle, widened the same way as in GetHandle.
         /// </summary>
-        internal System.IntPtr GetBaseAddress2(IntPtr handle)
+        internal System.IntPtr GetBaseAddress(IntPtr handle)
         {
             using (Protocol.RequestWriter request = new Protocol.RequestWriter())
             {
@@ -185,7 +185,7 @@ namespace Interop
         /// The handle is both input and output. On failure the caller's handle is left unchanged,
         /// and on success it is replaced by the value the service returns.
         /// </summary>
-        internal bool TryGetHandle3(ref System.IntPtr handle, IntPtr error)
+        internal bool TryReplaceHandle(ref System.IntPtr handle, IntPtr error)
         {
             using (Protocol.RequestWriter request = new Protocol.RequestWriter())
             {
@@ -330,7 +330,7 @@ namespace Interop
             }
         }
 
-        internal uint GetFlags3(IntPtr handle)
+        internal uint GetFlags(IntPtr handle)
         {
             using (Protocol.RequestWriter request = new Protocol.RequestWriter())
             {
@@ -343,7 +343,7 @@ namespace Interop
             }
         }
 
-        internal uint GetSize2(IntPtr handle)
+        internal uint GetSize(IntPtr handle)
         {
             using (Protocol.RequestWriter request = new Protocol.RequestWriter())
             {
