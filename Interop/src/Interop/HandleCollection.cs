@@ -6,8 +6,8 @@ namespace Interop
 {
     internal sealed class HandleCollection : ClientBase, IEnumerable<IntPtr>
     {
-        public HandleCollection(ILicenseDetails unwrapMethod, SafeObjectHandle prov)
-            : base(unwrapMethod)
+        public HandleCollection(ILicenseDetails details, SafeObjectHandle prov)
+            : base(details)
         {
             m_parentProv = prov;
         }

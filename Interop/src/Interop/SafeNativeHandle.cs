@@ -11,22 +11,21 @@ namespace Interop
 
         private void Initialize()
         {
-            bool flag = this.Tracker.Execute(new HandleTracker.TrackerCallback(this.OpenNative), this);
+            this.Tracker.Execute(new HandleTracker.TrackerCallback(this.OpenNative), this);
         }
 
         protected override void Dispose(bool disposing)
         {
-            HandleTracker.TrackerCallback obj = null;
-            SafeNativeHandle.ReleaseState obj2 = new SafeNativeHandle.ReleaseState();
-            obj2.IsDisposing = disposing;
-            obj2.Owner = this;
+            SafeNativeHandle.ReleaseState state = new SafeNativeHandle.ReleaseState();
+            state.IsDisposing = disposing;
+            state.Owner = this;
             // Detached handles skip both the native close and the base dispose, so nothing is
             // released twice.
             if (this.IsDetached)
                 return;
             if (!this.IsInvalid && !this.IsClosed)
-                this.Tracker.Execute(obj ?? (obj = new HandleTracker.TrackerCallback(obj2.ReleaseNative)), this);
-            SingletonHolder82.DisposeBase(this, obj2.IsDisposing);
+                this.Tracker.Execute(new HandleTracker.TrackerCallback(state.ReleaseNative), this);
+            SingletonHolder82.DisposeBase(this, state.IsDisposing);
         }
 
         private bool OpenNative()
@@ -46,14 +45,14 @@ namespace Interop
             {
                 // The parent handle is passed only on explicit dispose; from a finalizer
                 // IntPtr.Zero is passed instead, since the parent may already be finalized.
-                bool flag = this.Owner.Api.Close(ref this.Owner.handle, this.IsDisposing ? this.Owner.Tracker.ParentHandle.DangerousGetHandle() : IntPtr.Zero);
-                if (flag)
+                bool closed = this.Owner.Api.Close(ref this.Owner.handle, this.IsDisposing ? this.Owner.Tracker.ParentHandle.DangerousGetHandle() : IntPtr.Zero);
+                if (closed)
                 {
                     // Marked invalid only after a successful close, so a failed close leaves the
                     // handle eligible for another attempt.
                     this.Owner.SetHandleAsInvalid();
                 }
-                return flag;
+                return closed;
             }
         }
     }

@@ -6,14 +6,14 @@ namespace Interop
     {
         private bool m_fReleaseKeyOnlyWhenFlagIsSet;
 
-        public SafeObjectHandle(ILicenseDetails unwrapMethod, IntPtr handle)
-            : base(unwrapMethod)
+        public SafeObjectHandle(ILicenseDetails details, IntPtr handle)
+            : base(details)
         {
             SetHandle(handle);
         }
 
-        public SafeObjectHandle(ILicenseDetails unwrapMethod, IntPtr handle, bool fReleaseKeyOnlyWhenFlagIsSet)
-            : base(unwrapMethod)
+        public SafeObjectHandle(ILicenseDetails details, IntPtr handle, bool fReleaseKeyOnlyWhenFlagIsSet)
+            : base(details)
         {
             SetHandle(handle);
             m_fReleaseKeyOnlyWhenFlagIsSet = fReleaseKeyOnlyWhenFlagIsSet;
