@@ -36,12 +36,12 @@ namespace Interop
         }
 
         /// <summary>
-        /// pNextKey stays zero when the locked read fails, and the result then comes from code 760
+        /// nextHandle stays zero when the locked read fails, and the result then comes from code 760
         /// instead of 764.
         /// </summary>
-        bool TryNextKeyName(out IntPtr pNextKey, uint requestCount)
+        bool TryReadNextHandle(out IntPtr nextHandle, uint requestCount)
         {
-            pNextKey = IntPtr.Zero;
+            nextHandle = IntPtr.Zero;
             IntPtr handle = IntPtr.Zero;
 
             if (!Features.Lock(
@@ -55,7 +55,7 @@ namespace Interop
                 return (MessageCodes.GetCode(760) != 0);
             }
 
-            pNextKey = handle;
+            nextHandle = handle;
             return (MessageCodes.GetCode(764) != 0);
         }
 
@@ -73,7 +73,7 @@ namespace Interop
             {
                 IntPtr nextHandle = IntPtr.Zero;
                 // Each read gets the loop index as its request count.
-                if (!TryNextKeyName(out nextHandle, (uint)index) ||
+                if (!TryReadNextHandle(out nextHandle, (uint)index) ||
                     !IntPtrInequalityComparer.IsIntPtrNotEqual(nextHandle, IntPtr.Zero))
                 {
                     yield break;
