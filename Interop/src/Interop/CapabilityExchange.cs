@@ -43,15 +43,15 @@ namespace Interop {
         /// Sends a capability request, through a license server source when a server instance is given
         /// </summary>
         internal static ICapabilityRequestData RequestCapability(ILicenseDetails client,
-                                                                 CapabilityRequest identificationBand,
+                                                                 CapabilityRequest capabilityRequest,
                                                                  LicenseServerInstance licenseServerInstance)
         {
-            LicenseSourceBase fallbackInvocationDisplay;
+            LicenseSourceBase temporarySource;
             byte[] responseData;
 
             // Rejected before any native call, because the request's handle is passed to the
             // library.
-            if (identificationBand == null)
+            if (capabilityRequest == null)
             {
                 throw SingletonHolder73.CreateException(ErrorCodes.ValueFormatter.Format(IntegerBox.Get(731)));
             }
@@ -65,19 +65,19 @@ namespace Interop {
             // source.
             if (licenseServerInstance != 0)
             {
-                LicenseSourceBase tempInvocationDisplayWithLicenseServer;
+                LicenseSourceBase registeredSource;
 
                 // A license source already registered for this server is used if one is found.
                 // Otherwise the else branch opens a temporary one.
-                tempInvocationDisplayWithLicenseServer = client.Tags.FindSource((LicenseSourceOption)MessageCodes.Get(312), licenseServerInstance);
-                if (tempInvocationDisplayWithLicenseServer != null)
+                registeredSource = client.Tags.FindSource((LicenseSourceOption)MessageCodes.Get(312), licenseServerInstance);
+                if (registeredSource != null)
                 {
                     client.Features.TryRun(new HandleTracker.TrackerCallback(delegate
                     {
                         return client.Modules.RequestWithServer(NativeIntConverter.ToNativeInt(client.Edition.Cache)
                                                                 , NativeIntConverter.ToNativeInt(client.Version.Cache)
-                                                                , NativeIntConverter.ToNativeInt(tempInvocationDisplayWithLicenseServer.Cache)
-                                                                , NativeIntConverter.ToNativeInt(identificationBand.Cache), out responseData, NativeIntConverter.ToNativeInt(client.Features.Handle));
+                                                                , NativeIntConverter.ToNativeInt(registeredSource.Cache)
+                                                                , NativeIntConverter.ToNativeInt(capabilityRequest.Cache), out responseData, NativeIntConverter.ToNativeInt(client.Features.Handle));
                     }), SharedObjectHolder.SharedObject);
                 }
                 else
@@ -86,14 +86,14 @@ namespace Interop {
                     // opened for it. It is disposed when this block ends, after the native request
                     // has returned. It is also assigned to the outer variable so the callback can
                     // reach it.
-                    using (LicenseSourceBase serverInvocationDisplay = fallbackInvocationDisplay = new LicenseFile(client, licenseServerInstance))
+                    using (LicenseSourceBase temporaryFile = temporarySource = new LicenseFile(client, licenseServerInstance))
                     {
                         client.Features.TryRun(new HandleTracker.TrackerCallback(delegate
                         {
                             return client.Modules.RequestWithServer(NativeIntConverter.ToNativeInt(client.Edition.Cache)
                                                                     , NativeIntConverter.ToNativeInt(client.Version.Cache)
-                                                                    , NativeIntConverter.ToNativeInt(fallbackInvocationDisplay.Cache)
-                                                                    , NativeIntConverter.ToNativeInt(identificationBand.Cache), out responseData, NativeIntConverter.ToNativeInt(client.Features.Handle));
+                                                                    , NativeIntConverter.ToNativeInt(temporarySource.Cache)
+                                                                    , NativeIntConverter.ToNativeInt(capabilityRequest.Cache), out responseData, NativeIntConverter.ToNativeInt(client.Features.Handle));
                         }), SharedObjectHolder.SharedObject);
                     }
                 }
@@ -104,7 +104,7 @@ namespace Interop {
                 {
                     return client.Modules.RequestWithoutServer(NativeIntConverter.ToNativeInt(client.Edition.Cache)
                                                                , NativeIntConverter.ToNativeInt(client.Version.Cache)
-                                                               , NativeIntConverter.ToNativeInt(identificationBand.Cache), out responseData
+                                                               , NativeIntConverter.ToNativeInt(capabilityRequest.Cache), out responseData
                                                                , NativeIntConverter.ToNativeInt(client.Features.Handle));
                 }), SharedObjectHolder.SharedObject);
             }
@@ -123,7 +123,7 @@ namespace Interop {
         {
             ResponseReader message;
             MessageTypeEnum messageType;
-            LicenseSourceBase invocationDisplayWithServer;
+            LicenseSourceBase temporarySource;
             ICapabilityResponse response;
 
             // Validate response data
@@ -144,7 +144,7 @@ namespace Interop {
             {
                 if (enableLogging)
                 {
-                    ICapabilityResponse quickResponse = LicenseVariant14.Read(client.Product, responseData);
+                    LicenseVariant14.Read(client.Product, responseData);
                 }
 
                 using (message = new ResponseReader(client, LicenseInfoCaster.CastToLicenseInfo(client.Version.Cache), responseData))
@@ -176,12 +176,12 @@ namespace Interop {
                         }
                     }
 
-                    LicenseSourceBase serverInvocationDisplay = client.Tags.FindSource((LicenseSourceOption)MessageCodes.Get(324), determinedLicenseServerInstance);
+                    LicenseSourceBase registeredSource = client.Tags.FindSource((LicenseSourceOption)MessageCodes.Get(324), determinedLicenseServerInstance);
 
                     // A registered source, or logging being enabled, lets the product process the
                     // response directly. Otherwise a temporary source is opened for the resolved
                     // server.
-                    if (serverInvocationDisplay != null || enableLogging)
+                    if (registeredSource != null || enableLogging)
                     {
                         response = client.Product.ProcessResponse(message, determinedLicenseServerInstance);
                     }
@@ -189,9 +189,9 @@ namespace Interop {
                     {
                         // The temporary source stays open until the response is completed, and is
                         // disposed afterwards.
-                        using (LicenseSourceBase fallbackServerInvocationDisplay = invocationDisplayWithServer = new LicenseFile(client, determinedLicenseServerInstance))
+                        using (LicenseSourceBase temporaryFile = temporarySource = new LicenseFile(client, determinedLicenseServerInstance))
                         {
-                            response = SendWhenReady(client, invocationDisplayWithServer, message);
+                            response = CompleteCapabilityResponse(client, temporarySource, message);
                         }
                     }
                 }
@@ -212,12 +212,12 @@ namespace Interop {
         /// holding the source's lock while the native call runs
         /// </summary>
         /// <param name="client">License client instance</param>
-        /// <param name="invocationDisplayWithServer">License source the response came through</param>
+        /// <param name="source">License source the response came through</param>
         /// <param name="responseMessage">Response message from license server</param>
         /// <returns>Capability response object, or the default value when nothing was completed</returns>
-        internal static ICapabilityResponse SendWhenReady(ILicenseDetails client,
-                                                          LicenseSourceBase invocationDisplayWithServer,
-                                                          ResponseReader responseMessage)
+        internal static ICapabilityResponse CompleteCapabilityResponse(ILicenseDetails client,
+                                                                       LicenseSourceBase source,
+                                                                       ResponseReader responseMessage)
         {
             ICapabilityResponse capabilityResponse;
 
@@ -229,7 +229,7 @@ namespace Interop {
             {
                 // Holding the source's lock means completions through the same source run one at a
                 // time.
-                lock (invocationDisplayWithServer.SyncRoot)
+                lock (source.SyncRoot)
                 {
                     // A response object is created only when the native completion succeeds.
                     if (client.Features.TryRun(new HandleTracker.TrackerCallback(delegate
@@ -237,7 +237,7 @@ namespace Interop {
                         return client.Modules.CompleteRequest(NativeIntConverter.ToNativeInt(client.Edition.Cache)
                                                               , NativeIntConverter.ToNativeInt(client.Version.Cache)
                                                               , NativeIntConverter.ToNativeInt(responseMessage.Cache)
-                                                              , NativeIntConverter.ToNativeInt(invocationDisplayWithServer.Cache)
+                                                              , NativeIntConverter.ToNativeInt(source.Cache)
                                                               , NativeIntConverter.ToNativeInt(client.Features.Handle));
                     }), SharedObjectHolder.SharedObject))
                     {
