@@ -13,9 +13,9 @@ namespace Interop
     /// Uses `as`, so a value of any other type, or null, comes back as null rather than throwing.
     /// Callers must check for null.
     /// </summary>
-    internal sealed class PrimaryTypeCaster
+    internal sealed class ProductKeySourceCaster
     {
-        internal static ProductKeySource TryCastPrimary(object value)
+        internal static ProductKeySource TryCastProductKeySource(object value)
         {
             return value as ProductKeySource;
         }
@@ -49,7 +49,7 @@ namespace Interop
         }
     }
 
-    internal sealed class MethodBaseCaster2
+    internal sealed class MethodBaseCaster
     {
         internal static System.Reflection.MethodBase TryCastMethodBase(object value)
         {
@@ -197,9 +197,9 @@ namespace Interop
     /// Direct cast rather than `as`: a non-null value of another type throws InvalidCastException
     /// instead of yielding null. Null passes through as null.
     /// </summary>
-    internal sealed class CefTypeCaster
+    internal sealed class ProductKeySourceDirectCaster
     {
-        internal static ProductKeySource CastToCefType(object value)
+        internal static ProductKeySource CastToProductKeySource(object value)
         {
             return (ProductKeySource)value;
         }
@@ -335,7 +335,7 @@ namespace Interop
         }
     }
 
-    internal sealed class StringConcatenator2
+    internal sealed class StringArrayConcatenator
     {
         /// <summary>
         /// A null array throws ArgumentNullException, while null elements are treated as empty
@@ -384,7 +384,7 @@ namespace Interop
         }
     }
 
-    internal sealed class StringConcatenator3
+    internal sealed class ThreeStringConcatenator
     {
         /// <summary>
         /// A null operand is treated as an empty string, so this never returns null. For example,
@@ -423,7 +423,7 @@ namespace Interop
         }
     }
 
-    internal sealed class SecondInternalTypeHandleProvider
+    internal sealed class TrialLicenseSourceTypeHandle
     {
         internal static System.RuntimeTypeHandle GetTypeHandle()
         {
@@ -454,7 +454,7 @@ namespace Interop
         }
     }
 
-    internal sealed class ConstructorInfoCaster2
+    internal sealed class ConstructorInfoCaster
     {
         internal static System.Reflection.ConstructorInfo TryCastConstructorInfo(object value)
         {
