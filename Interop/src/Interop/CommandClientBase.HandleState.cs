@@ -251,11 +251,11 @@ namespace Interop
         /// This requests a data buffer for a key id within a session and returns whether the reply
         /// succeeded.
         /// </summary>
-        internal bool TryReadBuffer(uint nKeyID, out byte[] progmem, IntPtr hFdSess)
+        internal bool TryReadBuffer(uint nKeyID, out byte[] buffer, IntPtr hFdSess)
         {
             // On failure the buffer stays null, so callers must check the return value before
             // using it.
-            progmem = null;
+            buffer = null;
             using (RequestWriter packed = new RequestWriter())
             {
                 packed.SET_dispid((ushort)MessageCodes.Lookup(3864));
@@ -265,7 +265,7 @@ namespace Interop
                 {
                     bool result = Convert.ToBoolean(dataCom.GET_result_NCBOOL());
                     if (result)
-                        progmem = dataCom.GET_result_ARRAY_NCBYTE24();
+                        buffer = dataCom.GET_result_ARRAY_NCBYTE24();
                     return result;
                 }
             }   // auto dispose
