@@ -54,8 +54,7 @@ namespace Interop {
                 // would. The reader is released even if reading the status byte throws.
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
                 try {
-                    Boolean success = Convert.ToBoolean(reader.ReadByte());
-                    return success;
+                    return Convert.ToBoolean(reader.ReadByte());
                 }
                 finally {
                     if (reader != null) {
@@ -75,8 +74,7 @@ namespace Interop {
                 writer.WriteUInt32((UInt32)objectHandle.ToInt32());
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 using (Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray())) {
-                    Boolean success = Convert.ToBoolean(reader.ReadByte());
-                    return success;
+                    return Convert.ToBoolean(reader.ReadByte());
                 }
             }
         }
@@ -92,8 +90,7 @@ namespace Interop {
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
                 try {
-                    Boolean success = Convert.ToBoolean(reader.ReadByte());
-                    return success;
+                    return Convert.ToBoolean(reader.ReadByte());
                 }
                 finally {
                     if (reader != null) {
@@ -114,8 +111,7 @@ namespace Interop {
                 writer.WriteUInt32((UInt32)errorHandle.ToInt32());
                 Protocol.ResponseReader reader = Transport.Call(ref RequestId, writer.ToArray());
                 try {
-                    Boolean success = Convert.ToBoolean(reader.ReadByte());
-                    return success;
+                    return Convert.ToBoolean(reader.ReadByte());
                 }
                 finally {
                     if (reader != null) {
