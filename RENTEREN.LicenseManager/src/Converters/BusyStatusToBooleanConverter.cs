@@ -10,16 +10,16 @@ namespace RENTEREN.LicenseManager.Converters
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			// Anything other than a ControlStatus, null included, leaves the control enabled.
-			bool foo = true;
+			bool isEnabled = true;
 
 			if (value is ControlStatus)
 			{
 				ControlStatus status = (ControlStatus)value;
 				// Only Busy yields false.
-				foo = status != ControlStatus.Busy;
+				isEnabled = status != ControlStatus.Busy;
 			}
 
-			return foo;
+			return isEnabled;
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
