@@ -21,7 +21,7 @@ namespace RENTEREN.LicenseManager.Pages.Save
     {
         private IServiceContainer _container;
         private ILicense _license;
-        private ControlStatus _status;
+        private ControlStatus _destroyStatus;
 
         public LicenseViewModel(IServiceContainer container, ILicense license)
         {
@@ -45,8 +45,8 @@ namespace RENTEREN.LicenseManager.Pages.Save
         public ICommand DestroyCommand { get; }
         public ControlStatus DestroyStatus
         {
-            get => _status;
-            set => this.SetProperty(ref _status, value);
+            get => _destroyStatus;
+            set => this.SetProperty(ref _destroyStatus, value);
         }
         public String Name { get; }
         public ICommand RequestCommand { get; }
