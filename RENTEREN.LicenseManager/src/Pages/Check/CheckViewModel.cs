@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using JaldeMex.BrandIdentity.Common.Commands;
 using JaldeMex.BrandIdentity.Common.Localization;
+using JaldeMex.BrandIdentity.Controls.StatusControl;
 using RENTEREN.LicenseManager.Extensions;
 using RENTEREN.LicenseManager.License.Models;
 using RENTEREN.LicenseManager.License.Primitives;
@@ -60,7 +61,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
             set => SetProperty(ref _checkResult, value);
         }
 
-        public JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus CheckStatus
+        public ControlStatus CheckStatus
         {
             get => _checkStatus;
             set => SetProperty(ref _checkStatus, value);
@@ -78,7 +79,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
 
         public ICommand SaveCommand { get; }
 
-        public JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus SaveStatus
+        public ControlStatus SaveStatus
         {
             get => _saveStatus;
             set => SetProperty(ref _saveStatus, value);
@@ -162,7 +163,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// アクティベーションIDチェックの状態を取得、または設定する。
         /// </summary>
-        private JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus _checkStatus;
+        private ControlStatus _checkStatus;
 
         /// <summary>
         /// サービスコンテナのオブジェクトを取得、または設定する。
@@ -187,7 +188,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// 保存の状態を取得、または設定する。
         /// </summary>
-        private JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus _saveStatus;
+        private ControlStatus _saveStatus;
 
         /// <summary>
         /// 状態を取得、または設定する。
@@ -266,7 +267,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
             if (can == false)
             {
                 CheckResult = null;
-                CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Base;
+                CheckStatus = ControlStatus.Base;
             }
 
             return can;
@@ -297,7 +298,7 @@ namespace RENTEREN.LicenseManager.Pages.Check
         {
             // The status is set and the previous licence dropped before awaiting, so a failed
             // check leaves no licence for saving.
-            CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Processing;
+            CheckStatus = ControlStatus.Processing;
             CheckResult = null;
             _license = null;
 
@@ -317,11 +318,11 @@ namespace RENTEREN.LicenseManager.Pages.Check
                 // text.
                 Status = string.Format("{0} / {1} {2}", _license.Available, _license.Volume,
                     LocalizationManager.Instance.Localize("String36"));
-                CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.OK;
+                CheckStatus = ControlStatus.OK;
             }
             else
             {
-                CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.NG;
+                CheckStatus = ControlStatus.NG;
             }
 
             CheckResult = isSuccess;
@@ -345,8 +346,8 @@ namespace RENTEREN.LicenseManager.Pages.Check
             }
 
             SaveStatus = isSuccess
-                ? JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.OK
-                : JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.NG;
+                ? ControlStatus.OK
+                : ControlStatus.NG;
         }
 
         /// <summary>
@@ -357,18 +358,18 @@ namespace RENTEREN.LicenseManager.Pages.Check
         {
             // Any earlier check outcome is cleared even when the argument is not a licence.
             CheckResult = null;
-            CheckStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Base;
+            CheckStatus = ControlStatus.Base;
             if (obj is ILicense license)
             {
                 // The stored ID is split at '-'. ElementAtOrDefault yields null for missing parts,
                 // so an ID with three segments sets Text4 and Text5 to null, and segments after
                 // the fifth are dropped.
-                var array = license.ActivationID.Clone().Value.Split('-');
-                this.Text1 = array.ElementAtOrDefault(0);
-                this.Text2 = array.ElementAtOrDefault(1);
-                this.Text3 = array.ElementAtOrDefault(2);
-                this.Text4 = array.ElementAtOrDefault(3);
-                this.Text5 = array.ElementAtOrDefault(4);
+                var parts = license.ActivationID.Clone().Value.Split('-');
+                this.Text1 = parts.ElementAtOrDefault(0);
+                this.Text2 = parts.ElementAtOrDefault(1);
+                this.Text3 = parts.ElementAtOrDefault(2);
+                this.Text4 = parts.ElementAtOrDefault(3);
+                this.Text5 = parts.ElementAtOrDefault(4);
             }
         }
 
