@@ -39,7 +39,7 @@ namespace RENTEREN.LicenseManager.ViewModels
         /// Forwards the license, not the command parameter, to the parent's SelectCommand, which
         /// must be non-null.
         /// </summary>
-        private void OnSelect(Object d)
+        private void OnSelect(Object parameter)
         {
             _context.SelectCommand.Execute(_license);
         }

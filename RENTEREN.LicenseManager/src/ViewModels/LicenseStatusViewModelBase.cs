@@ -38,7 +38,7 @@ namespace RENTEREN.LicenseManager.ViewModels
         public Boolean IsEnabled { get; protected set; }
         public ICommand SelectCommand { get; }
 
-        private void OnSelect(Object d)
+        private void OnSelect(Object parameter)
         {
             _context.SelectCommand.Execute(_license);
         }

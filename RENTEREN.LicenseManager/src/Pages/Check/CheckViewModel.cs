@@ -238,9 +238,9 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// アクティベーションIDチェックボタンCanExecuteの実行を行う。
         /// </summary>
-        /// <param name="d">未使用</param>
+        /// <param name="parameter">未使用</param>
         /// <returns>　true : 実行可能</returns>
-        private bool CanCheck(object d)
+        private bool CanCheck(object parameter)
         {
             bool can = false;
             try
@@ -293,8 +293,8 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// アクティベーションIDチェックを実行する。
         /// </summary>
-        /// <param name="d">未使用</param>
-        private async Task OnCheckAsync(object d)
+        /// <param name="parameter">未使用</param>
+        private async Task OnCheckAsync(object parameter)
         {
             // The status is set and the previous licence dropped before awaiting, so a failed
             // check leaves no licence for saving.
@@ -331,8 +331,8 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// 保存を実行する。
         /// </summary>
-        /// <param name="d">未使用</param>
-        private async Task OnSaveAsync(object d)
+        /// <param name="parameter">未使用</param>
+        private async Task OnSaveAsync(object parameter)
         {
            // Saves the licence kept from the last successful check.
            var operation = new LicenseSaveOperation(this._container.LicenseService, this._license);
@@ -353,13 +353,13 @@ namespace RENTEREN.LicenseManager.Pages.Check
         /// <summary>
         /// ライセンス選択が変更された場合に実行される。
         /// </summary>
-        /// <param name="obj">ライセンス</param>
-        private void OnSelect(object obj)
+        /// <param name="selection">ライセンス</param>
+        private void OnSelect(object selection)
         {
             // Any earlier check outcome is cleared even when the argument is not a licence.
             CheckResult = null;
             CheckStatus = ControlStatus.Base;
-            if (obj is ILicense license)
+            if (selection is ILicense license)
             {
                 // The stored ID is split at '-'. ElementAtOrDefault yields null for missing parts,
                 // so an ID with three segments sets Text4 and Text5 to null, and segments after

@@ -129,8 +129,8 @@ namespace RENTEREN.LicenseManager.Pages.Home
         /// <summary>
         /// アプリケーション情報を表示する。
         /// </summary>
-        /// <param name="d">未使用</param>
-        private void OnAbout(object d)
+        /// <param name="parameter">未使用</param>
+        private void OnAbout(object parameter)
         {
             SoftwareAttribute attribute = new SoftwareAttribute();
 

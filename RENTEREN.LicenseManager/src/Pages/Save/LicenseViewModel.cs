@@ -84,13 +84,13 @@ namespace RENTEREN.LicenseManager.Pages.Save
 
         public override Int32 GetHashCode() => _license.GetHashCode() ^ base.GetHashCode();
 
-        private void OnCancel(Object d)
+        private void OnCancel(Object parameter)
         {
             // Dismisses the confirmation and returns to the idle state.
             this.DestroyStatus = ControlStatus.None;
         }
 
-        private async Task OnDestroy(Object d)
+        private async Task OnDestroy(Object parameter)
         {
             var operation = new LicenseDeleteOperation(_container.LicenseService, _license);
             await _container.OperationService.ExecuteAsync(operation);
@@ -100,7 +100,7 @@ namespace RENTEREN.LicenseManager.Pages.Save
             this.DestroyStatus = ControlStatus.Deleting;
         }
 
-        private void OnRequest(Object d)
+        private void OnRequest(Object parameter)
         {
             // Requesting only shows the warning; nothing is deleted until DestroyCommand runs.
             this.DestroyStatus = ControlStatus.Warning;

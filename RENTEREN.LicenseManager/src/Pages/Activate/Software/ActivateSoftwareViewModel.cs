@@ -141,7 +141,7 @@ namespace RENTEREN.LicenseManager.Pages.Activate.Software
             }
         }
 
-        private async Task OnActivateAsync(object d)
+        private async Task OnActivateAsync(object parameter)
         {
             // The previous result is cleared and Busy is shown before the await. ActivateResult is
             // set last, after the status, so anything watching it sees the final status.
@@ -178,14 +178,14 @@ namespace RENTEREN.LicenseManager.Pages.Activate.Software
             ActivateResult = result;
         }
 
-        private void OnSelect(object obj)
+        private void OnSelect(object selection)
         {
             // Selection is cleared first, so a non-license argument leaves nothing selected and
             // ActivateCommand unavailable.
             ActivateResult = null;
             _selectedLicense = null;
 
-            if (obj is ILicense license)
+            if (selection is ILicense license)
             {
                 _selectedLicense = license;
                 ActivationID = _selectedLicense.ActivationID.ToString();

@@ -198,8 +198,8 @@ namespace RENTEREN.LicenseManager.Pages.Deactivate.Software
         /// <summary>
         /// デアクティベートを実行する。
         /// </summary>
-        /// <param name="d">未使用</param>
-        private async Task OnDeactivateAsync(object d)
+        /// <param name="parameter">未使用</param>
+        private async Task OnDeactivateAsync(object parameter)
         {
             // The result is cleared and the status set to Processing before awaiting, so an
             // earlier outcome is not shown while the operation runs.
@@ -241,14 +241,14 @@ namespace RENTEREN.LicenseManager.Pages.Deactivate.Software
         /// <summary>
         /// ライセンス選択が変更された場合に実行される。
         /// </summary>
-        /// <param name="obj">ライセンス</param>
-        private void OnSelect(object obj)
+        /// <param name="selection">ライセンス</param>
+        private void OnSelect(object selection)
         {
             // Selection and result are cleared first, so an argument that is not a licence leaves
             // nothing selected.
             DeactivateResult = null;
             this._selectedLicense = null;
-            if (obj is ILicense license)
+            if (selection is ILicense license)
             {
                 _selectedLicense = license;
                 // The ID is set after the selection. A non-null value keeps the selection, because
