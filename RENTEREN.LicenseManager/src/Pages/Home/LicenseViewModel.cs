@@ -61,8 +61,8 @@ namespace RENTEREN.LicenseManager.Pages.Home
 
             // The localized text is used as a format string whose {0} receives the start date as
             // yyyy-MM-dd.
-            string details = string.Format("{0}", LocalizationManager.Instance.Localize("String42"));
-            Details = string.Format(details, string.Format("{0:yyyy-MM-dd}", license.StartDate));
+            string detailsFormat = string.Format("{0}", LocalizationManager.Instance.Localize("String42"));
+            Details = string.Format(detailsFormat, string.Format("{0:yyyy-MM-dd}", license.StartDate));
 
             // A licence that is not permanent must carry an Expiration. It is converted to local
             // time before formatting.
