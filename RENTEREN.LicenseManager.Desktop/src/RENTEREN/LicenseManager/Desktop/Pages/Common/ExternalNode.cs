@@ -81,7 +81,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 			octet3 = addressBytes[2].ToString();
 			octet4 = addressBytes[3].ToString();
 
-			DeleteCommand = new RelayCommand<object>(DeteleNode);
+			DeleteCommand = new RelayCommand<object>(DeleteNode);
 
 			FetchCommand = new AsyncRelayCommand(new Func<Task>(FetchAsync), CanFetch);
 
@@ -406,20 +406,20 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 		}
 
 		/// <summary>
-		/// The argument must be a DeteleRequestType; anything else throws on the cast.
+		/// The argument must be a DeleteRequestType; anything else throws on the cast.
 		/// </summary>
-		private void DeteleNode(object arg)
+		private void DeleteNode(object arg)
 		{
-			switch ((DeteleRequestType)arg)
+			switch ((DeleteRequestType)arg)
 			{
 				// First step only shows the delete confirmation; Delete removes the node and
 				// Cancel hides it again.
-				case DeteleRequestType.Request:
+				case DeleteRequestType.Request:
 					{
 						DeleteStatus = ControlStatus.Visible;
 						break;
 					}
-				case DeteleRequestType.Delete:
+				case DeleteRequestType.Delete:
 					{
 						if (Parent == null)
 						{
@@ -443,7 +443,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 
 						break;
 					}
-				case DeteleRequestType.Cancel:
+				case DeleteRequestType.Cancel:
 				default:
 					{
 						DeleteStatus = ControlStatus.Collapsed;

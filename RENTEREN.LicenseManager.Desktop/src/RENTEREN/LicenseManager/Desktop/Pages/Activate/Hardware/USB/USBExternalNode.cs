@@ -167,17 +167,17 @@ internal sealed class USBExternalNode : ObservableObject, IUSBExternalNode, IHan
 
     private void Delete(object parameter)
     {
-        // The parameter must be a boxed DeteleRequestType. Any other type throws on the cast.
-        switch ((DeteleRequestType)parameter)
+        // The parameter must be a boxed DeleteRequestType. Any other type throws on the cast.
+        switch ((DeleteRequestType)parameter)
         {
-            case DeteleRequestType.Request:
+            case DeleteRequestType.Request:
                 // The first step only shows the confirmation. The node is not removed yet.
                 DeleteStatus = ControlStatus.InProgress;
                 break;
-            case DeteleRequestType.Delete:
+            case DeleteRequestType.Delete:
                 _nodeHandler.Attach(this);
                 break;
-            case DeteleRequestType.Cancel:
+            case DeleteRequestType.Cancel:
             // Cancel and unknown values both hide the confirmation.
             default:
                 DeleteStatus = ControlStatus.None;

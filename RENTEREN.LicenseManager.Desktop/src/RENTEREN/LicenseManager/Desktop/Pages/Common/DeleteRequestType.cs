@@ -2,7 +2,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common {
 	/// <summary>
 	/// Steps of a delete request: asking, deleting or cancelling.
 	/// </summary>
-	internal enum DeteleRequestType {
+	internal enum DeleteRequestType {
 		Request,
 		Delete,
 		Cancel
