@@ -8,7 +8,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB;
 /// Holds the confirmation state for the second wizard step.
 /// </summary>
 [ExcludeFromCodeCoverage]
-internal sealed class WizardPage2ViewModel : ObservableObject
+internal sealed class ConfirmationViewModel : ObservableObject
 {
     private bool _isConfirmed;
 
