@@ -50,7 +50,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
         /// Returns true when the file was written and false when the dialog was cancelled or
         /// anything threw. The error message is shown to the user.
         /// </summary>
-        public bool? SaveFile(byte[] content, string activationID, string signature, string filtersTyped)
+        public bool? SaveFile(byte[] content, string activationID, string signature, string filter)
         {
             bool? saved = false;
             try
@@ -63,7 +63,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
                 saveDialog.FileName = activationID.Substring(activationID.Length - 4)
                                       + StringTable.StringEntry412()
                                       + signature.TrimStart(StringTable.StringEntry413().ToArray());
-                saveDialog.Filter = filtersTyped;
+                saveDialog.Filter = filter;
                 saved = _dialogService.ShowSaveDialog(saveDialog);
                 if (saved.GetValueOrDefault())
                 {
@@ -73,7 +73,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
                     // FileMode.Create truncates an existing file, so a shorter payload leaves no
                     // stale trailing bytes.
                     using var writer = new BinaryWriter(File.Open(saveDialog.FileName, FileMode.Create));
-                    var contentHeader = Save(content);
+                    var contentHeader = CreateHeader(content);
                     writer.Write(contentHeader.Concat(content).ToArray());
                 }
             }
@@ -90,12 +90,12 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
         /// Any failure to read or validate the file ends up as null, so callers cannot tell a
         /// missing file from a corrupt one.
         /// </summary>
-        public byte[] HandleAsync(string typedPath)
+        public byte[] LoadFile(string path)
         {
             byte[] content = null;
             try
             {
-                content = ReadMethod(typedPath);
+                content = ReadFile(path);
             }
             catch
             {
@@ -108,34 +108,34 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
         /// <summary>
         /// Returns the chosen path, or null when the dialog is cancelled or fails.
         /// </summary>
-        public string Handle(string typedFilter)
+        public string ChooseFile(string filter)
         {
-            string typedPath = null;
+            string path = null;
             try
             {
                 var openDialog = new OpenFileDialog();
                 openDialog.InitialDirectory = DefaultDirectory;
-                openDialog.Filter = typedFilter;
+                openDialog.Filter = filter;
                 if (_dialogService.ShowOpenDialog(openDialog).GetValueOrDefault())
                 {
                     DefaultDirectory = Path.GetDirectoryName(openDialog.FileName);
-                    typedPath = openDialog.FileName;
+                    path = openDialog.FileName;
                 }
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, null, MessageBoxButton.OK, MessageBoxImage.Hand);
-                typedPath = null;
+                path = null;
             }
 
-            return typedPath;
+            return path;
         }
 
         /// <summary>
         /// Returns null unless the size limit, magic, header length, content length and hash all
         /// match. Only content that passes every check is returned.
         /// </summary>
-        private byte[] ReadMethod(string path)
+        private byte[] ReadFile(string path)
         {
             byte[] content = null;
             using var stream = new FileStream(path, FileMode.Open, FileAccess.Read);
@@ -148,10 +148,10 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
                 // header tail stays zero and the content array length below goes negative and
                 // throws.
                 stream.Read(header, 0, HeaderLength);
-                var magicBytes = header.Take(4).ToArray();
-                var versionBytes = header.Skip(magicBytes.Length).Take(4).ToArray();
-                var headerLengthBytes = header.Skip(magicBytes.Length).Skip(versionBytes.Length).Take(4).ToArray();
-                var contentLengthBytes = header.Skip(magicBytes.Length).Skip(versionBytes.Length).Skip(headerLengthBytes.Length).Take(4).ToArray();
+                var magicBytes = header.Take(FieldLength).ToArray();
+                var versionBytes = header.Skip(magicBytes.Length).Take(FieldLength).ToArray();
+                var headerLengthBytes = header.Skip(magicBytes.Length).Skip(versionBytes.Length).Take(FieldLength).ToArray();
+                var contentLengthBytes = header.Skip(magicBytes.Length).Skip(versionBytes.Length).Skip(headerLengthBytes.Length).Take(FieldLength).ToArray();
                 var hashBytes = header.Skip(magicBytes.Length).Skip(versionBytes.Length).Skip(headerLengthBytes.Length).Skip(contentLengthBytes.Length).ToArray();
                 if (Encoding.ASCII.GetString(magicBytes) == StringTable.StringEntry414())
                 {
@@ -179,13 +179,13 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
         }
 
         /// <summary>
-        /// Builds the 48-byte header that ReadMethod expects. The field order here must stay in
+        /// Builds the 48-byte header that ReadFile expects. The field order here must stay in
         /// step with the Skip and Take offsets there.
         /// </summary>
-        private byte[] Save(byte[] content)
+        private byte[] CreateHeader(byte[] content)
         {
             var magicBytes = Encoding.ASCII.GetBytes(StringTable.StringEntry414());
-            var versionBytes = BitConverter.GetBytes(1);
+            var versionBytes = BitConverter.GetBytes(FormatVersion);
             var headerLengthBytes = BitConverter.GetBytes(HeaderLength);
             var contentLengthBytes = BitConverter.GetBytes(content.Length);
             using var sha256 = SHA256.Create();

@@ -160,12 +160,12 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
         [ExcludeFromCodeCoverage]
         private void ActivateFile()
         {
-            string path = Handle(StringTable.StringEntry479());
+            string path = ChooseFile(StringTable.StringEntry479());
             if (!string.IsNullOrEmpty(path))
             {
                 // A null result means the file could not be read as a request; the previous
                 // selection path is kept in that case.
-                requestData = HandleAsync(path);
+                requestData = LoadFile(path);
 
                 if (requestData != null)
                 {

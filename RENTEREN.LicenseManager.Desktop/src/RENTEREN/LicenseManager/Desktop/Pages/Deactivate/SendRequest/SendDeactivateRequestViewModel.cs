@@ -168,13 +168,13 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
     private void OpenFile()
     {
         var fileName = $"{Resources.OpenDeactivateRequestInformationFile}|{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFiles}|*{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFilesExtension}";
-        var result = Handle( fileName );
+        var result = ChooseFile( fileName );
 
         if( !string.IsNullOrEmpty( result ) )
         {
             // Null here means the file could not be read as request information. The buffer, path
             // and statuses are then left unchanged.
-            var buffer = HandleAsync( result );
+            var buffer = LoadFile( result );
             var invalid = buffer == null;
 
             if( invalid )

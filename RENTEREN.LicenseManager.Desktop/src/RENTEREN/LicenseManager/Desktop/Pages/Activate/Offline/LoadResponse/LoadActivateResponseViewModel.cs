@@ -110,10 +110,10 @@ internal sealed class LoadActivateResponseViewModel : OfflinePageViewModel, IDis
     [ExcludeFromCodeCoverage]
     private void ExecuteFileSelect()
     {
-        string? file = this.Handle(ActivateFilter);
+        string? file = this.ChooseFile(ActivateFilter);
         if (!string.IsNullOrEmpty(file))
         {
-            byte[]? response = this.HandleAsync(file!);
+            byte[]? response = this.LoadFile(file!);
 
             // An unreadable file leaves the previous response, path and status untouched and only
             // shows an error.

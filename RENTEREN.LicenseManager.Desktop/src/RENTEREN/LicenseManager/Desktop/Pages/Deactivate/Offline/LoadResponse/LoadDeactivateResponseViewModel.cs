@@ -113,14 +113,14 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.LoadResponse
 		private void SelectFile()
 		{
 			// Empty or null means the dialog was cancelled, and the current selection is kept.
-			string text = Handle("Deactivate Answer Information Files|*.DAI");
-			if (!string.IsNullOrEmpty(text))
+			string path = ChooseFile("Deactivate Answer Information Files|*.DAI");
+			if (!string.IsNullOrEmpty(path))
 			{
-				byte[] data = HandleAsync(text);
+				byte[] data = LoadFile(path);
 				if (data != null)
 				{
 					responseData = data;
-					SelectedFilePath = text;
+					SelectedFilePath = path;
 					// A new file clears the previous result so the user can run deactivation
 					// again.
 					DeactivateStatus = ControlStatus.None;
