@@ -39,18 +39,18 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
         private readonly RelayCommand fileSelectCommand;
 
         public SendActivateRequestViewModel(
-            ILicenseService scopedLicenses,
-            IMessageProcessor licenseManagement): base(scopedLicenses, licenseManagement, new FileDialogService())
+            ILicenseService licenseService,
+            IMessageProcessor messageProcessor): base(licenseService, messageProcessor, new FileDialogService())
         {
-            licenseService = Validator.ThrowIfNull(scopedLicenses, nameof(scopedLicenses));
-            messageProcessor = Validator.ThrowIfNull(licenseManagement, nameof(licenseManagement));
+            this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
+            this.messageProcessor = Validator.ThrowIfNull(messageProcessor, nameof(messageProcessor));
             // File selection is blocked while a check or activation is Busy, so the request bytes
             // cannot change under a running operation.
-            fileSelectCommand = new RelayCommand(ActivateFile, Activate);
+            fileSelectCommand = new RelayCommand(SelectFile, CanSelectFile);
             // Check needs a chosen file and is blocked while activation is Busy.
-            checkCommand = new AsyncRelayCommand(CheckActivateLicensesAsync, ExecuteActivateLicensesAsync);
+            checkCommand = new AsyncRelayCommand(CheckActivateLicensesAsync, CanCheck);
             // Activate needs a chosen file and a Valid check result.
-            activateCommand = new AsyncRelayCommand(ActivateLicensesAsync, ExecuteCheckActivateLicensesAsync);
+            activateCommand = new AsyncRelayCommand(ActivateLicensesAsync, CanActivate);
         }
 
         public AsyncRelayCommand ActivateCommand => activateCommand;
@@ -89,19 +89,19 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
             messageProcessor = null;
         }
 
-        private bool ExecuteActivateLicensesAsync() => !string.IsNullOrEmpty(SelectedFilePath) && ActivateStatus != ControlStatus.Busy;
+        private bool CanCheck() => !string.IsNullOrEmpty(SelectedFilePath) && ActivateStatus != ControlStatus.Busy;
 
         /// <summary>
         /// Because this requires CheckStatus Valid, ActivateStatus is not consulted here; the
         /// command's own running state covers repeated clicks.
         /// </summary>
-        private bool ExecuteCheckActivateLicensesAsync() => !string.IsNullOrEmpty(SelectedFilePath) && CheckStatus == ControlStatus.Valid;
+        private bool CanActivate() => !string.IsNullOrEmpty(SelectedFilePath) && CheckStatus == ControlStatus.Valid;
 
         private async Task CheckActivateLicensesAsync()
         {
             CheckStatus = ControlStatus.Busy;
             
-            // Uses the bytes loaded by ActivateFile, which sets SelectedFilePath only when those
+            // Uses the bytes loaded by SelectFile, which sets SelectedFilePath only when those
             // bytes are not null.
             using (var request = new InquireFromPayloadOperation(licenseService, requestData))
             {
@@ -158,7 +158,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
         }
 
         [ExcludeFromCodeCoverage]
-        private void ActivateFile()
+        private void SelectFile()
         {
             string path = ChooseFile(StringTable.StringEntry479());
             if (!string.IsNullOrEmpty(path))
@@ -184,7 +184,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.SendRequest
             }
         }
 
-        private bool Activate() => CheckStatus != ControlStatus.Busy && ActivateStatus != ControlStatus.Busy;
+        private bool CanSelectFile() => CheckStatus != ControlStatus.Busy && ActivateStatus != ControlStatus.Busy;
     }
 
 }

@@ -31,16 +31,16 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Software
         private readonly AsyncRelayCommand activateCommand;
 
         public ActivateSoftwareViewModel(
-            ILicenseService scopedLicenses,
-            IMessageProcessor licenseManagement) : base(scopedLicenses, licenseManagement)
+            ILicenseService licenseService,
+            IMessageProcessor messageProcessor) : base(licenseService, messageProcessor)
         {
-            licenseService = Validator.ThrowIfNull(scopedLicenses, nameof(scopedLicenses));
-            messageProcessor = Validator.ThrowIfNull(licenseManagement, nameof(licenseManagement));
+            this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
+            this.messageProcessor = Validator.ThrowIfNull(messageProcessor, nameof(messageProcessor));
             activateCommand = new AsyncRelayCommand(ActivateAsync, CanActivate);
 
             // Fills the menu once at construction so the page shows the current licenses before
             // any activation.
-            Activate();
+            UpdateMenuItems();
         }
 
         public AsyncRelayCommand ActivateCommand => activateCommand;
@@ -119,7 +119,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Software
                     ActivateStatus = ControlStatus.Valid;
                     
                     // Rebuilds the menu so the just-activated license is reflected in the list.
-                    Activate();
+                    UpdateMenuItems();
                 }
                 else
                 {
@@ -133,7 +133,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Software
             return selectedLicenseInfo != null;
         }
 
-        private void Activate()
+        private void UpdateMenuItems()
         {
             // Cleared first so a rebuild replaces items instead of appending duplicates.
             MenuItems.Clear();
