@@ -38,7 +38,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 
 		protected HostID hostId;
 
-		protected ILicenseService menuProvider;
+		protected ILicenseService licenseService;
 
 		protected string octet1;
 
@@ -48,9 +48,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 
 		protected string octet4;
 
-		protected IMessageProcessor context;
+		protected IMessageProcessor messageProcessor;
 
-		protected IHostConnection subscription;
+		protected IHostConnection connection;
 
 		private ControlStatus _deleteStatus;
 
@@ -62,15 +62,15 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 
 		public ExternalNode(ILicenseService licenseService, IMessageProcessor messageProcessor, INodeViewModel nodeTree, IPAddress ipAddress, IHostConnection connection)
 		{
-			menuProvider = Validator.ThrowIfNull(licenseService, StringTable.StringEntry3());
+			this.licenseService = Validator.ThrowIfNull(licenseService, StringTable.StringEntry3());
 
-			context = Validator.ThrowIfNull(messageProcessor, StringTable.StringEntry4());
+			this.messageProcessor = Validator.ThrowIfNull(messageProcessor, StringTable.StringEntry4());
 
 			this.nodeTree = Validator.ThrowIfNull(nodeTree, StringTable.StringEntry259());
 
 			this.ipAddress = Validator.ThrowIfNull(ipAddress, StringTable.StringEntry399());
 
-			subscription = Validator.ThrowIfNull(connection, StringTable.StringEntry400());
+			this.connection = Validator.ThrowIfNull(connection, StringTable.StringEntry400());
 
 			// Indexes 0 to 3 assume an IPv4 address; an IPv6 address would yield sixteen bytes and
 			// only its first four would show.
@@ -239,14 +239,14 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 
 			children.Clear();
 
-			// After Dispose the node is unusable; later calls that touch subscription, nodeTree or
-			// menuProvider will hit null.
-			subscription.Dispose();
-			subscription = null;
+			// After Dispose the node is unusable; later calls that touch connection, nodeTree or
+			// licenseService will hit null.
+			connection.Dispose();
+			connection = null;
 
-			menuProvider = null;
+			licenseService = null;
 			_license = null;
-			context = null;
+			messageProcessor = null;
 			nodeTree = null;
 		}
 
@@ -264,9 +264,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 		/// Assigning the licence re-validates the whole device: a child asks its parent, because
 		/// sibling duplicates affect every child.
 		/// </summary>
-		public void Handle(ILicenseInfo visitee)
+		public void Handle(ILicenseInfo licenseInfo)
 		{
-			License = Validator.ThrowIfNull(visitee, nameof(visitee));
+			License = Validator.ThrowIfNull(licenseInfo, nameof(licenseInfo));
 
 			if (Parent != null)
 			{
@@ -456,7 +456,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 		{
 			MenuItems.Clear();
 
-			foreach (var menuItem in LicenseMenuBuilder.BuildAvailableMenuItems(menuProvider.LicenseInfos(), this))
+			foreach (var menuItem in LicenseMenuBuilder.BuildAvailableMenuItems(licenseService.LicenseInfos(), this))
 			{
 				MenuItems.Add(menuItem);
 			}

@@ -21,7 +21,7 @@ internal sealed class ActivateCreateExternalNode : ExternalNode
     {
         var address = nodeTree.Address();
         // Each parent gets a new SSL connection and the tree's current address.
-        var parent = new ActivateParentExternalNode(menuProvider, context, nodeTree, address, new SslConnection());
+        var parent = new ActivateParentExternalNode(licenseService, messageProcessor, nodeTree, address, new SslConnection());
         nodeTree.AddChild(parent);
     }
 

@@ -30,13 +30,13 @@ internal sealed class ActivateParentExternalNode : ExternalNode
         }.Concat(Children.Select(x => x.License));
 
         using ProxyActivation activate = new ProxyActivation(
-            menuProvider,
+            licenseService,
             hostId,
             licenses,
             ipAddress,
-            subscription);
+            connection);
 
-        var result = await context.ProcessMessageAsync(activate, cancellationToken);
+        var result = await messageProcessor.ProcessMessageAsync(activate, cancellationToken);
         if (result)
         {
             Status = ControlStatus.Success;
@@ -60,9 +60,9 @@ internal sealed class ActivateParentExternalNode : ExternalNode
 
         using DeviceIdFetcher fetch = new DeviceIdFetcher(
             ipAddress,
-            subscription);
+            connection);
 
-        var success = await context.ProcessMessageAsync(fetch, cancellationSource.Token);
+        var success = await messageProcessor.ProcessMessageAsync(fetch, cancellationSource.Token);
         if (success)
         {
             foreach (var partNumber in fetch.PartNumbers)

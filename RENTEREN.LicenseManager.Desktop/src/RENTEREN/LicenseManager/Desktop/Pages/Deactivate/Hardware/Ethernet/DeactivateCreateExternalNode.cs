@@ -24,7 +24,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
         {
             var ipAddress = this.nodeTree.Address();
             // Each new panel gets its own SslConnection rather than sharing this row's.
-            var node = new DeactivateParentExternalNode(this.menuProvider, this.context, this.nodeTree, ipAddress, new SslConnection());
+            var node = new DeactivateParentExternalNode(this.licenseService, this.messageProcessor, this.nodeTree, ipAddress, new SslConnection());
             this.nodeTree.AddChild(node);
         }
 

@@ -32,8 +32,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
 
             // Parent licence comes first, then children in tree order.
             var licensesToDeactivate = new List<ILicenseBase> { this.License }.Concat(this.Children.Select(child => child.License));
-            using var deactivationRequest = new ProxyDeactivationService(this.menuProvider, this.hostId, licensesToDeactivate, this.ipAddress, this.subscription);
-            var success = await this.context.ProcessMessageAsync(deactivationRequest, cancellationToken);
+            using var deactivationRequest = new ProxyDeactivationService(this.licenseService, this.hostId, licensesToDeactivate, this.ipAddress, this.connection);
+            var success = await this.messageProcessor.ProcessMessageAsync(deactivationRequest, cancellationToken);
             if (success)
             {
                 this.Status = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Success;
@@ -53,18 +53,18 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
             this.FetchStatus = JaldeMex.BrandIdentity.Controls.StatusControl.ControlStatus.Fetching;
             using (this.cancellationSource = new CancellationTokenSource())
             {
-                using (var deviceIdFetcher = new DeviceIdFetcher(this.ipAddress, this.subscription))
+                using (var deviceIdFetcher = new DeviceIdFetcher(this.ipAddress, this.connection))
                 {
-                    var success = await this.context.ProcessMessageAsync(deviceIdFetcher, this.cancellationSource.Token);
+                    var success = await this.messageProcessor.ProcessMessageAsync(deviceIdFetcher, this.cancellationSource.Token);
                     // Host ID and licences are read even when the fetch failed, so the row shows
                     // whatever was received.
                     this.HostID = deviceIdFetcher.HostId;
-                    var devicesToLicenses = deviceIdFetcher.Licenses.ToList();
+                    var licenses = deviceIdFetcher.Licenses.ToList();
 
                     // The first licence belongs to this row and each further one gets a child row;
                     // with none, License is null and no children are added.
-                    this.License = devicesToLicenses.FirstOrDefault();
-                    foreach (var license in devicesToLicenses.Skip(1))
+                    this.License = licenses.FirstOrDefault();
+                    foreach (var license in licenses.Skip(1))
                     {
                         this.AddLicenseNode(license);
                     }
@@ -94,7 +94,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
         private void AddLicenseNode(ILicense license)
         {
             // Children reuse this node's services and have no address of their own.
-            var deactivationChild = new DeactivateChildExternalNode(this.menuProvider, this.context, this, this.nodeTree, license, new IPAddress(0), new SslConnection());
+            var deactivationChild = new DeactivateChildExternalNode(this.licenseService, this.messageProcessor, this, this.nodeTree, license, new IPAddress(0), new SslConnection());
             this.children.Add(deactivationChild);
             this.nodeTree.AddChild(deactivationChild);
         }
