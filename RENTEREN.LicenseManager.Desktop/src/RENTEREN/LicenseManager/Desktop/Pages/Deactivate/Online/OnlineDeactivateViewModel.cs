@@ -128,13 +128,13 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Online
 		/// The service and processor are kept in fields as well as passed to the base, because
 		/// Dispose nulls the fields.
 		/// </summary>
-		public OnlineDeactivateViewModel(ILicenseService licenseStore, IMessageProcessor licenseValidator)
-			: base(licenseStore, licenseValidator)
+		public OnlineDeactivateViewModel(ILicenseService licenseService, IMessageProcessor messageProcessor)
+			: base(licenseService, messageProcessor)
 		{
-			licenseService = Validator.ThrowIfNull(licenseStore, "licenseStore");
-			messageProcessor = Validator.ThrowIfNull(licenseValidator, "licenseValidator");
-			checkCommand = new AsyncRelayCommand((Func<Task>)CheckAsync, (Func<bool>)CanCheck);
-			deactivateCommand = new AsyncRelayCommand((Func<Task>)DeactivateAsync, (Func<bool>)CanDeactivate);
+			this.licenseService = Validator.ThrowIfNull(licenseService, "licenseService");
+			this.messageProcessor = Validator.ThrowIfNull(messageProcessor, "messageProcessor");
+			checkCommand = new AsyncRelayCommand(CheckAsync, CanCheck);
+			deactivateCommand = new AsyncRelayCommand(DeactivateAsync, CanDeactivate);
 			RefreshMenuItems();
 		}
 
@@ -149,9 +149,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Online
 		/// Entering a new license resets both status indicators, so a Success from an earlier
 		/// license cannot enable deactivation.
 		/// </summary>
-		public void Handle(ILicense service)
+		public void Handle(ILicense value)
 		{
-			license = service;
+			license = value;
 			ActivationID = license.ActivationID.ToString();
 			CheckStatus = ControlStatus.None;
 			DeactivateStatus = ControlStatus.None;

@@ -25,9 +25,9 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
     private ILicenseStatusViewModel? _licenseStatus;
 
-    private ILicenseService? _activatedLicenses;
+    private ILicenseService? _licenseService;
 
-    private IMessageProcessor? _deactivationService;
+    private IMessageProcessor? _messageProcessor;
 
     private readonly AsyncRelayCommand _checkCommand;
 
@@ -43,11 +43,11 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
     private string? _selectedFilePath;
 
-    public SendDeactivateRequestViewModel( ILicenseService activatedLicenses, IMessageProcessor deactivationService )
-        : base( activatedLicenses, deactivationService, new FileDialogService() )
+    public SendDeactivateRequestViewModel( ILicenseService licenseService, IMessageProcessor messageProcessor )
+        : base( licenseService, messageProcessor, new FileDialogService() )
     {
-        _activatedLicenses = activatedLicenses.ThrowIfNull( nameof( activatedLicenses ) );
-        _deactivationService = deactivationService.ThrowIfNull( nameof( deactivationService ) );
+        _licenseService = licenseService.ThrowIfNull( nameof( licenseService ) );
+        _messageProcessor = messageProcessor.ThrowIfNull( nameof( messageProcessor ) );
         // File selection is blocked while a check or a deactivation is running, so the buffer
         // cannot change mid-operation.
         _selectCommand = new RelayCommand( OpenFile, () => CheckStatus != ControlStatus.Busy && DeactivateStatus != ControlStatus.Busy );
@@ -95,8 +95,8 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
     public void Dispose()
     {
-        _activatedLicenses = null!;
-        _deactivationService = null;
+        _licenseService = null!;
+        _messageProcessor = null;
     }
 
     /// <summary>
@@ -116,8 +116,8 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
         // Busy disables deactivation until the check has ended.
         DeactivateCommand.NotifyCanExecuteChanged();
 
-        using var operation = new InquireFromPayloadOperation( _activatedLicenses!, _licenseInformationBuffer );
-        var checkResult = await _deactivationService!.ProcessMessageAsync( operation, default );
+        using var operation = new InquireFromPayloadOperation( _licenseService!, _licenseInformationBuffer );
+        var checkResult = await _messageProcessor!.ProcessMessageAsync( operation, default );
 
         if( checkResult )
         {
@@ -145,8 +145,8 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
         // deactivation ends.
         CheckCommand.NotifyCanExecuteChanged();
 
-        using var operation = new SendDeactivateRequestOperation( _activatedLicenses!, _licenseInformationBuffer );
-        var result = await _deactivationService!.ProcessMessageAsync( operation, default );
+        using var operation = new SendDeactivateRequestOperation( _licenseService!, _licenseInformationBuffer );
+        var result = await _messageProcessor!.ProcessMessageAsync( operation, default );
 
         if( result )
         {
@@ -154,7 +154,7 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
 
             // The answer file is offered for saving only after success; the host ID is passed
             // along with the response and title.
-            SaveFile( operation.Response, operation.Title, _activatedLicenses!.HostId.ToString(), Resources.SaveDeactivateAnswerInformationFile! );
+            SaveFile( operation.Response, operation.Title, _licenseService!.HostId.ToString(), Resources.SaveDeactivateAnswerInformationFile! );
         }
         else
         {
@@ -167,14 +167,14 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
     private void OpenFile()
     {
-        var fileName = $"{Resources.OpenDeactivateRequestInformationFile}|{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFiles}|*{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFilesExtension}";
-        var result = ChooseFile( fileName );
+        var filter = $"{Resources.OpenDeactivateRequestInformationFile}|{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFiles}|*{RENTEREN.LicenseManager.Licensing.Offline.InformationFiles.DeactivateRequestInformationFilesExtension}";
+        var path = ChooseFile( filter );
 
-        if( !string.IsNullOrEmpty( result ) )
+        if( !string.IsNullOrEmpty( path ) )
         {
             // Null here means the file could not be read as request information. The buffer, path
             // and statuses are then left unchanged.
-            var buffer = LoadFile( result );
+            var buffer = LoadFile( path );
             var invalid = buffer == null;
 
             if( invalid )
@@ -186,7 +186,7 @@ internal sealed class SendDeactivateRequestViewModel : OfflinePageViewModel, IDi
                 // A new file resets both statuses, so the check has to run again before
                 // deactivation is enabled.
                 _licenseInformationBuffer = buffer;
-                SelectedFilePath = result;
+                SelectedFilePath = path;
                 CheckStatus = ControlStatus.None;
                 CheckCommand.NotifyCanExecuteChanged();
                 DeactivateStatus = ControlStatus.None;

@@ -22,7 +22,7 @@ internal sealed class DeactivateSoftwareViewModel : PageViewModel, IHandler<ILic
 
     private string? _activationID;
 
-    private ILicense? _deactivateSoftware;
+    private ILicense? _selectedLicense;
 
     private IDeactivatedLicenseViewModel? _deactivateLicense;
 
@@ -30,21 +30,21 @@ internal sealed class DeactivateSoftwareViewModel : PageViewModel, IHandler<ILic
 
     private readonly AsyncRelayCommand _deactivateCommand;
 
-    private ILicenseService _activatedLicenses;
+    private ILicenseService _licenseService;
 
-    private IMessageProcessor? _deactivationService;
+    private IMessageProcessor? _messageProcessor;
 
-    public DeactivateSoftwareViewModel( ILicenseService activatedLicenses, IMessageProcessor deactivationService )
-        : base( activatedLicenses, deactivationService )
+    public DeactivateSoftwareViewModel( ILicenseService licenseService, IMessageProcessor messageProcessor )
+        : base( licenseService, messageProcessor )
     {
-        _activatedLicenses = activatedLicenses.ThrowIfNull( nameof( activatedLicenses ) );
-        _deactivationService = deactivationService.ThrowIfNull( nameof( deactivationService ) );
+        _licenseService = licenseService.ThrowIfNull( nameof( licenseService ) );
+        _messageProcessor = messageProcessor.ThrowIfNull( nameof( messageProcessor ) );
         _deactivateCommand = new AsyncRelayCommand( Deactivate, CanExecuteDeactivate );
 
         InitializeMenuItems();
     }
 
-    public int ActivatedLicensesCount => _activatedLicenses.Licenses().Count();
+    public int ActivatedLicensesCount => _licenseService.Licenses().Count();
 
     public string? ActivationID
     {
@@ -57,7 +57,7 @@ internal sealed class DeactivateSoftwareViewModel : PageViewModel, IHandler<ILic
             {
                 if( string.IsNullOrEmpty( _activationID ) )
                 {
-                    _deactivateSoftware = null;
+                    _selectedLicense = null;
                 }
 
                 // The command's enabled state depends on the chosen license, so it is re-queried
@@ -86,32 +86,32 @@ internal sealed class DeactivateSoftwareViewModel : PageViewModel, IHandler<ILic
     public void Dispose()
     {
         MenuItems.Clear();
-        _activatedLicenses = null!;
-        _deactivationService = null;
+        _licenseService = null!;
+        _messageProcessor = null;
     }
 
     public void Handle( ILicense license )
     {
-        _deactivateSoftware = license;
+        _selectedLicense = license;
         // The license is stored before the ID is set, because the setter re-checks
         // CanExecuteDeactivate, which reads that field.
-        ActivationID = _deactivateSoftware.ActivationID.ToString();
+        ActivationID = _selectedLicense.ActivationID.ToString();
         DeactivateStatus = ControlStatus.None;
     }
 
-    private bool CanExecuteDeactivate() => _deactivateSoftware is not null;
+    private bool CanExecuteDeactivate() => _selectedLicense is not null;
 
     private async Task Deactivate()
     {
         DeactivateStatus = ControlStatus.Busy;
         // The license is non-null here because the command only runs when CanExecuteDeactivate is
         // true.
-        using var client = new LicenseDeactivationService( _activatedLicenses, _deactivateSoftware! );
-        var result = await _deactivationService!.ProcessMessageAsync( client, default );
+        using var operation = new LicenseDeactivationService( _licenseService, _selectedLicense! );
+        var result = await _messageProcessor!.ProcessMessageAsync( operation, default );
 
         if( result )
         {
-            DeactivateLicense = new DeactivateLicenseViewModel( client.ActivatedLicense );
+            DeactivateLicense = new DeactivateLicenseViewModel( operation.ActivatedLicense );
             DeactivateStatus = ControlStatus.Ok;
             // The menu is rebuilt after success so the deactivated license no longer appears among
             // the choices.
@@ -126,7 +126,7 @@ internal sealed class DeactivateSoftwareViewModel : PageViewModel, IHandler<ILic
     private void InitializeMenuItems()
     {
         MenuItems.Clear();
-        foreach( var item in LicenseMenuBuilder.BuildAvailableMenuItems( _activatedLicenses.Licenses(), this ) )
+        foreach( var item in LicenseMenuBuilder.BuildAvailableMenuItems( _licenseService.Licenses(), this ) )
         {
             MenuItems.Add( item );
         }

@@ -102,21 +102,21 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
 
             // Read before the request runs, since processing the request may change the installed
             // set.
-            var singleDeactivationRequired = this.licenseService.InstalledActivationIds().Contains(this.selectedLicense.ActivationID);
-            using var licensesToDeactivateService = new DeactivateRequest(this.licenseService, this.selectedLicense);
-            if (await this.requestService.ProcessMessageAsync(licensesToDeactivateService, CancellationToken.None))
+            var alreadyDeactivating = this.licenseService.InstalledActivationIds().Contains(this.selectedLicense.ActivationID);
+            using var request = new DeactivateRequest(this.licenseService, this.selectedLicense);
+            if (await this.requestService.ProcessMessageAsync(request, CancellationToken.None))
             {
                 this.CreateStatus = ControlStatus.Success;
 
                 // The file is offered only after the request succeeded; the ID and host ID are
                 // passed to SaveFile.
-                var trySaveRequestToFile = this.SaveFile(licensesToDeactivateService.GetRequestData, this.SelectedID, this.licenseService.HostId.ToString(), driExtensionFilter);
+                var saved = this.SaveFile(request.GetRequestData, this.SelectedID, this.licenseService.HostId.ToString(), driExtensionFilter);
                 // If the save is not completed and the licence was not among the installed IDs,
                 // the pending deactivation is removed; its result is ignored.
-                if (trySaveRequestToFile == false && !singleDeactivationRequired)
+                if (saved == false && !alreadyDeactivating)
                 {
-                    using var singleLicenseToDeactivateService = new RemoveDeactivatingOperation(this.licenseService, this.selectedLicense.ActivationID);
-                    _ = await this.requestService.ProcessMessageAsync(singleLicenseToDeactivateService, CancellationToken.None);
+                    using var removeOperation = new RemoveDeactivatingOperation(this.licenseService, this.selectedLicense.ActivationID);
+                    _ = await this.requestService.ProcessMessageAsync(removeOperation, CancellationToken.None);
                 }
             }
             else

@@ -68,13 +68,13 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.LoadResponse
 			}
 		}
 
-		public LoadDeactivateResponseViewModel(ILicenseService licenseStore, IMessageProcessor licenseValidator)
-			: base(licenseStore, licenseValidator, new FileDialogService())
+		public LoadDeactivateResponseViewModel(ILicenseService licenseService, IMessageProcessor messageProcessor)
+			: base(licenseService, messageProcessor, new FileDialogService())
 		{
-			licenseService = Validator.ThrowIfNull(licenseStore, "licenseStore");
-			messageProcessor = Validator.ThrowIfNull(licenseValidator, "licenseValidator");
+			this.licenseService = Validator.ThrowIfNull(licenseService, "licenseService");
+			this.messageProcessor = Validator.ThrowIfNull(messageProcessor, "messageProcessor");
 			fileSelectCommand = new RelayCommand(SelectFile, CanSelectFile);
-			deactivateCommand = new AsyncRelayCommand((Func<Task>)DeactivateAsync, (Func<bool>)CanDeactivate);
+			deactivateCommand = new AsyncRelayCommand(DeactivateAsync, CanDeactivate);
 		}
 
 		public void Dispose()
