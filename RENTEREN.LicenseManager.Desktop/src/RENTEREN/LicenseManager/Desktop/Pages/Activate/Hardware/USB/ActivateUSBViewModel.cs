@@ -35,11 +35,11 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
     {
         #region Constructors
 
-        public ActivateUSBViewModel(ILicenseService product, IMessageProcessor navigationService) :
-            base(product, navigationService)
+        public ActivateUSBViewModel(ILicenseService licenseService, IMessageProcessor messageProcessor) :
+            base(licenseService, messageProcessor)
         {
-            this.product = Validator.ThrowIfNull(product, nameof(product));
-            this.navigationService = Validator.ThrowIfNull(navigationService, nameof(navigationService));
+            this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
+            this.messageProcessor = Validator.ThrowIfNull(messageProcessor, nameof(messageProcessor));
             this.folderSelectCommand = new RelayCommand(this.OnFolderSelect, this.CanSelectFolder);
             this.activateCommand = new AsyncRelayCommand(this.OnActiveAsync, this.CanActive);
             this.activateCancelCommand = new RelayCommand(this.OnCancelActivate);
@@ -202,7 +202,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
             this.ExternalNodes.Clear();
         }
 
-        private IUSBExternalNode CreateItem(ILicenseService product, IMessageProcessor navigator, FileInfo fileInfo)
+        private IUSBExternalNode CreateItem(ILicenseService licenseService, IMessageProcessor messageProcessor, FileInfo fileInfo)
         {
             IUSBExternalNode item = null;
 
@@ -232,7 +232,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
                     // accepts an uppercase checksum.
                     if (String.Compare(checksum, hashString, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        item = new USBExternalNode(product, navigator, this, hostID,
+                        item = new USBExternalNode(licenseService, messageProcessor, this, hostID,
                             partNumbers, new FileWriter(Path.Combine(fileInfo.DirectoryName, hostID.Value + Constants.ActivateUsbFileExtension)));
                     }
                 }
@@ -249,9 +249,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
         {
             // Only files whose name parses as a host ID are opened; the query runs lazily inside
             // the loop below.
-            var items = from file in directoryInfo.GetFiles(Constants.FileSearchPatten, SearchOption.TopDirectoryOnly)
+            var items = from file in directoryInfo.GetFiles(Constants.FileSearchPattern, SearchOption.TopDirectoryOnly)
                         where HostID.Parse(Path.GetFileNameWithoutExtension(file.Name))
-                        select this.CreateItem(this.product, this.navigationService, file);
+                        select this.CreateItem(this.licenseService, this.messageProcessor, file);
 
             foreach (var item in items)
             {
@@ -297,8 +297,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
 
         private CancellationTokenSource cancellationTokenSource;
         private Boolean isOverwrite;
-        private ILicenseService product;
-        private IMessageProcessor navigationService;
+        private ILicenseService licenseService;
+        private IMessageProcessor messageProcessor;
         private ControlStatus status;
 
         #endregion Fields

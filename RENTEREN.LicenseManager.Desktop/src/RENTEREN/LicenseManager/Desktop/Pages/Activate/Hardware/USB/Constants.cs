@@ -11,7 +11,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
         public const string CreatedAt = "CreatedAt";
         public const string Checksum = "Checksum";
         public const string DelimiterV2 = "|";
-        public const string FileSearchPatten = "*.json";
+        public const string FileSearchPattern = "*.json";
         public const string ActivateUsbFileExtension = ".bin";
     }
 }

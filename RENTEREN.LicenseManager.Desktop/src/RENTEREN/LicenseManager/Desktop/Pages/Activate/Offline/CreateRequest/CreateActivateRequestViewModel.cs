@@ -32,16 +32,16 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
     {
         #region Constructors
 
-        public CreateActivateRequestViewModel(ILicenseService product, IMessageProcessor navigationService) :
-            base(product, navigationService, new FileDialogService())
+        public CreateActivateRequestViewModel(ILicenseService licenseService, IMessageProcessor messageProcessor) :
+            base(licenseService, messageProcessor, new FileDialogService())
         {
-            this.product = Validator.ThrowIfNull(product, nameof(product));
-            this.navigationService = Validator.ThrowIfNull(navigationService, nameof(navigationService));
+            this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
+            this.messageProcessor = Validator.ThrowIfNull(messageProcessor, nameof(messageProcessor));
 
             this.createCommand = new AsyncRelayCommand(this.OnCreateAsync, this.CanCreate);
             // Shows activations that are already pending when the page opens.
             this.activatingActivationIDs = new ObservableCollection<ActivatingActivationIDItemViewModel>(
-                this.product.ActivationIds().Select(this.Create));
+                this.licenseService.ActivationIds().Select(this.Create));
         }
 
         #endregion Constructors
@@ -107,8 +107,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
         public void Dispose()
         {
             // Drops the service references; any later command use will fail on null.
-            this.product = null;
-            this.navigationService = null;
+            this.licenseService = null;
+            this.messageProcessor = null;
         }
 
         public async Task HandleAsync(ActivatingActivationIDItemViewModel item)
@@ -120,10 +120,10 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
 
             try
             {
-                using (var command = new RemoveActivatingOperation(this.product, item.ActivationID))
+                using (var command = new RemoveActivatingOperation(this.licenseService, item.ActivationID))
                 {
                     // The row is removed only when the cancel succeeds and the row is still listed.
-                    if (await this.navigationService.ProcessMessageAsync(command, CancellationToken.None) && this.ActivatingActivationIDs.Contains(item))
+                    if (await this.messageProcessor.ProcessMessageAsync(command, CancellationToken.None) && this.ActivatingActivationIDs.Contains(item))
                     {
                         this.ActivatingActivationIDs.Remove(item);
                     }
@@ -145,7 +145,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
             // The five text parts joined with dashes must parse as an activation ID, and fewer
             // than 32 activations may be pending.
             return ActivationID.Parse(String.Format(CreateActivateRequestViewModel.ActivationFormat, this.Text1, this.Text2, this.Text3, this.Text4, this.Text5)) &&
-                this.product.ActivationIds().Count() < CreateActivateRequestViewModel.MaximumRowCount;
+                this.licenseService.ActivationIds().Count() < CreateActivateRequestViewModel.MaximumRowCount;
         }
 
         private async Task OnCreateAsync()
@@ -155,11 +155,11 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
             var activationID = new ActivationID(String.Format(CreateActivateRequestViewModel.ActivationFormat, this.Text1, this.Text2, this.Text3, this.Text4, this.Text5));
             // Captured before the request runs, so a failed save cancels only an activation this
             // call started.
-            var alreadyActivated = this.product.ActivationIds().Contains(activationID);
+            var alreadyActivated = this.licenseService.ActivationIds().Contains(activationID);
 
-            using (var command = new ActivateRequest(this.product, activationID))
+            using (var command = new ActivateRequest(this.licenseService, activationID))
             {
-                var result = await this.navigationService.ProcessMessageAsync(command, CancellationToken.None);
+                var result = await this.messageProcessor.ProcessMessageAsync(command, CancellationToken.None);
                 if (result is false)
                 {
                     this.CreateStatus = ControlStatus.Error;
@@ -179,11 +179,11 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
                 // If the user doesn't save the request file for a new activation, the pending
                 // activation is cancelled again so it leaves no orphan. An ID that was pending
                 // before stays.
-                if (this.SaveFile(command.GetRequestData, activationID.ToString(), this.product.HostId.ToString(), CreateActivateRequestViewModel.FileFilter) is false && alreadyActivated is false)
+                if (this.SaveFile(command.GetRequestData, activationID.ToString(), this.licenseService.HostId.ToString(), CreateActivateRequestViewModel.FileFilter) is false && alreadyActivated is false)
                 {
-                    using (var cancelCommand = new RemoveActivatingOperation(this.product, item.ActivationID))
+                    using (var cancelCommand = new RemoveActivatingOperation(this.licenseService, item.ActivationID))
                     {
-                        if (await this.navigationService.ProcessMessageAsync(cancelCommand, CancellationToken.None) is true)
+                        if (await this.messageProcessor.ProcessMessageAsync(cancelCommand, CancellationToken.None) is true)
                         {
                             if (this.ActivatingActivationIDs.Contains(item))
                             {
@@ -223,8 +223,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
 
         private ControlStatus createStatus;
         private Boolean isBusy;
-        private ILicenseService product;
-        private IMessageProcessor navigationService;
+        private ILicenseService licenseService;
+        private IMessageProcessor messageProcessor;
         private String text1;
         private String text2;
         private String text3;
