@@ -11,7 +11,7 @@ namespace RENTEREN.LicenseManager.Desktop
         {
             base.OnStartup(e);
 
-            DispatcherUnhandledException += new DispatcherUnhandledExceptionEventHandler(AppDispatcherUnhandledException);
+            DispatcherUnhandledException += AppDispatcherUnhandledException;
         }
 
         private void AppDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)

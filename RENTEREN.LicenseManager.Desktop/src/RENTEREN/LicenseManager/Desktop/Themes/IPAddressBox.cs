@@ -290,10 +290,10 @@ namespace RENTEREN.LicenseManager.Desktop.Themes
                         // accepting text with at least three dots. Text that fails either check is
                         // silently ignored and the parts keep their values.
                         var parts = copiedData.Split('.');
-                        Part1 = parts[0].ToString();
-                        Part2 = parts[1].ToString();
-                        Part3 = parts[2].ToString();
-                        Part4 = parts[3].ToString();
+                        Part1 = parts[0];
+                        Part2 = parts[1];
+                        Part3 = parts[2];
+                        Part4 = parts[3];
                     }
                 }
             }

@@ -124,7 +124,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Check
         public void Handle(ILicenseInfo licenseInfo)
         {
             Validator.ThrowIfNull(licenseInfo, StringTable.StringEntry406());
-            var splittedActivationID = ((ILicenseBase)licenseInfo).ActivationID.Clone().Value.Split('-');
+            var splittedActivationID = licenseInfo.ActivationID.Clone().Value.Split('-');
             Text1 = splittedActivationID.ElementAtOrDefault(0);
             Text2 = splittedActivationID.ElementAtOrDefault(1);
             Text3 = splittedActivationID.ElementAtOrDefault(2);

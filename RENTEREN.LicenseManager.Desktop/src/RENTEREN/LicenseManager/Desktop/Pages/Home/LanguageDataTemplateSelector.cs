@@ -17,7 +17,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Home
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
             var dataTemplate = SelectedItemTemplate;
-            var objOfInterest = container as DependencyObject;
+            var objOfInterest = container;
             // The loop walks up the visual tree. If a ComboBoxItem ancestor is found, the content
             // is a list entry.
             while (objOfInterest is not null)
