@@ -41,7 +41,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
             this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
             this.messageProcessor = Validator.ThrowIfNull(messageProcessor, nameof(messageProcessor));
             this.folderSelectCommand = new RelayCommand(this.OnFolderSelect, this.CanSelectFolder);
-            this.activateCommand = new AsyncRelayCommand(this.OnActiveAsync, this.CanActive);
+            this.activateCommand = new AsyncRelayCommand(this.OnActivateAsync, this.CanActivate);
             this.activateCancelCommand = new RelayCommand(this.OnCancelActivate);
         }
 
@@ -144,7 +144,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
             this.ExternalNodes.Add(item);
         }
 
-        private async Task OnActiveAsync()
+        private async Task OnActivateAsync()
         {
             this.Status = ControlStatus.Loading;
 
@@ -155,7 +155,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
 
             // All nodes run at once on the same token, and the page status is set only after every
             // node has finished.
-            await Task.WhenAll(this.ExternalNodes.Select(this.ActiveAsync));
+            await Task.WhenAll(this.ExternalNodes.Select(this.ActivateAsync));
             this.cancellationTokenSource = null;
 
             // One failed or cancelled node is enough to mark the whole run as an error.
@@ -268,7 +268,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
             }
         }
 
-        private Boolean CanActive()
+        private Boolean CanActivate()
         {
             // Activation needs the overwrite confirmation, at least one loaded node, and no node
             // reporting an error.
@@ -281,9 +281,9 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
         }
 
         /// <summary>
-        /// Relies on the source created in OnActiveAsync; called before that, the field is null.
+        /// Relies on the source created in OnActivateAsync; called before that, the field is null.
         /// </summary>
-        private Task ActiveAsync(IUSBExternalNode item) => item.Handle(this.cancellationTokenSource.Token);
+        private Task ActivateAsync(IUSBExternalNode item) => item.Handle(this.cancellationTokenSource.Token);
 
         #endregion Methods
 

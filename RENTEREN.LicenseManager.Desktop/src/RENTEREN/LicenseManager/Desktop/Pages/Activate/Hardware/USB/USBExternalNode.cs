@@ -68,7 +68,7 @@ internal sealed class USBExternalNode : ObservableObject, IUSBExternalNode, IHan
 
         // Fills the menu with the available licences, with this node as the handler for the one
         // picked.
-        Restore();
+        UpdateMenuItems();
         // Seeds the error entry so that a new node reports HasError until a matching licence is
         // chosen.
         _errors[StringTable.StringEntry71()] = StringTable.StringEntry71();
@@ -185,7 +185,7 @@ internal sealed class USBExternalNode : ObservableObject, IUSBExternalNode, IHan
         }
     }
 
-    private void Restore()
+    private void UpdateMenuItems()
     {
         MenuItems.Clear();
         foreach (var item in LicenseMenuBuilder.BuildAvailableMenuItems(_licenseService.LicenseInfos(), (IHandler<ILicenseInfo>)this))
