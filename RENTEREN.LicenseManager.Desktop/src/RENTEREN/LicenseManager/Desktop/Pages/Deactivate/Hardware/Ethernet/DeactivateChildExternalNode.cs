@@ -12,8 +12,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
     /// </summary>
     internal sealed class DeactivateChildExternalNode : ExternalNode
     {
-        public DeactivateChildExternalNode(ILicenseService licenseService, IMessageProcessor requestService, IExternalNode parent, INodeViewModel externalNodeContext, ILicense license, IPAddress ipAddress, IHostConnection hostConnection)
-            : base(licenseService, requestService, externalNodeContext, ipAddress, hostConnection)
+        public DeactivateChildExternalNode(ILicenseService licenseService, IMessageProcessor messageProcessor, IExternalNode parent, INodeViewModel nodeTree, ILicense license, IPAddress ipAddress, IHostConnection hostConnection)
+            : base(licenseService, messageProcessor, nodeTree, ipAddress, hostConnection)
         {
             // A child must always have a parent, which gathers its licence into one remote
             // deactivation.

@@ -12,8 +12,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
     /// </summary>
     internal sealed class DeactivateCreateExternalNode : ExternalNode
     {
-        public DeactivateCreateExternalNode(ILicenseService licenseService, IMessageProcessor requestService, INodeViewModel externalNodeContext, IPAddress ipAddress, IHostConnection hostConnection)
-            : base(licenseService, requestService, externalNodeContext, ipAddress, hostConnection)
+        public DeactivateCreateExternalNode(ILicenseService licenseService, IMessageProcessor messageProcessor, INodeViewModel nodeTree, IPAddress ipAddress, IHostConnection hostConnection)
+            : base(licenseService, messageProcessor, nodeTree, ipAddress, hostConnection)
         {
             this.CreateCommand = new RelayCommand(Create, CanCreate);
         }

@@ -11,12 +11,12 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
     /// </summary>
     internal sealed class DeactivateEthernetViewModel : ExternalNodeContext
     {
-        public DeactivateEthernetViewModel(ILicenseService licenseService, IMessageProcessor requestService)
-            : base(licenseService, requestService)
+        public DeactivateEthernetViewModel(ILicenseService licenseService, IMessageProcessor messageProcessor)
+            : base(licenseService, messageProcessor)
         {
             // Address 0 because this row never connects; a real address comes from the tree on
             // Create.
-            this.ExternalNodes.Add(new DeactivateCreateExternalNode(licenseService, requestService, this, new IPAddress(0), new SslConnection()));
+            this.ExternalNodes.Add(new DeactivateCreateExternalNode(licenseService, messageProcessor, this, new IPAddress(0), new SslConnection()));
         }
     }
 }

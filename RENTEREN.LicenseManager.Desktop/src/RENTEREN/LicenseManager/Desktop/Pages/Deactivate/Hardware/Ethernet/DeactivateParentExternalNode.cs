@@ -15,8 +15,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Hardware.Ethernet
     /// </summary>
     internal sealed class DeactivateParentExternalNode : ExternalNode
     {
-        public DeactivateParentExternalNode(ILicenseService licenseService, IMessageProcessor requestService, INodeViewModel externalNodeContext, IPAddress ipAddress, IHostConnection hostConnection)
-            : base(licenseService, requestService, externalNodeContext, ipAddress, hostConnection)
+        public DeactivateParentExternalNode(ILicenseService licenseService, IMessageProcessor messageProcessor, INodeViewModel nodeTree, IPAddress ipAddress, IHostConnection hostConnection)
+            : base(licenseService, messageProcessor, nodeTree, ipAddress, hostConnection)
         {
         }
 

@@ -21,23 +21,23 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
     {
         private ControlStatus createStatus;
         private ILicenseService licenseService;
-        private IMessageProcessor requestService;
+        private IMessageProcessor messageProcessor;
         private string selectedID;
         private ILicense selectedLicense;
         private readonly AsyncRelayCommand createCommand;
         private readonly ObservableCollection<IMenuItemViewModel> menuItems = new ObservableCollection<IMenuItemViewModel>();
-        private const string activationSeparator = "{0}-{1}-{2}-{3}-{4}";
+        private const string activationFormat = "{0}-{1}-{2}-{3}-{4}";
         /// <summary>
         /// CanCreate disables Create once 32 or more activation IDs are installed.
         /// </summary>
         private const int maxActivations = 32;
         private const string driExtensionFilter = "Deactivate Request Information Files|*.DRI";
 
-        public CreateDeactivateRequestViewModel(ILicenseService licenseService, IMessageProcessor requestService)
-            : base(licenseService, requestService, new FileDialogService())
+        public CreateDeactivateRequestViewModel(ILicenseService licenseService, IMessageProcessor messageProcessor)
+            : base(licenseService, messageProcessor, new FileDialogService())
         {
             this.licenseService = Validator.ThrowIfNull(licenseService, nameof(licenseService));
-            this.requestService = Validator.ThrowIfNull(requestService, nameof(requestService));
+            this.messageProcessor = Validator.ThrowIfNull(messageProcessor, nameof(messageProcessor));
             this.createCommand = new AsyncRelayCommand(Create, CanCreate);
             UpdateMenuItems();
         }
@@ -77,7 +77,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
         public void Dispose()
         {
             this.licenseService = null;
-            this.requestService = null;
+            this.messageProcessor = null;
             this.selectedLicense = null;
         }
 
@@ -104,7 +104,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
             // set.
             var alreadyDeactivating = this.licenseService.InstalledActivationIds().Contains(this.selectedLicense.ActivationID);
             using var request = new DeactivateRequest(this.licenseService, this.selectedLicense);
-            if (await this.requestService.ProcessMessageAsync(request, CancellationToken.None))
+            if (await this.messageProcessor.ProcessMessageAsync(request, CancellationToken.None))
             {
                 this.CreateStatus = ControlStatus.Success;
 
@@ -116,7 +116,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
                 if (saved == false && !alreadyDeactivating)
                 {
                     using var removeOperation = new RemoveDeactivatingOperation(this.licenseService, this.selectedLicense.ActivationID);
-                    _ = await this.requestService.ProcessMessageAsync(removeOperation, CancellationToken.None);
+                    _ = await this.messageProcessor.ProcessMessageAsync(removeOperation, CancellationToken.None);
                 }
             }
             else
