@@ -138,11 +138,11 @@ namespace RENTEREN.LicenseManager.Desktop.Themes
         {
             if (e.Key == Key.V && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
-                part_PreviewTextInputPaste(sender, e);
+                OnPasteKeyPressed(sender, e);
             }
             else if (e.Key == Key.Back)
             {
-                part_PreviewTextInputBack(sender, e);
+                OnBackKeyPressed(sender, e);
             }
             else
             {
@@ -150,20 +150,20 @@ namespace RENTEREN.LicenseManager.Desktop.Themes
         }
 
         [SuppressMessage("ReSharper", "SimplifyConditionalTernaryExpression")]
-        private void part_PreviewTextInputPaste([NotNull] object sender, KeyEventArgs e)
+        private void OnPasteKeyPressed([NotNull] object sender, KeyEventArgs e)
         {
             PasteClipboard();
 
-            if (sender is UIElement send)
+            if (sender is UIElement element)
             {
-                send.Focus();
+                element.Focus();
             }
 
             e.Handled = true;
         }
 
         [SuppressMessage("ReSharper", "SimplifyConditionalTernaryExpression")]
-        private void part_PreviewTextInputBack([NotNull] object sender, KeyEventArgs e)
+        private void OnBackKeyPressed([NotNull] object sender, KeyEventArgs e)
         {
             if (sender == part2Text && string.IsNullOrEmpty(part2Text.Password))
             {
