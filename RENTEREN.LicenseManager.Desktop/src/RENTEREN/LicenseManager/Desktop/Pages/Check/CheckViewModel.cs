@@ -184,8 +184,8 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Check
             // LicenseStatus is non-null here only because CanSave requires it.
             using (var command = new SaveOperation(_LicenseService, LicenseStatus.License))
             {
-                var cached = await _MessageProcessor.ProcessMessageAsync(command, CancellationToken.None);
-                if (cached)
+                var saved = await _MessageProcessor.ProcessMessageAsync(command, CancellationToken.None);
+                if (saved)
                 {
                     SaveStatus = ControlStatus.Passed;
                     // The menu is rebuilt after a save so the new licence appears and the saved

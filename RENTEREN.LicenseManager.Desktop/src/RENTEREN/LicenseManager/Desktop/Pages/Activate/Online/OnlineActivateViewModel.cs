@@ -159,13 +159,13 @@ internal sealed class OnlineActivateViewModel : PageViewModel, IDisposable
     {
         this.CheckStatus = ControlStatus.Processing;
 
-        using InquireOperation item = new(this.licenseService!,
+        using InquireOperation operation = new(this.licenseService!,
             new ActivationID(string.Format(ActivationIDFormat, this.Text1, this.Text2, this.Text3, this.Text4,
                 this.Text5)));
-        bool check = await this.messageProcessor!.ProcessMessageAsync(item, default);
-        if (check)
+        bool success = await this.messageProcessor!.ProcessMessageAsync(operation, default);
+        if (success)
         {
-            this.LicenseStatus = new LicenseStatusViewModel(item.LicenseInfo);
+            this.LicenseStatus = new LicenseStatusViewModel(operation.LicenseInfo);
             this.CheckStatus = ControlStatus.Valid;
             // A fresh check result clears any earlier activation result either way.
             this.ActivateStatus = ControlStatus.Unknown;
@@ -191,14 +191,14 @@ internal sealed class OnlineActivateViewModel : PageViewModel, IDisposable
         this.ActivateStatus = ControlStatus.Processing;
         this.CheckCommand.NotifyCanExecuteChanged();
 
-        using (ActivationOperation item = new(this.licenseService!,
+        using (ActivationOperation operation = new(this.licenseService!,
             new ActivationID(string.Format(ActivationIDFormat, this.Text1, this.Text2, this.Text3, this.Text4,
                 this.Text5))))
         {
-            bool check = await this.messageProcessor!.ProcessMessageAsync(item, default);
-            if (check)
+            bool success = await this.messageProcessor!.ProcessMessageAsync(operation, default);
+            if (success)
             {
-                this.ActivatedLicense = new ActivatedLicenseViewModel(item.GetLicense);
+                this.ActivatedLicense = new ActivatedLicenseViewModel(operation.GetLicense);
                 this.ActivateStatus = ControlStatus.Valid;
             }
             else

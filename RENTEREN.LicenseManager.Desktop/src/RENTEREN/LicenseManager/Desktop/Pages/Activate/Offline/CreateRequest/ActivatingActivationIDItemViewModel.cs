@@ -28,12 +28,12 @@ internal sealed class ActivatingActivationIDItemViewModel : ObservableObject, IL
     /// The owner supplies the removal handler, which is called with this item when removal is
     /// confirmed.
     /// </summary>
-    public ActivatingActivationIDItemViewModel(ActivationID instance,
-        IAsyncHandler<ActivatingActivationIDItemViewModel> remove)
+    public ActivatingActivationIDItemViewModel(ActivationID activationID,
+        IAsyncHandler<ActivatingActivationIDItemViewModel> removeAction)
     {
-        this.removeAction = Validator.ThrowIfNull(remove);
+        this.removeAction = Validator.ThrowIfNull(removeAction);
 
-        this.ActivationID = instance;
+        this.ActivationID = activationID;
 
         this.cancelCommand = new RelayCommand(this.ExecuteCancel);
         this.removeCommand = new AsyncRelayCommand(this.ExecuteRemoveOperationAsync);

@@ -91,11 +91,11 @@ internal sealed class LoadActivateResponseViewModel : OfflinePageViewModel, IDis
     {
         this.ActivateStatus = ControlStatus.Processing;
 
-        using LoadActivateResponseOperation item = new(this.licenseService!, this.selectedResponse!);
-        bool check = await this.messageProcessor!.ProcessMessageAsync(item, default);
-        if (check)
+        using LoadActivateResponseOperation operation = new(this.licenseService!, this.selectedResponse!);
+        bool success = await this.messageProcessor!.ProcessMessageAsync(operation, default);
+        if (success)
         {
-            this.ActivatedLicense = new ActivatedLicenseViewModel(item.License);
+            this.ActivatedLicense = new ActivatedLicenseViewModel(operation.License);
             this.ActivateStatus = ControlStatus.Valid;
         }
         else
