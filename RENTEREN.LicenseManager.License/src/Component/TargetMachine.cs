@@ -2,7 +2,7 @@ using Microsoft.Win32;
 
 namespace RENTEREN.LicenseManager.License.Component
 {
-    public class GetTargetMachineType
+    public class TargetMachine
     {
         /// <summary>
         /// Gives an empty string when the registry key is absent. A key without SystemProductName
@@ -11,11 +11,11 @@ namespace RENTEREN.LicenseManager.License.Component
         public static string GetTargetMachineProductName()
         {
             string name = string.Empty;
-            RegistryKey rk = Registry.LocalMachine.OpenSubKey("SYSTEM\\HardwareConfig\\Current");
-            if (rk != null)
+            RegistryKey key = Registry.LocalMachine.OpenSubKey("SYSTEM\\HardwareConfig\\Current");
+            if (key != null)
             {
-                object osSku = rk.GetValue("SystemProductName");
-                name = osSku.ToString();
+                object productName = key.GetValue("SystemProductName");
+                name = productName.ToString();
                 return name;
             }
             return name;
