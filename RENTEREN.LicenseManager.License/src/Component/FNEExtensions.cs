@@ -19,7 +19,7 @@ namespace RENTEREN.LicenseManager.License.Component
         /// malformed or a required element is missing or non-numeric. A non-200 status or a
         /// different activation ID gives empty strings and -1 counts.
         /// </summary>
-        public static (ActivationID, LicenseName, LicenseVersion, LicenseTier, LicenseAvailable, LicenseVolume) ParsePublichServiceResponse(this XDocument document, string actId)
+        public static (ActivationID, LicenseName, LicenseVersion, LicenseTier, LicenseAvailable, LicenseVolume) ParsePublicServiceResponse(this XDocument document, string actId)
         {
             try
             {

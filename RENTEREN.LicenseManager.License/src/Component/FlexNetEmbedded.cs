@@ -383,7 +383,7 @@ namespace RENTEREN.LicenseManager.License.Component
 
                 // The parsed values are tied to the requested ID so that the tuple reflects this
                 // lookup.
-                result = xDoc.ParsePublichServiceResponse(actID);
+                result = xDoc.ParsePublicServiceResponse(actID);
             }
             catch (HttpRequestException)
             {
