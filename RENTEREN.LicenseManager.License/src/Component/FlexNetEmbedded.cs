@@ -119,7 +119,7 @@ namespace RENTEREN.LicenseManager.License.Component
             // Features are grouped by activation ID. A feature that CreateFeature rejects (null)
             // never reaches a group, so a license with no valid features is omitted even if the
             // lookup succeeded.
-            var featuresToLicenseToken =
+            var featuresByActivationID =
                 _licensing
                     .LicenseManager
                     .GetFeatureCollection(VelriVia.LicenseSourceOption.All, true)
@@ -129,7 +129,7 @@ namespace RENTEREN.LicenseManager.License.Component
 
             List<ILicense> licenses = new List<ILicense>();
 
-            foreach (var features in featuresToLicenseToken)
+            foreach (var features in featuresByActivationID)
             {
                 // `result` is a deferred LINQ query. On the online path it re-enumerates the
                 // already-awaited array, but on the offline path it re-runs GetFeatureCollection
@@ -351,8 +351,8 @@ namespace RENTEREN.LicenseManager.License.Component
 
                 for (int i = 0; i < count; ++i)
                 {
-                    var s = Encoding.ASCII.GetString(data.Skip(1).Skip(i * size).Take(size).ToArray());
-                    result.Add(new ActivationID(s));
+                    var id = Encoding.ASCII.GetString(data.Skip(1).Skip(i * size).Take(size).ToArray());
+                    result.Add(new ActivationID(id));
                 }
             }
 
@@ -368,8 +368,8 @@ namespace RENTEREN.LicenseManager.License.Component
                 string actID = activationID.Clone().Value;
                 string xmlContent = $"<?xml version=\"1.0\" encoding=\"UTF-8\"?>" +
                                     $"<Request xmlns=\"urn:com.macrovision:flexnet/operations/publicservices\"><ActivationId>{actID}</ActivationId></Request>";
-                StringContent getBody = new StringContent(xmlContent, Encoding.UTF8, "text/xml");
-                var response = await _http.PostAsync(_publicServicesUrl, getBody);
+                StringContent requestBody = new StringContent(xmlContent, Encoding.UTF8, "text/xml");
+                var response = await _http.PostAsync(_publicServicesUrl, requestBody);
                 
                 string responseContent = "";
                 if (response.StatusCode == HttpStatusCode.OK)
@@ -499,7 +499,7 @@ namespace RENTEREN.LicenseManager.License.Component
 
                     // The processed result is not inspected. Success means only that no exception
                     // was thrown during the exchange.
-                    var result = _licensing.LicenseManager.ProcessCapabilityResponse(capabilityResponse);
+                    _licensing.LicenseManager.ProcessCapabilityResponse(capabilityResponse);
 
                     return true;
                 }
