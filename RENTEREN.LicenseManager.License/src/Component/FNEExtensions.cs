@@ -106,8 +106,8 @@ namespace RENTEREN.LicenseManager.License.Component
                             productName: (LicenseName)null,
                             productVersion: (LicenseVersion)null,
                             productTier: (LicenseTier)null,
-                            isDeactivated: false,
-                            canDeactivate: false);
+                            isReturnable: false,
+                            isParsed: false);
 
             try
             {
@@ -128,17 +128,17 @@ namespace RENTEREN.LicenseManager.License.Component
                     tier = "";
                 }
 
-                // Only the exact text "1" counts as deactivated.
-                var deact = activation["DEACT"] == "1";
+                // Only the exact text "1" counts as returnable.
+                var isReturnable = activation["DEACT"] == "1";
                 // The second flag is always true once parsing succeeds.
-                var retn = true;
+                var isParsed = true;
 
                 result = (new ActivationID(actId),
                             new LicenseName(name),
                             new LicenseVersion(ver),
                             new LicenseTier(tier),
-                            deact,
-                            retn);
+                            isReturnable,
+                            isParsed);
             }
             catch (KeyNotFoundException)
             {
