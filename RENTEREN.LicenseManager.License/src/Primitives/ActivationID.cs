@@ -109,8 +109,7 @@ namespace RENTEREN.LicenseManager.License.Primitives
         static string ToMask(string activationID)
         {
             var split = activationID.Split('-');
-            var masked = "XXX-XXXX-XXXX-" + split.ElementAt(3) + "-" + split.ElementAt(4);
-            return masked;
+            return "XXX-XXXX-XXXX-" + split.ElementAt(3) + "-" + split.ElementAt(4);
         }
     }
 }

@@ -56,8 +56,8 @@ namespace RENTEREN.LicenseManager.License.Services
             {
                 // Added without a duplicate check, so a licence already known from an earlier
                 // event or refresh appears twice.
-                foreach (var l in await _component.GetActivatedLicensesAsync())
-                    _licenses.Add(l);
+                foreach (var license in await _component.GetActivatedLicensesAsync())
+                    _licenses.Add(license);
 
                 // Loads saved licences into storage after the activated ones are listed; calling
                 // refresh again adds them to storage again.
