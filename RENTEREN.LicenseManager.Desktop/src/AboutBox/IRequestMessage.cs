@@ -8,20 +8,20 @@ namespace AboutBox {
 	internal interface IRequestMessage {
 		Int32 Length { get; }
 		Method RequestMethod { get; set; }
-		ResourcePath Payload { get; set; }
-		Int32 Id { get; }
-		Int32 Count { get; }
+		ResourcePath Path { get; set; }
+		Int32 MajorVersion { get; }
+		Int32 MinorVersion { get; }
 		StatusCode ResponseStatus { get; }
-		ReasonPhrase Header { get; }
+		ReasonPhrase Reason { get; }
 		/// <summary>
 		/// Returns the message body as bytes.
 		/// </summary>
 		Byte[] Body();
-		HeaderValue Process( HeaderName name );
-		void Receive( Byte[] data );
-		void SetFlags( Byte first, Byte second );
-		Boolean Validate( HeaderName name, HeaderValue value );
-		void Respond( StatusCode status, ReasonPhrase reason );
+		HeaderValue GetHeader( HeaderName name );
+		void SetBody( Byte[] data );
+		void SetVersion( Byte major, Byte minor );
+		Boolean AddHeader( HeaderName name, HeaderValue value );
+		void SetStatus( StatusCode status, ReasonPhrase reason );
 		/// <summary>
 		/// Produces the byte form of the message for sending.
 		/// </summary>

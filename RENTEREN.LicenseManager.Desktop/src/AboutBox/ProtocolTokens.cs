@@ -8,10 +8,10 @@ namespace AboutBox
         /// <summary>
         /// Values shared for the life of the process, built once when the type initialises.
         /// </summary>
-        public static HeaderValue SeparatorToken => __SeparatorToken;
-        static readonly HeaderValue __SeparatorToken = new HeaderValue(StringTable.StringEntry321());
+        public static HeaderValue BinaryContentToken => __BinaryContentToken;
+        static readonly HeaderValue __BinaryContentToken = new HeaderValue(StringTable.StringEntry321());
 
-        public static HeaderValue TerminatorToken => __TerminatorToken;
-        static readonly HeaderValue __TerminatorToken = new HeaderValue(StringTable.StringEntry322());
+        public static HeaderValue JsonContentToken => __JsonContentToken;
+        static readonly HeaderValue __JsonContentToken = new HeaderValue(StringTable.StringEntry322());
     }
 }

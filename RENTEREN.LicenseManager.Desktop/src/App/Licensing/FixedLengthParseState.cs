@@ -15,7 +15,7 @@ namespace App.Licensing
       this.buffer.Add(value);
       if (this.buffer.Count < message.Length)
         return;
-      message.Receive(this.buffer.ToArray());
+      message.SetBody(this.buffer.ToArray());
       parser.SetState((IParseState) new CompletedParseState());
     }
   }

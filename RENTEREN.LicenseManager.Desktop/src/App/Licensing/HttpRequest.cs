@@ -21,15 +21,15 @@ namespace App.Licensing
         /// <summary>
         /// Gets or sets the resource to request from the License Server.
         /// </summary>
-        public AboutBox.ResourcePath Payload { get; set; }
+        public AboutBox.ResourcePath Path { get; set; }
         /// <summary>
         /// Gets the major HTTP version number of the request line.
         /// </summary>
-        public int Id { get; private set; }
+        public int MajorVersion { get; private set; }
         /// <summary>
         /// Gets the minor HTTP version number of the request line.
         /// </summary>
-        public int Count { get; private set; }
+        public int MinorVersion { get; private set; }
         /// <summary>
         /// Gets the status code of the response.
         /// </summary>
@@ -37,10 +37,10 @@ namespace App.Licensing
         /// <summary>
         /// Gets the reason phrase of the response.
         /// </summary>
-        public AboutBox.ReasonPhrase Header { get; private set; }
+        public AboutBox.ReasonPhrase Reason { get; private set; }
 
         /// <summary>
-        /// Keyed by header name, so each name appears at most once; Validate keeps the first value
+        /// Keyed by header name, so each name appears at most once; AddHeader keeps the first value
         /// and rejects later duplicates.
         /// </summary>
         private readonly System.Collections.Generic.IDictionary<AboutBox.HeaderName, AboutBox.HeaderValue> _Headers = new System.Collections.Generic.Dictionary<AboutBox.HeaderName, AboutBox.HeaderValue>();
@@ -52,9 +52,9 @@ namespace App.Licensing
         /// </summary>
         public HttpRequest()
         {
-            // Defaults the request line to version 1.0; SetFlags overrides both numbers.
-            this.Id = 1;
-            this.Count = 0;
+            // Defaults the request line to version 1.0; SetVersion overrides both numbers.
+            this.MajorVersion = 1;
+            this.MinorVersion = 0;
         }
         /// <summary>
         /// Gets a copy of the body content.
@@ -69,7 +69,7 @@ namespace App.Licensing
         /// </summary>
         /// <param name="headerName">The header whose value is to be returned.</param>
         /// <returns>The value of the specified header, or <see langword="null"/> if that header is not present.</returns>
-        public AboutBox.HeaderValue Process(AboutBox.HeaderName headerName)
+        public AboutBox.HeaderValue GetHeader(AboutBox.HeaderName headerName)
         {
             AboutBox.HeaderValue value = null;
             if (_Headers.ContainsKey(headerName))
@@ -82,7 +82,7 @@ namespace App.Licensing
         /// Sets the specified body content, replacing any existing body content.
         /// </summary>
         /// <param name="content">The body content.</param>
-        public void Receive(byte[] content)
+        public void SetBody(byte[] content)
         {
             RENTEREN.LicenseManager.Licensing.Validation.Validator.ThrowIfNull(content, App.Strings.StringTable.StringEntry448());
             // Clearing first makes each call replace rather than append, so an empty array leaves
@@ -96,14 +96,14 @@ namespace App.Licensing
         /// <param name="headerName">The header's name.</param>
         /// <param name="headerValue">The header's value.</param>
         /// <returns><see langword="true"/> if the specified header was added; otherwise, <see langword="false"/>.</returns>
-        public bool Validate(AboutBox.HeaderName headerName, AboutBox.HeaderValue headerValue)
+        public bool AddHeader(AboutBox.HeaderName headerName, AboutBox.HeaderValue headerValue)
         {
             bool added = false;
             if (!_Headers.ContainsKey(headerName))
             {
                 // Only this header is checked as a length: a value that is not an integer in
                 // 0..524288 is rejected and not stored, and Length stays unchanged.
-                if (headerName == AboutBox.HeaderTokens.ProductKeyToken)
+                if (headerName == AboutBox.HeaderTokens.ContentLengthToken)
                 {
                     if (this.TrySetLength(headerValue))
                     {
@@ -133,27 +133,27 @@ namespace App.Licensing
         /// <param name="path">The requested resource.</param>
         public void SetPath(AboutBox.ResourcePath path)
         {
-            this.Payload = path;
+            this.Path = path;
         }
         /// <summary>
         /// Sets the HTTP version numbers of the request line.
         /// </summary>
         /// <param name="major">The major version number.</param>
         /// <param name="minor">The minor version number.</param>
-        public void SetFlags(byte major, byte minor)
+        public void SetVersion(byte major, byte minor)
         {
-            this.Id = major;
-            this.Count = minor;
+            this.MajorVersion = major;
+            this.MinorVersion = minor;
         }
         /// <summary>
         /// Sets the status of the response to this request.
         /// </summary>
         /// <param name="statusCode">The response status code.</param>
         /// <param name="reason">The response reason phrase.</param>
-        public void Respond(RENTEREN.LicenseManager.Desktop.Net.Licensing.StatusCode statusCode, AboutBox.ReasonPhrase reason)
+        public void SetStatus(RENTEREN.LicenseManager.Desktop.Net.Licensing.StatusCode statusCode, AboutBox.ReasonPhrase reason)
         {
             this.ResponseStatus = statusCode;
-            this.Header = reason;
+            this.Reason = reason;
         }
         /// <summary>
         /// Builds the request message from the request line, the headers and the body.
@@ -165,7 +165,7 @@ namespace App.Licensing
             _RequestMessage.Clear();
             System.Text.StringBuilder message = new System.Text.StringBuilder();
             // Put selects one method string; every other method value falls through to the other.
-            message.Append(string.Format(App.Strings.StringTable.StringEntry449(), this.RequestMethod == RENTEREN.LicenseManager.Desktop.Net.Licensing.Method.Put ? App.Strings.StringTable.StringEntry451() : App.Strings.StringTable.StringEntry450(), this.Payload, this.Id, this.Count));
+            message.Append(string.Format(App.Strings.StringTable.StringEntry449(), this.RequestMethod == RENTEREN.LicenseManager.Desktop.Net.Licensing.Method.Put ? App.Strings.StringTable.StringEntry451() : App.Strings.StringTable.StringEntry450(), this.Path, this.MajorVersion, this.MinorVersion));
             // Headers are written in dictionary enumeration order, which is not guaranteed to
             // match the order they were added.
             foreach (System.Collections.Generic.KeyValuePair<AboutBox.HeaderName, AboutBox.HeaderValue> header in _Headers)
@@ -194,7 +194,7 @@ namespace App.Licensing
             {
                 this.Length = length;
                 // Pre-sizes the body buffer to the announced length; it only reserves space and
-                // does not bound what Receive may store.
+                // does not bound what SetBody may store.
                 _ResponseEntityBody.Capacity = length;
                 success = true;
             }

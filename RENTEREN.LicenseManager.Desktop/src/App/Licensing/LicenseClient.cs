@@ -118,8 +118,8 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         var request = new HttpRequest();
 
         request.SetMethod(Method.Get);
-        request.SetPath(ReasonTokens.FirstReasonToken);
-        request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
+        request.SetPath(RequestPaths.GetLicensePath);
+        request.AddHeader(HeaderTokens.CustomerToken, ClientHeaderValue);
 
         return request.Serialize();
     }
@@ -129,12 +129,12 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         var request = new HttpRequest();
 
         request.SetMethod(Method.Put);
-        request.SetPath(ReasonTokens.ThirdReasonToken);
-        request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
-        request.Validate(HeaderTokens.ExpiryToken, new HeaderValue(hostId.Value));
+        request.SetPath(RequestPaths.ActivateLicensePath);
+        request.AddHeader(HeaderTokens.CustomerToken, ClientHeaderValue);
+        request.AddHeader(HeaderTokens.HostIdToken, new HeaderValue(hostId.Value));
         // Part numbers are joined with the same separator the catalog parser splits on, so both
         // sides must stay in step.
-        request.Validate(HeaderTokens.TierToken, new HeaderValue(string.Join(StringTable.StringEntry445(), partNumbers)));
+        request.AddHeader(HeaderTokens.PartNumbersToken, new HeaderValue(string.Join(StringTable.StringEntry445(), partNumbers)));
 
         return request.Serialize();
     }
@@ -144,10 +144,10 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         var request = new HttpRequest();
 
         request.SetMethod(Method.Put);
-        request.SetPath(ReasonTokens.FifthReasonToken);
-        request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
-        request.Validate(HeaderTokens.ExpiryToken, new HeaderValue(hostId.Value));
-        request.Validate(HeaderTokens.TierToken, new HeaderValue(string.Join(StringTable.StringEntry445(), partNumbers)));
+        request.SetPath(RequestPaths.DeactivateLicensePath);
+        request.AddHeader(HeaderTokens.CustomerToken, ClientHeaderValue);
+        request.AddHeader(HeaderTokens.HostIdToken, new HeaderValue(hostId.Value));
+        request.AddHeader(HeaderTokens.PartNumbersToken, new HeaderValue(string.Join(StringTable.StringEntry445(), partNumbers)));
 
         return request.Serialize();
     }
@@ -157,16 +157,16 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         var request = new HttpRequest();
 
         request.SetMethod(Method.Put);
-        request.SetPath(ReasonTokens.SecondReasonToken);
-        request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
-        request.Validate(HeaderTokens.PartToken, new HeaderValue(source.Value));
+        request.SetPath(RequestPaths.ProvisionDataPath);
+        request.AddHeader(HeaderTokens.CustomerToken, ClientHeaderValue);
+        request.AddHeader(HeaderTokens.RequestEnvelopeToken, new HeaderValue(source.Value));
         // The declared length is taken from the byte array itself, so it matches the body passed
-        // to Receive below.
-        request.Validate(HeaderTokens.ProductKeyToken, new HeaderValue(string.Format(StringTable.StringEntry446(), data.Length)));
-        request.Validate(HeaderTokens.ProductNameToken, ProtocolTokens.SeparatorToken);
+        // to SetBody below.
+        request.AddHeader(HeaderTokens.ContentLengthToken, new HeaderValue(string.Format(StringTable.StringEntry446(), data.Length)));
+        request.AddHeader(HeaderTokens.ContentTypeToken, ProtocolTokens.BinaryContentToken);
         // The body is attached after all headers, so the length header is already present when
         // serialized.
-        request.Receive(data);
+        request.SetBody(data);
 
         return request.Serialize();
     }
@@ -176,12 +176,12 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
         var request = new HttpRequest();
 
         request.SetMethod(Method.Put);
-        request.SetPath(ReasonTokens.FourthReasonToken);
-        request.Validate(HeaderTokens.CustomerToken, ClientHeaderValue);
-        request.Validate(HeaderTokens.PartToken, new HeaderValue(source.Value));
-        request.Validate(HeaderTokens.ProductKeyToken, new HeaderValue(string.Format(StringTable.StringEntry446(), data.Length)));
-        request.Validate(HeaderTokens.ProductNameToken, ProtocolTokens.SeparatorToken);
-        request.Receive(data);
+        request.SetPath(RequestPaths.RevertProvisionDataPath);
+        request.AddHeader(HeaderTokens.CustomerToken, ClientHeaderValue);
+        request.AddHeader(HeaderTokens.RequestEnvelopeToken, new HeaderValue(source.Value));
+        request.AddHeader(HeaderTokens.ContentLengthToken, new HeaderValue(string.Format(StringTable.StringEntry446(), data.Length)));
+        request.AddHeader(HeaderTokens.ContentTypeToken, ProtocolTokens.BinaryContentToken);
+        request.SetBody(data);
 
         return request.Serialize();
     }
@@ -208,29 +208,29 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     /// from the server is compatible with the packets
     /// available in this SDK.
     /// </summary>
-    /// <param name="currentVersion">The version returned from the server.</param>
+    /// <param name="response">The reply returned from the server.</param>
     /// <returns>A value indicating whether the version is compatible.</returns>
-    private static bool ValidateVersion(IRequestMessage currentVersion)
+    private static bool ValidateVersion(IRequestMessage response)
     {
         const int Major = 1;
         const int Minor = 0;
 
-        // Id is compared against the major version only; a reply below it is rejected without
+        // Only the major version is compared here; a reply below it is rejected without
         // reading headers.
-        var supported = currentVersion.Id >= Major;
+        var supported = response.MajorVersion >= Major;
 
         // Only successful replies have their version header inspected; other statuses pass on the
-        // Id check alone.
-        if (supported && currentVersion.ResponseStatus == StatusCode.Ok)
+        // MajorVersion check alone.
+        if (supported && response.ResponseStatus == StatusCode.Ok)
         {
             var prefix = new HeaderValue(StringTable.StringEntry444());
-            var hostMinor = currentVersion.Process(HeaderTokens.VersionToken);
+            var hostVersion = response.GetHeader(HeaderTokens.VersionToken);
 
-            if (hostMinor.Value.StartsWith(prefix.Value))
+            if (hostVersion.Value.StartsWith(prefix.Value))
             {
                 // Everything after the prefix must be exactly "major.minor", e.g. "1.3" passes,
                 // while "1.3.2" or "1" fails.
-                var version = hostMinor.Value.Substring(prefix.Value.Length, hostMinor.Value.Length - prefix.Value.Length);
+                var version = hostVersion.Value.Substring(prefix.Value.Length, hostVersion.Value.Length - prefix.Value.Length);
                 var versions = version.Split('.');
 
                 // Each part is checked on its own, so with Major 1 and Minor 0 any minor is

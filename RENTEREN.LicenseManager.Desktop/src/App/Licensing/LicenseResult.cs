@@ -22,9 +22,9 @@ namespace App.Licensing
                 // stays null while Status keeps the server's code.
                 if (this.Status == RENTEREN.LicenseManager.Desktop.Net.Licensing.StatusCode.Ok)
                 {
-                    // Process returns null for an absent header, so a missing header throws here
+                    // GetHeader returns null for an absent header, so a missing header throws here
                     // and lands in the catch block.
-                    this.HostId = new RENTEREN.LicenseManager.Licensing.DataTypes.HostID(request.Process(AboutBox.HeaderTokens.ExpiryToken).Value);
+                    this.HostId = new RENTEREN.LicenseManager.Licensing.DataTypes.HostID(request.GetHeader(AboutBox.HeaderTokens.HostIdToken).Value);
                 }
             }
             catch

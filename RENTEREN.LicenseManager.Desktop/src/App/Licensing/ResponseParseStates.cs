@@ -20,14 +20,14 @@ namespace App.Licensing
         /// </summary>
         public ParseResult Result => ParseResult.Incompleted;
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
             // The CR was consumed by the previous state, so a bare LF is the only accepted
             // continuation; anything else makes the whole reply invalid.
             if (input == '\n')
-                fsm.SetState(new HeaderNameState());
+                parser.SetState(new HeaderNameState());
             else
-                fsm.SetState(new InvalidState());
+                parser.SetState(new InvalidState());
         }
     }
 
@@ -42,16 +42,16 @@ namespace App.Licensing
         public ParseResult Result => ParseResult.Incompleted;
         readonly StringBuilder key = new StringBuilder();
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
             if (input == ':')
             {
                 // The name is checked again as a whole, because the prefix check below passes for
                 // an unfinished name.
                 if (HeaderName.IsValid(this.key.ToString()))
-                    fsm.SetState(new HeaderValueState(new HeaderName(this.key.ToString())));
+                    parser.SetState(new HeaderValueState(new HeaderName(this.key.ToString())));
                 else
-                    fsm.SetState(new InvalidState());
+                    parser.SetState(new InvalidState());
             }
             else if (input == '\r')
             {
@@ -59,9 +59,9 @@ namespace App.Licensing
                 // parsing, so an empty name is how the header block finishes; a name with no colon
                 // makes the reply invalid.
                 if (this.key.Length == 0)
-                    fsm.SetState(new LineStartParseState());
+                    parser.SetState(new LineStartParseState());
                 else
-                    fsm.SetState(new InvalidState());
+                    parser.SetState(new InvalidState());
             }
             else
             {
@@ -71,14 +71,14 @@ namespace App.Licensing
                 // Checking every prefix rejects a bad name as soon as the offending byte arrives,
                 // without waiting for the colon.
                 if (!HeaderName.IsValid(this.key.ToString()))
-                    fsm.SetState(new InvalidState());
+                    parser.SetState(new InvalidState());
             }
         }
     }
 
     /// <summary>
     /// State that reads the value of a header, verifies it, and delegates it to the
-    /// callback.
+    /// message.
     /// </summary>
     sealed class HeaderValueState : IParseState
     {
@@ -97,25 +97,25 @@ namespace App.Licensing
 
         public ParseResult Result => ParseResult.Incompleted;
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
             if (readLeadingSpace)
             {
                 if (input == '\r')
                 {
-                    // The callback can veto a header with a syntactically valid value, and a veto
+                    // The message can veto a header with a syntactically valid value, and a veto
                     // fails the whole reply just like bad syntax.
                     if (HeaderValue.IsValid(this.value.ToString()) &&
-                        callback.Validate(this.key, new HeaderValue(this.value.ToString())))
-                        fsm.SetState(new HeaderStartState());
+                        message.AddHeader(this.key, new HeaderValue(this.value.ToString())))
+                        parser.SetState(new HeaderStartState());
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                 }
                 else
                 {
                     this.value.Append((char) input);
                     if (!HeaderValue.IsValid(this.value.ToString()))
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                 }
             }
             else
@@ -125,7 +125,7 @@ namespace App.Licensing
                 if (input == ' ')
                     this.readLeadingSpace = true;
                 else
-                    fsm.SetState(new InvalidState());
+                    parser.SetState(new InvalidState());
             }
         }
     }
@@ -137,7 +137,7 @@ namespace App.Licensing
     {
         public ParseResult Result => ParseResult.Invalid;
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
             // Feeding after failure is a caller error; the parser must stop once Result reports
             // Invalid.
@@ -160,7 +160,7 @@ namespace App.Licensing
         int substate = 0;
         public ParseResult Result => ParseResult.Incompleted;
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
             switch (substate)
             {
@@ -168,25 +168,25 @@ namespace App.Licensing
                     if (input == 'L')
                         ++substate;
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 1:
                     if (input == 'C')
                         ++substate;
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 2:
                     if (input == 'P')
                         ++substate;
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 3:
                     if (input == '/')
                         ++substate;
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 4:
                     if (ByteClassifier.IsDigit(input))
@@ -195,13 +195,13 @@ namespace App.Licensing
                         ++substate;
                     }
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 5:
                     if (input == '.')
                         ++substate;
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 6:
                     if (ByteClassifier.IsDigit(input))
@@ -210,18 +210,18 @@ namespace App.Licensing
                         ++substate;
                     }
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 7:
                     if (input == ' ')
                     {
                         // Flags are reported only after the trailing space, so a truncated version
-                        // line never reaches the callback.
-                        callback.SetFlags(format, this.value);
-                        fsm.SetState(new StatusCodeState());
+                        // line never reaches the message.
+                        message.SetVersion(format, this.value);
+                        parser.SetState(new StatusCodeState());
                     }
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 default:
                     // Unreachable while the substates advance one at a time, since state 7 always
@@ -248,7 +248,7 @@ namespace App.Licensing
         int statusCode = 0;
         public ParseResult Result => ParseResult.Incompleted;
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
             switch (substate)
             {
@@ -263,17 +263,17 @@ namespace App.Licensing
                         ++substate;
                     }
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 case 3 /* (0..N)-th code followed by a space */:
                     // The range is checked only at the space, so an out-of-range code fails one
                     // byte after its last digit.
                     if (input == ' ' &&
                         minStatusCode <= statusCode && statusCode <= maxStatusCode)
-                        fsm.SetState(
+                        parser.SetState(
                             new ReasonPhraseState((StatusCode)this.statusCode));
                     else
-                        fsm.SetState(new InvalidState());
+                        parser.SetState(new InvalidState());
                     break;
                 default:
                     throw new InvalidOperationException(StringTable.StringEntry442());
@@ -297,30 +297,30 @@ namespace App.Licensing
 
         public ParseResult Result => ParseResult.Incompleted;
 
-        public void Feed(byte input, IRequestParser fsm, IRequestMessage callback)
+        public void Feed(byte input, IRequestParser parser, IRequestMessage message)
         {
-            // An empty reason phrase reaches the callback only if ReasonPhrase accepts an empty
+            // An empty reason phrase reaches the message only if ReasonPhrase accepts an empty
             // string.
             if (input == '\r')
             {
                 if (ReasonPhrase.IsValid(this.statusMessage.ToString()))
                 {
-                    // Respond is called before any headers, so the callback sees the status before
-                    // any Validate call.
-                    callback.Respond(
+                    // SetStatus is called before any headers, so the message sees the status before
+                    // any AddHeader call.
+                    message.SetStatus(
                         statusCode,
                         new ReasonPhrase(this.statusMessage.ToString()));
-                    fsm.SetState(new HeaderStartState());
+                    parser.SetState(new HeaderStartState());
                 }
                 else
-                    fsm.SetState(new InvalidState());
+                    parser.SetState(new InvalidState());
             }
             else
             {
                 // Bytes are widened to chars one at a time, so multi-byte text is not decoded.
                 this.statusMessage.Append((char)input);
                 if (!ReasonPhrase.IsValid(this.statusMessage.ToString()))
-                    fsm.SetState(new InvalidState());
+                    parser.SetState(new InvalidState());
             }
         }
     }

@@ -28,7 +28,7 @@ namespace App.Licensing.Results
                 {
                     // A missing or malformed token header throws here, which resets Status, HostId
                     // and the token together.
-                    this.envelope = new AboutBox.HexToken(request.Process(AboutBox.HeaderTokens.ModelToken).Value);
+                    this.envelope = new AboutBox.HexToken(request.GetHeader(AboutBox.HeaderTokens.EnvelopeToken).Value);
                 }
                 else
                 {

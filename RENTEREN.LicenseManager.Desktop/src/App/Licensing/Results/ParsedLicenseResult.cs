@@ -37,9 +37,9 @@ internal sealed class ParsedLicenseResult : LicenseResult, ILicenseCatalog, IHos
         {
             message.ThrowIfNull(StringTable.StringEntry440());
 
-            // Licenses are read only for a successful reply whose header marks the body as
-            // complete; anything else clears the host.
-            if (Status == StatusCode.Ok && message.Process(HeaderTokens.ProductNameToken) == ProtocolTokens.TerminatorToken)
+            // Licenses are read only for a successful reply whose content type marks the body as
+            // JSON; anything else clears the host.
+            if (Status == StatusCode.Ok && message.GetHeader(HeaderTokens.ContentTypeToken) == ProtocolTokens.JsonContentToken)
             {
                 // Check if the data is serialized correctly otherwise we throw an exception and show default state
                 if (JsonNode.Parse(message.Body()) is not JsonArray licenseJSonArray)
@@ -56,7 +56,7 @@ internal sealed class ParsedLicenseResult : LicenseResult, ILicenseCatalog, IHos
                 }
 
                 // Create Activated Parts List from response
-                var parts = message.Process(HeaderTokens.TierToken)
+                var parts = message.GetHeader(HeaderTokens.PartNumbersToken)
                     .Value.Split(new[]
                     {
                         StringTable.StringEntry445()
