@@ -215,7 +215,7 @@ namespace Tests.Desktop
             if (deactivationPending)
                 component.Deactivating.Add(id);
 
-            var license = await new LicenseClient(component).ActivateLicense(id, TestComponent.Request);
+            var license = await new LicenseClient(component).LoadActivateResponse(id, TestComponent.Request);
 
             Assert.Equal(deactivationPending, license == null);
             Assert.Equal(deactivationPending, component.Activating.Any());

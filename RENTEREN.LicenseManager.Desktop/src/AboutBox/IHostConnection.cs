@@ -16,7 +16,7 @@ namespace AboutBox {
 		/// <summary>
 		/// Returns an integer count, whereas WriteAsync returns no count.
 		/// </summary>
-		Task<int> SendAsync( byte[] data );
+		Task<int> ReadAsync( byte[] data );
 		Task WriteAsync( byte[] data );
 	}
 }

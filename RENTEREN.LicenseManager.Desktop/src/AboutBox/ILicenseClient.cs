@@ -17,12 +17,12 @@ namespace AboutBox {
 		/// </summary>
 		Task<bool> PingAsync( IPAddress address, CancellationToken cancellationToken = default );
 		Task<ILicenseCatalog> GetCatalogAsync();
-		Task<IHostResponse> GetLicensesAsync( HostID hostId, IEnumerable<PartNumber> partNumbers );
-		Task<IHostResponse> QueryLicensesAsync( HostID hostId, IEnumerable<PartNumber> partNumbers );
+		Task<IHostResponse> RequestActivationAsync( HostID hostId, IEnumerable<PartNumber> partNumbers );
+		Task<IHostResponse> RequestDeactivationAsync( HostID hostId, IEnumerable<PartNumber> partNumbers );
 		/// <summary>
 		/// Both send and exchange pass a token with a raw payload and return a host status.
 		/// </summary>
-		Task<IHostStatus> SendRequestAsync( HexToken token, byte[] data );
-		Task<IHostStatus> ExchangeAsync( HexToken token, byte[] data );
+		Task<IHostStatus> ProvisionDataAsync( HexToken token, byte[] data );
+		Task<IHostStatus> RevertProvisionDataAsync( HexToken token, byte[] data );
 	}
 }

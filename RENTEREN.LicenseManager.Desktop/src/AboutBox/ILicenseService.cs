@@ -15,31 +15,31 @@ namespace AboutBox {
 		HostID HostId { get; }
 		bool IsConnected { get; }
 		IEnumerable<ILicenseInfo> LicenseInfos();
-		Task<ILicense> GetLicense( ActivationID activationId );
+		Task<ILicense> Activate( ActivationID activationId );
 		/// <summary>
 		/// Exports the given activations for a host as a byte array.
 		/// </summary>
-		Task<byte[]> ExportLicenses( HostID hostId, IEnumerable<ActivationID> activationIds );
-		Task<byte[]> ExportLicense( ActivationID activationId );
-		Task<byte[]> ExportLicenseBackup( ActivationID activationId );
-		Task<ILicense> ImportLicense( ILicense license );
-		Task<byte[]> ExportHostLicenses( HostID hostId, IEnumerable<ActivationID> activationIds );
+		Task<byte[]> CreateProxyActivateResponse( HostID hostId, IEnumerable<ActivationID> activationIds );
+		Task<byte[]> CreateActivateRequest( ActivationID activationId );
+		Task<byte[]> CreateDeactivateRequest( ActivationID activationId );
+		Task<ILicense> Deactivate( ILicense license );
+		Task<byte[]> CreateProxyDeactivateResponse( HostID hostId, IEnumerable<ActivationID> activationIds );
 		/// <summary>
 		/// The task result reports whether the refresh succeeded.
 		/// </summary>
 		Task<bool> Refresh();
 		Task<ILicenseInfo> GetLicenseInfo( ActivationID activationId );
-		Task<ILicense> ActivateLicense( ActivationID activationId, byte[] data );
-		Task<bool> ValidateLicense( ActivationID activationId, byte[] data );
-		Task<bool> RemoveLicense( ActivationID activationId );
+		Task<ILicense> LoadActivateResponse( ActivationID activationId, byte[] data );
+		Task<bool> LoadDeactivateResponse( ActivationID activationId, byte[] data );
+		Task<bool> RemoveActivatingActivationId( ActivationID activationId );
 		Task<bool> DeleteLicenseInfo( ILicenseInfo licenseInfo );
-		Task<bool> CanActivate( ActivationID activationId );
-		Task<bool> CanDelete( ILicenseInfo licenseInfo );
+		Task<bool> RemoveDeactivatingActivationId( ActivationID activationId );
+		Task<bool> SaveLicenseInfo( ILicenseInfo licenseInfo );
 		/// <summary>
 		/// Request and response handling both take and return raw byte arrays.
 		/// </summary>
-		Task<byte[]> ProcessRequest( byte[] request );
-		Task<byte[]> ProcessResponse( byte[] response );
+		Task<byte[]> SendActivateRequest( byte[] request );
+		Task<byte[]> SendDeactivateRequest( byte[] request );
 		/// <summary>
 		/// The task result reports whether pending changes were committed.
 		/// </summary>

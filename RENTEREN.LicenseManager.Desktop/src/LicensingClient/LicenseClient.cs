@@ -81,7 +81,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="anActivationID">The activation ID of the license.</param>
         /// <returns>The fresh activated license, or <c>null</c> if the activation failed.</returns>
-        public async Task<ILicense> GetLicense(ActivationID anActivationID)
+        public async Task<ILicense> Activate(ActivationID anActivationID)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
 
@@ -107,7 +107,7 @@ namespace LicensingClient
         /// <param name="aHostID">The host ID that is used to specify the target system.</param>
         /// <param name="aList">The list of activation IDs to create the response for.</param>
         /// <returns>The serialized activation response.</returns>
-        public Task<byte[]> ExportLicenses(HostID aHostID, IEnumerable<ActivationID> aList)
+        public Task<byte[]> CreateProxyActivateResponse(HostID aHostID, IEnumerable<ActivationID> aList)
         {
             aHostID.ThrowIfNull(nameof(aHostID));
             aList.ThrowIfNull(nameof(aList));
@@ -121,7 +121,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="anActivationID">The activation ID of the license.</param>
         /// <returns>The serialized activation request, or <c>null</c> if it could not be created.</returns>
-        public async Task<byte[]> ExportLicense(ActivationID anActivationID)
+        public async Task<byte[]> CreateActivateRequest(ActivationID anActivationID)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
 
@@ -139,7 +139,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="anActivationID">The activation ID of the license.</param>
         /// <returns>The serialized deactivation request, or <c>null</c> if it could not be created.</returns>
-        public async Task<byte[]> ExportLicenseBackup(ActivationID anActivationID)
+        public async Task<byte[]> CreateDeactivateRequest(ActivationID anActivationID)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
 
@@ -157,7 +157,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="aLicense">The license to deactivate.</param>
         /// <returns>The deactivated license, or <c>null</c> if the deactivation failed.</returns>
-        public async Task<ILicense> ImportLicense(ILicense aLicense)
+        public async Task<ILicense> Deactivate(ILicense aLicense)
         {
             aLicense.ThrowIfNull(nameof(aLicense));
 
@@ -180,7 +180,7 @@ namespace LicensingClient
         /// <param name="aHostID">The host ID that is used to specify the target system.</param>
         /// <param name="aList">The list of activation IDs to create the response for.</param>
         /// <returns>The serialized deactivation response.</returns>
-        public Task<byte[]> ExportHostLicenses(HostID aHostID, IEnumerable<ActivationID> aList)
+        public Task<byte[]> CreateProxyDeactivateResponse(HostID aHostID, IEnumerable<ActivationID> aList)
         {
             aHostID.ThrowIfNull(nameof(aHostID));
             aList.ThrowIfNull(nameof(aList));
@@ -205,7 +205,7 @@ namespace LicensingClient
         /// <param name="anActivationID">The activation ID of the pending activation.</param>
         /// <param name="anActivationResponse">The raw activation response to load.</param>
         /// <returns>The fresh activated license, or <c>null</c> if the activation failed.</returns>
-        public async Task<ILicense> ActivateLicense(ActivationID anActivationID, byte[] anActivationResponse)
+        public async Task<ILicense> LoadActivateResponse(ActivationID anActivationID, byte[] anActivationResponse)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
             anActivationResponse.ThrowIfNull(nameof(anActivationResponse));
@@ -235,7 +235,7 @@ namespace LicensingClient
         /// <param name="anActivationID">The activation ID of the pending deactivation.</param>
         /// <param name="aDeactivationResponse">The raw deactivation response to load.</param>
         /// <returns><c>true</c> if the operation succeeded, else <c>false</c>.</returns>
-        public async Task<bool> ValidateLicense(ActivationID anActivationID, byte[] aDeactivationResponse)
+        public async Task<bool> LoadDeactivateResponse(ActivationID anActivationID, byte[] aDeactivationResponse)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
             aDeactivationResponse.ThrowIfNull(nameof(aDeactivationResponse));
@@ -264,7 +264,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="anActivationID">The activation ID of the license.</param>
         /// <returns><c>true</c> if the operation succeeded, else <c>false</c>.</returns>
-        public async Task<bool> RemoveLicense(ActivationID anActivationID)
+        public async Task<bool> RemoveActivatingActivationId(ActivationID anActivationID)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
 
@@ -299,7 +299,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="anActivationID">The activation ID of the license.</param>
         /// <returns><c>true</c> if the operation succeeded, else <c>false</c>.</returns>
-        public async Task<bool> CanActivate(ActivationID anActivationID)
+        public async Task<bool> RemoveDeactivatingActivationId(ActivationID anActivationID)
         {
             anActivationID.ThrowIfNull(nameof(anActivationID));
 
@@ -311,7 +311,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="aLicenseInfo">The license information of the license to store.</param>
         /// <returns><c>true</c> if the operation succeeded, else <c>false</c>.</returns>
-        public Task<bool> CanDelete(ILicenseInfo aLicenseInfo)
+        public Task<bool> SaveLicenseInfo(ILicenseInfo aLicenseInfo)
         {
             aLicenseInfo.ThrowIfNull(nameof(aLicenseInfo));
 
@@ -333,7 +333,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="aRequest">The serialized activation request.</param>
         /// <returns>The serialized activation response.</returns>
-        public async Task<byte[]> ProcessRequest(byte[] aRequest)
+        public async Task<byte[]> SendActivateRequest(byte[] aRequest)
         {
             aRequest.ThrowIfNull(nameof(aRequest));
 
@@ -346,7 +346,7 @@ namespace LicensingClient
         /// </summary>
         /// <param name="aRequest">The serialized deactivation request.</param>
         /// <returns>The serialized deactivation response.</returns>
-        public async Task<byte[]> ProcessResponse(byte[] aRequest)
+        public async Task<byte[]> SendDeactivateRequest(byte[] aRequest)
         {
             aRequest.ThrowIfNull(nameof(aRequest));
 

@@ -38,7 +38,7 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            byte[] array = await licenseService.ExportLicense(activationId);
+            byte[] array = await licenseService.CreateActivateRequest(activationId);
             // Only null counts as failure here; an empty array still builds a payload.
             if (array != null)
             {

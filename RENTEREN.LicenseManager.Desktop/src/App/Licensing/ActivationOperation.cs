@@ -39,7 +39,7 @@ internal sealed class ActivationOperation : IMessageSource, IDisposable
 
     public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
     {
-        GetLicense = await _licenseService.GetLicense(_activationID);
+        GetLicense = await _licenseService.Activate(_activationID);
 
         // A null licence counts as failure.
         if (GetLicense is not null)

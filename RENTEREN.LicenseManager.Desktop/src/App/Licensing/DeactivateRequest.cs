@@ -38,7 +38,7 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            byte[] array = await licenseService.ExportLicenseBackup(((ILicenseBase)license).ActivationID);
+            byte[] array = await licenseService.CreateDeactivateRequest(((ILicenseBase)license).ActivationID);
             // Only null counts as failure; an empty backup still yields a payload.
             bool result = array != null;
             if (result)

@@ -75,7 +75,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     }
 
     /// <inheritdoc />
-    public async Task<IHostResponse> GetLicensesAsync(HostID hostId, IEnumerable<PartNumber> partNumbers)
+    public async Task<IHostResponse> RequestActivationAsync(HostID hostId, IEnumerable<PartNumber> partNumbers)
     {
         var request = ActivateLicenseRequest(hostId, partNumbers);
         var responseMessage = await SendRequest(request);
@@ -86,7 +86,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     }
 
     /// <inheritdoc />
-    public async Task<IHostResponse> QueryLicensesAsync(HostID hostId, IEnumerable<PartNumber> partNumbers)
+    public async Task<IHostResponse> RequestDeactivationAsync(HostID hostId, IEnumerable<PartNumber> partNumbers)
     {
         var request = DeactivateLicenseRequest(hostId, partNumbers);
         var responseMessage = await SendRequest(request);
@@ -95,7 +95,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     }
 
     /// <inheritdoc />
-    public async Task<IHostStatus> SendRequestAsync(HexToken source, byte[] data)
+    public async Task<IHostStatus> ProvisionDataAsync(HexToken source, byte[] data)
     {
         var request = ProvisionDataRequest(source, data);
         var responseMessage = await SendRequest(request);
@@ -105,7 +105,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     }
 
     /// <inheritdoc />
-    public async Task<IHostStatus> ExchangeAsync(HexToken source, byte[] data)
+    public async Task<IHostStatus> RevertProvisionDataAsync(HexToken source, byte[] data)
     {
         var request = RevertProvisionDataRequest(source, data);
         var responseMessage = await SendRequest(request);
@@ -256,7 +256,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
             // A fresh buffer per read, so bytes left from a longer earlier read never reach the
             // parser.
             var buffer = new byte[8192];
-            var receivedSize = await _communicationClient!.SendAsync(buffer);
+            var receivedSize = await _communicationClient!.ReadAsync(buffer);
 
             // A zero or negative count ends reading; whatever message was last parsed, possibly
             // incomplete, is returned.

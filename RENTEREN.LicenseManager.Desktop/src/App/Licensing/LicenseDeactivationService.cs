@@ -90,7 +90,7 @@ namespace App.Licensing
         {
             // The license service performs the deactivation; a null result is the only failure
             // signal, and the returned license is kept for the caller.
-            this.ActivatedLicense = await isolator.ImportLicense(license);
+            this.ActivatedLicense = await isolator.Deactivate(license);
             if (this.ActivatedLicense != null)
             {
                 this.MessageId = MessageID.DeactivateOperationSuccess;

@@ -68,7 +68,7 @@ namespace App.Licensing
                     .ToArray();
 
                 // A null license means that activation failed.
-                var lic = await _lm.ActivateLicense(id, data);
+                var lic = await _lm.LoadActivateResponse(id, data);
 
                 #region Update All Members
 

@@ -65,9 +65,9 @@ namespace App.Licensing
                     .Skip(ActivationIdLength)
                     .ToArray();
 
-                // The response bytes after the ID go to ValidateLicense, and its boolean result is
+                // The response bytes after the ID go to LoadDeactivateResponse, and its boolean result is
                 // taken as the deactivation outcome.
-                deactivated = await _lm.ValidateLicense(id, data);
+                deactivated = await _lm.LoadDeactivateResponse(id, data);
             }
 
             // Unlike the other operations, success here comes from a boolean, not from a returned

@@ -60,7 +60,7 @@ namespace App.Licensing
             {
                 // The cancellation token is not passed to this call or to the later export and
                 // send calls.
-                IHostResponse response = await licenseClient.GetLicensesAsync(hostId, licenses.Select((ILicenseBase license) => license.PartNumber));
+                IHostResponse response = await licenseClient.RequestActivationAsync(hostId, licenses.Select((ILicenseBase license) => license.PartNumber));
                 result = response.Status == StatusCode.Ok;
                 if (result)
                 {
@@ -72,13 +72,13 @@ namespace App.Licensing
                     }
                     else
                     {
-                        byte[] data = await licenseService.ExportLicenses(hostId, licenses.Select((ILicenseBase license) => license.ActivationID));
+                        byte[] data = await licenseService.CreateProxyActivateResponse(hostId, licenses.Select((ILicenseBase license) => license.ActivationID));
                         // An empty export counts as failure, so an empty payload is never sent.
                         if (data != null && data.Any())
                         {
                             // The envelope from the host's reply goes with the data, so the export
                             // has to follow a successful fetch.
-                            IHostStatus status = await licenseClient.SendRequestAsync(response.Envelope, data);
+                            IHostStatus status = await licenseClient.ProvisionDataAsync(response.Envelope, data);
                             result = status.Status == StatusCode.Ok;
                         }
                         else

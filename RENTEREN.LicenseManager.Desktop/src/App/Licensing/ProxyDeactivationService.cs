@@ -114,16 +114,16 @@ namespace App.Licensing
             bool flag = await this.stream.PingAsync(this.IPAddress, cancellationToken);
             if (flag)
             {
-                IHostResponse response = await this.stream.QueryLicensesAsync(this.hostID, this.licenses.Select(l => l.PartNumber));
+                IHostResponse response = await this.stream.RequestDeactivationAsync(this.hostID, this.licenses.Select(l => l.PartNumber));
                 flag = response.Status == StatusCode.Ok;
                 if (flag)
                 {
                     if (!cancellationToken.IsCancellationRequested)
                     {
-                        byte[] request = await this.isolator.ExportHostLicenses(this.hostID, this.licenses.Select(l => l.ActivationID));
+                        byte[] request = await this.isolator.CreateProxyDeactivateResponse(this.hostID, this.licenses.Select(l => l.ActivationID));
                         if (request != null && request.Any())
                         {
-                            var validationResponse = await this.stream.ExchangeAsync(response.Envelope, request);
+                            var validationResponse = await this.stream.RevertProvisionDataAsync(response.Envelope, request);
                             flag = validationResponse.Status == StatusCode.Ok;
                         }
                         else

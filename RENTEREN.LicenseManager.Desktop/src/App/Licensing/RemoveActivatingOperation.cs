@@ -34,9 +34,9 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            // The boolean from RemoveLicense alone decides between the success and failure
+            // The boolean from RemoveActivatingActivationId alone decides between the success and failure
             // messages and is returned unchanged.
-            var response = await activationManagement.RemoveLicense(receivedActivationID);
+            var response = await activationManagement.RemoveActivatingActivationId(receivedActivationID);
             if (response)
             {
                 MessageId = OperationMessages.MessageID.RemoveActivatingActivationIDOperationSuccess;

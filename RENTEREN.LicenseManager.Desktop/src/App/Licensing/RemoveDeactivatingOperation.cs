@@ -34,9 +34,9 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            // The boolean from CanActivate alone decides between the success and failure messages
+            // The boolean from RemoveDeactivatingActivationId alone decides between the success and failure messages
             // and is returned unchanged.
-            var response = await activationManagement.CanActivate(receivedActivationID);
+            var response = await activationManagement.RemoveDeactivatingActivationId(receivedActivationID);
             if (response)
             {
                 MessageId = OperationMessages.MessageID.RemoveDeactivatingActivationIDOperationSuccess;

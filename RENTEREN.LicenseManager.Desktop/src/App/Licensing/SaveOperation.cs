@@ -33,9 +33,9 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            // The boolean from CanDelete alone decides which message is chosen and what
+            // The boolean from SaveLicenseInfo alone decides which message is chosen and what
             // ConfirmAsync returns.
-            var response = await activationManagement.CanDelete(receivedLicenseInfo);
+            var response = await activationManagement.SaveLicenseInfo(receivedLicenseInfo);
             if (response)
             {
                 MessageId = OperationMessages.MessageID.SaveOperationSuccess;

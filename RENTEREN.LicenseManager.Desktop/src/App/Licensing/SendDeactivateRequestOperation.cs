@@ -10,7 +10,7 @@ using RENTEREN.LicenseManager.Licensing.Validation;
 namespace App.Licensing
 {
     /// <summary>
-    /// Same flow as the activation request, but the bytes after the header go to ProcessResponse
+    /// Same flow as the activation request, but the bytes after the header go to SendDeactivateRequest
     /// and the result is built into a deactivation response payload.
     /// </summary>
     internal sealed class SendDeactivateRequestOperation : ActivationCodec, IMessageSource, IDisposable
@@ -47,7 +47,7 @@ namespace App.Licensing
                 // Skips the fixed 23-byte header that TryParsePayload reads; for a 123-byte file
                 // the service receives the last 100 bytes.
                 var receivedPublicKeyXmlBytes = receivedPayload.Skip(23).ToArray();
-                var postPublicKeyPayload = await activationManagement.ProcessResponse(receivedPublicKeyXmlBytes);
+                var postPublicKeyPayload = await activationManagement.SendDeactivateRequest(receivedPublicKeyXmlBytes);
                 // A null result from the service counts as failure, and Response stays null.
                 if (postPublicKeyPayload != null)
                 {

@@ -87,7 +87,7 @@ namespace App.Licensing
       }, false);
     }
 
-    public async Task<int> SendAsync(byte[] buffer)
+    public async Task<int> ReadAsync(byte[] buffer)
     {
       Validator.ThrowIfNull<byte[]>(buffer, StringTable.StringEntry485());
       Validator.ThrowIfNull<SslStream>(this.stream, StringTable.StringEntry486());

@@ -43,7 +43,7 @@ namespace App.Licensing
       this.client.Dispose();
     }
 
-    public async Task<int> SendAsync(byte[] buffer)
+    public async Task<int> ReadAsync(byte[] buffer)
     {
       Validator.ThrowIfNull<byte[]>(buffer, StringTable.StringEntry485());
       Validator.ThrowIfNull<NetworkStream>(this.stream, StringTable.StringEntry486());

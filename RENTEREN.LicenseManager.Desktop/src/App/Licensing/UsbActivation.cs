@@ -48,7 +48,7 @@ namespace App.Licensing
         /// </summary>
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            byte[] data = await licenseService.ExportLicenses(hostId, activationIds);
+            byte[] data = await licenseService.CreateProxyActivateResponse(hostId, activationIds);
             bool result = data != null && data.Any();
             if (result)
             {
