@@ -30,11 +30,9 @@ namespace AboutBox
             // The ID is written as ASCII, so TryParsePayload can read it back byte for byte. This
             // only round-trips if the ID value is ActivationIdLength characters long.
             var bytes = Encoding.ASCII.GetBytes(aID.Clone().Value);
-            var bytes2 = bytes
+            return bytes
                 .Concat(data)
                 .ToArray();
-
-            return bytes2;
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
 using System;
 using System.IO;
-using V = App.Strings.StringTable;
+using App.Strings;
 namespace AboutBox
 {
   internal static class CertificateExtensions
@@ -17,15 +17,15 @@ namespace AboutBox
       AsymmetricKeyParameter privateKey)
     {
       Pkcs12Store pkcs12Store = new Pkcs12StoreBuilder().Build();
-      string index = V.StringEntry9();
+      string alias = StringTable.StringEntry9();
       X509CertificateEntry[] chain = new X509CertificateEntry[1]
       {
         new X509CertificateEntry(certificate)
       };
-      pkcs12Store.SetKeyEntry(index, new AsymmetricKeyEntry(privateKey), chain);
+      pkcs12Store.SetKeyEntry(alias, new AsymmetricKeyEntry(privateKey), chain);
       using (MemoryStream memoryStream = new MemoryStream())
       {
-        pkcs12Store.Save((Stream) memoryStream, (char[]) null, new SecureRandom());
+        pkcs12Store.Save(memoryStream, null, new SecureRandom());
         return new System.Security.Cryptography.X509Certificates.X509Certificate2(memoryStream.ToArray());
       }
     }
@@ -34,13 +34,13 @@ namespace AboutBox
     {
       X509V3CertificateGenerator certificateGenerator = new X509V3CertificateGenerator();
       certificateGenerator.SetSerialNumber(Org.BouncyCastle.Math.BigInteger.Arbitrary(128));
-      certificateGenerator.SetIssuerDN(new X509Name(V.StringEntry312()));
-      certificateGenerator.SetSubjectDN(new X509Name(V.StringEntry312()));
+      certificateGenerator.SetIssuerDN(new X509Name(StringTable.StringEntry312()));
+      certificateGenerator.SetSubjectDN(new X509Name(StringTable.StringEntry312()));
       DateTime utcNow = DateTime.UtcNow;
       certificateGenerator.SetNotBefore(utcNow.AddMinutes(-5.0));
       certificateGenerator.SetNotAfter(utcNow.AddMinutes(5.0));
       certificateGenerator.SetPublicKey(keyPair.Public);
-      return certificateGenerator.Generate((ISignatureFactory) new Asn1SignatureFactory(PkcsObjectIdentifiers.Sha256WithRsaEncryption.Id, keyPair.Private));
+      return certificateGenerator.Generate(new Asn1SignatureFactory(PkcsObjectIdentifiers.Sha256WithRsaEncryption.Id, keyPair.Private));
     }
   }
 }

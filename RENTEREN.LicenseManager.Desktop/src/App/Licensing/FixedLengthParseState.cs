@@ -16,7 +16,7 @@ namespace App.Licensing
       if (this.buffer.Count < message.Length)
         return;
       message.SetBody(this.buffer.ToArray());
-      parser.SetState((IParseState) new CompletedParseState());
+      parser.SetState(new CompletedParseState());
     }
   }
 }

@@ -51,7 +51,7 @@ internal sealed class LicenseClient : ILicenseClient, IDisposable
     {
         // A successful connect to port 8030 counts as reachable; the result is whatever
         // ConnectAsync reports.
-        return _communicationClient!.ConnectAsync(ipAddress, new PortNumber((ushort)8030), cancellationToken);
+        return _communicationClient!.ConnectAsync(ipAddress, new PortNumber(8030), cancellationToken);
     }
 
     /// <inheritdoc />

@@ -7,16 +7,16 @@ namespace App.Licensing
 
     public void Feed(byte value, IRequestParser parser, IRequestMessage message)
     {
-      if (value != (byte) 10)
+      if (value != 10)
       {
-        parser.SetState((IParseState) new InvalidState());
+        parser.SetState(new InvalidState());
       }
       else
       {
         if (0 < message.Length)
-          parser.SetState((IParseState) new FixedLengthParseState(message.Length));
+          parser.SetState(new FixedLengthParseState(message.Length));
         else
-          parser.SetState((IParseState) new CompletedParseState());
+          parser.SetState(new CompletedParseState());
       }
     }
   }

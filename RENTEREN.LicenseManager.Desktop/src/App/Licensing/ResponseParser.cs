@@ -5,7 +5,7 @@ namespace App.Licensing
 {
   internal sealed class ResponseParser : IRequestParser
   {
-    private IParseState state = (IParseState) new ProtocolVersionState();
+    private IParseState state = new ProtocolVersionState();
 
     public void SetState(IParseState state) => this.state = Validator.ThrowIfNull<IParseState>(state, StringTable.StringEntry439());
 
@@ -18,7 +18,7 @@ namespace App.Licensing
       RENTEREN.LicenseManager.Desktop.Net.Parser.ParseResult parseResult = RENTEREN.LicenseManager.Desktop.Net.Parser.ParseResult.Invalid;
       foreach (byte value in data)
       {
-        this.state.Feed(value, (IRequestParser) this, message);
+        this.state.Feed(value, this, message);
         parseResult = this.state.Result;
         if (parseResult != RENTEREN.LicenseManager.Desktop.Net.Parser.ParseResult.Incompleted)
           break;

@@ -47,7 +47,7 @@ namespace App.Licensing
             {
                 // Skips the fixed 23-byte header that TryParsePayload reads; for a 123-byte file
                 // the service receives the last 100 bytes.
-                var receivedPublicKeyXmlBytes = receivedPayload.Skip(23).ToArray();
+                var receivedPublicKeyXmlBytes = receivedPayload.Skip(ActivationIdLength).ToArray();
                 var postPublicKeyPayload = await activationManagement.SendActivateRequest(receivedPublicKeyXmlBytes);
                 // A null result from the service counts as failure, and Response stays null.
                 if (postPublicKeyPayload != null)

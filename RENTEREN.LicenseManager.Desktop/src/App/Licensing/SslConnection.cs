@@ -31,7 +31,7 @@ namespace App.Licensing
         Task connectTimeout = Task.Delay(SslConnection.timeout, cancellationToken);
         if (await Task.WhenAny(connectTask, connectTimeout) == connectTask && this.client.Connected)
         {
-          this.stream = new SslStream((Stream) this.client.GetStream(), false, new RemoteCertificateValidationCallback(SslConnection.ValidateServerCertificate));
+          this.stream = new SslStream(this.client.GetStream(), false, new RemoteCertificateValidationCallback(SslConnection.ValidateServerCertificate));
           await Task.Run(new Action(this.Authenticate), cancellationToken);
           flag = true;
         }
@@ -58,7 +58,7 @@ namespace App.Licensing
     private static AsymmetricCipherKeyPair CreateKeyPair(int keySize)
     {
       using (RSA rsa = RSA.Create(keySize))
-        return DotNetUtilities.GetKeyPair((AsymmetricAlgorithm) rsa);
+        return DotNetUtilities.GetKeyPair(rsa);
     }
 
     private static bool ValidateServerCertificate(
