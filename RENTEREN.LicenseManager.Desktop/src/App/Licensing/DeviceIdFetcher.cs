@@ -22,12 +22,12 @@ namespace App.Licensing
         /// <summary>
         /// Represents IP address.
         /// </summary>
-        private IPAddress IPAddress;
+        private IPAddress ipAddress;
 
         /// <summary>
         /// Represents license client.
         /// </summary>
-        private ILicenseClient stream;
+        private ILicenseClient licenseClient;
 
         #endregion
 
@@ -36,17 +36,17 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the <see cref="DeviceIdFetcher"/> class.
         /// </summary>
-        /// <param name="IPAddress">Represents IP address.</param>
-        /// <param name="stream">Represents connection to the host.</param>
+        /// <param name="ipAddress">Represents IP address.</param>
+        /// <param name="connection">Represents connection to the host.</param>
         /// <exception cref="ArgumentNullException">
-        /// <para><paramref name="IPAddress"/> is null.</para>
+        /// <para><paramref name="ipAddress"/> is null.</para>
         /// </exception>
-        public DeviceIdFetcher(IPAddress IPAddress, IHostConnection stream)
+        public DeviceIdFetcher(IPAddress ipAddress, IHostConnection connection)
         {
-            this.IPAddress = IPAddress.ThrowIfNull(StringTable.StringEntry399());
+            this.ipAddress = ipAddress.ThrowIfNull(StringTable.StringEntry399());
             // The connection is not null-checked here, unlike the address; a null connection goes
             // straight to LicenseClient.
-            this.stream = new LicenseClient(stream);
+            this.licenseClient = new LicenseClient(connection);
         }
 
         #endregion
@@ -87,9 +87,9 @@ namespace App.Licensing
         /// </summary>
         public void Dispose()
         {
-            this.stream = null;
+            this.licenseClient = null;
             // After disposal both fields are null, so ConfirmAsync must not be called again.
-            this.IPAddress = null;
+            this.ipAddress = null;
         }
 
         /// <summary>
@@ -100,39 +100,39 @@ namespace App.Licensing
         {
             // A failed ping skips the catalog request entirely, and HostId, Licenses and
             // PartNumbers keep their earlier values, the empty lists or null on a first call.
-            bool flag = await stream.PingAsync(IPAddress, cancellationToken);
-            if (flag)
+            bool result = await licenseClient.PingAsync(ipAddress, cancellationToken);
+            if (result)
             {
                 // The catalog results are copied before the status is checked, so after a non-Ok
                 // response the properties may hold whatever the device returned, not a known-good
                 // set.
-                var w = await stream.GetCatalogAsync();
-                this.HostId = w.HostId;
-                this.Licenses = w.Licenses;
-                this.PartNumbers = w.PartNumbers;
+                var catalog = await licenseClient.GetCatalogAsync();
+                this.HostId = catalog.HostId;
+                this.Licenses = catalog.Licenses;
+                this.PartNumbers = catalog.PartNumbers;
 
-                flag = w.Status == StatusCode.Ok;
+                result = catalog.Status == StatusCode.Ok;
 
-                if (flag)
+                if (result)
                 {
                     this.MessageId = MessageID.FetchDeviceIDOperationSucess;
                     // Only the success message includes the host ID; both failure messages take
                     // just the address, because the host ID may not be valid then.
-                    this.Text = string.Format(MessageTexts[MessageID.FetchDeviceIDOperationSucess], IPAddress.ToString(), HostId);
+                    this.Text = string.Format(MessageTexts[MessageID.FetchDeviceIDOperationSucess], ipAddress.ToString(), HostId);
                 }
                 else
                 {
                     this.MessageId = MessageID.FetchDeviceIDOperationFailed;
-                    this.Text = string.Format(MessageTexts[MessageID.FetchDeviceIDOperationFailed], IPAddress.ToString());
+                    this.Text = string.Format(MessageTexts[MessageID.FetchDeviceIDOperationFailed], ipAddress.ToString());
                 }
             }
             else
             {
                 this.MessageId = MessageID.FetchDeviceIDOperationFailed;
-                this.Text = string.Format(MessageTexts[MessageID.FetchDeviceIDOperationFailed], IPAddress.ToString());
+                this.Text = string.Format(MessageTexts[MessageID.FetchDeviceIDOperationFailed], ipAddress.ToString());
             }
 
-            return flag;
+            return result;
         }
 
         #endregion

@@ -24,7 +24,7 @@ namespace App.Licensing
         /// <summary>
         /// Represents license service.
         /// </summary>
-        private ILicenseService isolator;
+        private ILicenseService licenseService;
 
         #endregion
 
@@ -33,18 +33,18 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the <see cref="LicenseDeactivationService"/> class.
         /// </summary>
-        /// <param name="isolator">Represents license service.</param>
+        /// <param name="licenseService">Represents license service.</param>
         /// <param name="license">Represents license to deactivate.</param>
         /// <exception cref="ArgumentNullException">
         /// <para><paramref name="license"/> is null.</para>
         /// <para>- or - </para>
-        /// <para><paramref name="isolator"/> is null.</para>
+        /// <para><paramref name="licenseService"/> is null.</para>
         /// </exception>
-        public LicenseDeactivationService(ILicenseService isolator, ILicense license)
+        public LicenseDeactivationService(ILicenseService licenseService, ILicense license)
         {
             // Both arguments are checked before either field is set, so a failed check leaves no
             // partly built instance in use.
-            this.isolator = isolator.ThrowIfNull(StringTable.StringEntry3());
+            this.licenseService = licenseService.ThrowIfNull(StringTable.StringEntry3());
             this.license = license.ThrowIfNull(StringTable.StringEntry407());
         }
 
@@ -78,7 +78,7 @@ namespace App.Licensing
         {
             // Clearing the references makes any later ConfirmAsync call fail with a
             // NullReferenceException, so the instance must not be reused after disposal.
-            this.isolator = null;
+            this.licenseService = null;
             this.license = null;
         }
 
@@ -90,7 +90,7 @@ namespace App.Licensing
         {
             // The license service performs the deactivation; a null result is the only failure
             // signal, and the returned license is kept for the caller.
-            this.ActivatedLicense = await isolator.Deactivate(license);
+            this.ActivatedLicense = await licenseService.Deactivate(license);
             if (this.ActivatedLicense != null)
             {
                 this.MessageId = MessageID.DeactivateOperationSuccess;
@@ -102,7 +102,7 @@ namespace App.Licensing
 
             // The text is built on both paths, so Text is set after every call whatever the
             // outcome.
-            this.Text = string.Format(MessageTexts[this.MessageId], license.ActivationID.ToString(), isolator.HostId);
+            this.Text = string.Format(MessageTexts[this.MessageId], license.ActivationID.ToString(), licenseService.HostId);
             // The return value mirrors the null check above, so it always agrees with MessageId.
             return this.ActivatedLicense != null;
         }

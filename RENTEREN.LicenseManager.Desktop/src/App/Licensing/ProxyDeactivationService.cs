@@ -24,17 +24,17 @@ namespace App.Licensing
         /// <summary>
         /// Represents IP address.
         /// </summary>
-        private readonly IPAddress IPAddress;
+        private readonly IPAddress ipAddress;
 
         /// <summary>
         /// Represents license client.
         /// </summary>
-        private ILicenseClient stream;
+        private ILicenseClient licenseClient;
 
         /// <summary>
         /// Represents Host ID.
         /// </summary>
-        private readonly HostID hostID;
+        private readonly HostID hostId;
 
         /// <summary>
         /// Represents licenses to deactivate.
@@ -44,7 +44,7 @@ namespace App.Licensing
         /// <summary>
         /// Represents license service.
         /// </summary>
-        private ILicenseService isolator;
+        private ILicenseService licenseService;
 
         #endregion
 
@@ -54,28 +54,28 @@ namespace App.Licensing
         /// Initializes a new instance of the <see cref="ProxyDeactivationService"/> class.
         /// </summary>
         /// <exception cref="ArgumentNullException">
-        /// <para><paramref name="stream"/> is null.</para>
+        /// <para><paramref name="connection"/> is null.</para>
         /// <para>- or - </para>
-        /// <para><paramref name="hostID"/> is null.</para>
+        /// <para><paramref name="hostId"/> is null.</para>
         /// <para>- or - </para>
         /// <para><paramref name="licenses"/> is null.</para>
         /// <para>- or - </para>
-        /// <para><paramref name="IPAddress"/> is null.</para>
+        /// <para><paramref name="ipAddress"/> is null.</para>
         /// <para>- or - </para>
-        /// <para><paramref name="isolator"/> is null.</para>
+        /// <para><paramref name="licenseService"/> is null.</para>
         /// </exception>
-        /// <param name="isolator">Represents license service.</param>
-        /// <param name="hostID">Represents HostID.</param>
+        /// <param name="licenseService">Represents license service.</param>
+        /// <param name="hostId">Represents HostID.</param>
         /// <param name="licenses">Represents licenses to deactivate.</param>
-        /// <param name="IPAddress">Represents IP address.</param>
-        /// <param name="stream">Represents connection to the host.</param>
-        public ProxyDeactivationService(ILicenseService isolator, HostID hostID, IEnumerable<ILicenseBase> licenses, IPAddress IPAddress, IHostConnection stream)
+        /// <param name="ipAddress">Represents IP address.</param>
+        /// <param name="connection">Represents connection to the host.</param>
+        public ProxyDeactivationService(ILicenseService licenseService, HostID hostId, IEnumerable<ILicenseBase> licenses, IPAddress ipAddress, IHostConnection connection)
         {
-            this.isolator = isolator.ThrowIfNull(StringTable.StringEntry3());
-            this.IPAddress = IPAddress.ThrowIfNull(StringTable.StringEntry399());
-            this.hostID = hostID.ThrowIfNull(StringTable.StringEntry428());
+            this.licenseService = licenseService.ThrowIfNull(StringTable.StringEntry3());
+            this.ipAddress = ipAddress.ThrowIfNull(StringTable.StringEntry399());
+            this.hostId = hostId.ThrowIfNull(StringTable.StringEntry428());
             this.licenses = licenses.ThrowIfNull(StringTable.StringEntry258());
-            this.stream = new LicenseClient(stream.ThrowIfNull(StringTable.StringEntry400()));
+            this.licenseClient = new LicenseClient(connection.ThrowIfNull(StringTable.StringEntry400()));
         }
 
         #endregion
@@ -101,8 +101,8 @@ namespace App.Licensing
         /// </summary>
         public void Dispose()
         {
-            this.stream = null;
-            this.isolator = null;
+            this.licenseClient = null;
+            this.licenseService = null;
         }
 
         /// <summary>
@@ -111,34 +111,34 @@ namespace App.Licensing
         /// <param name="cancellationToken">Indicates token used for cancellation.</param>
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default(CancellationToken))
         {
-            bool flag = await this.stream.PingAsync(this.IPAddress, cancellationToken);
-            if (flag)
+            bool result = await this.licenseClient.PingAsync(this.ipAddress, cancellationToken);
+            if (result)
             {
-                IHostResponse response = await this.stream.RequestDeactivationAsync(this.hostID, this.licenses.Select(l => l.PartNumber));
-                flag = response.Status == StatusCode.Ok;
-                if (flag)
+                IHostResponse response = await this.licenseClient.RequestDeactivationAsync(this.hostId, this.licenses.Select(l => l.PartNumber));
+                result = response.Status == StatusCode.Ok;
+                if (result)
                 {
                     if (!cancellationToken.IsCancellationRequested)
                     {
-                        byte[] request = await this.isolator.CreateProxyDeactivateResponse(this.hostID, this.licenses.Select(l => l.ActivationID));
+                        byte[] request = await this.licenseService.CreateProxyDeactivateResponse(this.hostId, this.licenses.Select(l => l.ActivationID));
                         if (request != null && request.Any())
                         {
-                            var validationResponse = await this.stream.RevertProvisionDataAsync(response.Envelope, request);
-                            flag = validationResponse.Status == StatusCode.Ok;
+                            var validationResponse = await this.licenseClient.RevertProvisionDataAsync(response.Envelope, request);
+                            result = validationResponse.Status == StatusCode.Ok;
                         }
                         else
                         {
-                            flag = false;
+                            result = false;
                         }
                     }
                     else
                     {
-                        flag = false;
+                        result = false;
                     }
                 }
             }
 
-            if (flag)
+            if (result)
             {
                 this.MessageId = MessageID.DeactivateProxyOperationSuccess;
             }
@@ -147,8 +147,8 @@ namespace App.Licensing
                 this.MessageId = MessageID.DeactivateProxyOperationFailed;
             }
 
-            this.Text = string.Format(MessageTexts[this.MessageId], string.Join(StringTable.StringEntry483(), this.licenses.Select(p => p.ActivationID.ToString())), this.IPAddress.ToString(), this.hostID.ToString());
-            return flag;
+            this.Text = string.Format(MessageTexts[this.MessageId], string.Join(StringTable.StringEntry483(), this.licenses.Select(p => p.ActivationID.ToString())), this.ipAddress.ToString(), this.hostId.ToString());
+            return result;
         }
 
         #endregion

@@ -24,7 +24,7 @@ namespace App.Licensing
 
     public async Task<bool> ConnectAsync(IPAddress address, PortNumber port, CancellationToken cancellationToken = default (CancellationToken))
     {
-      bool flag = false;
+      bool connected = false;
       try
       {
         Task connectTask = this.client.ConnectAsync(address, port.Value);
@@ -33,14 +33,14 @@ namespace App.Licensing
         {
           this.stream = new SslStream(this.client.GetStream(), false, new RemoteCertificateValidationCallback(SslConnection.ValidateServerCertificate));
           await Task.Run(new Action(this.Authenticate), cancellationToken);
-          flag = true;
+          connected = true;
         }
       }
       catch
       {
-        flag = false;
+        connected = false;
       }
-      return flag;
+      return connected;
     }
 
     public void Dispose()
@@ -91,19 +91,19 @@ namespace App.Licensing
     {
       Validator.ThrowIfNull<byte[]>(buffer, StringTable.StringEntry485());
       Validator.ThrowIfNull<SslStream>(this.stream, StringTable.StringEntry486());
-      int num = -1;
+      int count = -1;
       try
       {
         Task delay = Task.Delay(SslConnection.timeout);
         Task<int> payloadReadTask = this.stream.ReadAsync(buffer, 0, buffer.Length);
         if (await Task.WhenAny(payloadReadTask, delay) == payloadReadTask)
-          num = payloadReadTask.Result;
+          count = payloadReadTask.Result;
       }
       catch
       {
-        num = -1;
+        count = -1;
       }
-      return num;
+      return count;
     }
 
     public async Task WriteAsync(byte[] buffer)

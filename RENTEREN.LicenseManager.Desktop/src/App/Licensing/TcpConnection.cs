@@ -20,21 +20,21 @@ namespace App.Licensing
 
     public async Task<bool> ConnectAsync(IPAddress address, PortNumber port, CancellationToken cancellationToken = default (CancellationToken))
     {
-      bool flag = false;
+      bool connected = false;
       try
       {
         Task connectTask = this.client.ConnectAsync(address, port.Value);
         Task connectTimeout = Task.Delay(TcpConnection.timeout, cancellationToken);
         await Task.WhenAny(connectTask, connectTimeout);
-        flag = this.client.Connected;
-        if (flag)
+        connected = this.client.Connected;
+        if (connected)
           this.stream = this.client.GetStream();
       }
       catch
       {
-        flag = false;
+        connected = false;
       }
-      return flag;
+      return connected;
     }
 
     public void Dispose()
@@ -47,19 +47,19 @@ namespace App.Licensing
     {
       Validator.ThrowIfNull<byte[]>(buffer, StringTable.StringEntry485());
       Validator.ThrowIfNull<NetworkStream>(this.stream, StringTable.StringEntry486());
-      int num = -1;
+      int count = -1;
       try
       {
         Task delay = Task.Delay(TcpConnection.timeout);
         Task<int> payloadReadTask = this.stream.ReadAsync(buffer, 0, buffer.Length);
         if (await Task.WhenAny(payloadReadTask, delay) == payloadReadTask)
-          num = payloadReadTask.Result;
+          count = payloadReadTask.Result;
       }
       catch
       {
-        num = -1;
+        count = -1;
       }
-      return num;
+      return count;
     }
 
     public async Task WriteAsync(byte[] buffer)
