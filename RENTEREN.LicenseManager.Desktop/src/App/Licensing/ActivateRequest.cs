@@ -38,13 +38,13 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            byte[] array = await licenseService.CreateActivateRequest(activationId);
-            // Only null counts as failure here; an empty array still builds a payload.
-            if (array != null)
+            byte[] request = await licenseService.CreateActivateRequest(activationId);
+            // Only null counts as failure here; an empty request still builds a payload.
+            if (request != null)
             {
                 MessageId = OperationMessages.MessageID.CreateActivateRequestOperationSuccess;
                 // The payload carries the activation ID along with the exported bytes.
-                GetRequestData = BuildPayload(activationId, array);
+                GetRequestData = BuildPayload(activationId, request);
             }
             else
             {
@@ -52,7 +52,7 @@ namespace App.Licensing
             }
             // The host in the message comes from the service, not from this object.
             Text = string.Format(OperationMessages.MessageTexts[MessageId], activationId.ToString(), licenseService.HostId);
-            return array != null;
+            return request != null;
         }
     }
 }

@@ -38,15 +38,15 @@ namespace App.Licensing
 
         public async Task<bool> ConfirmAsync(CancellationToken cancellationToken = default)
         {
-            byte[] array = await licenseService.CreateDeactivateRequest(((ILicenseBase)license).ActivationID);
+            byte[] request = await licenseService.CreateDeactivateRequest(license.ActivationID);
             // Only null counts as failure; an empty backup still yields a payload.
-            bool result = array != null;
+            bool result = request != null;
             if (result)
             {
                 MessageId = OperationMessages.MessageID.CreateDeactivateRequestOperationSuccess;
                 // The payload uses the same activation ID as the backup, so both refer to the same
                 // licence.
-                GetRequestData = BuildPayload(((ILicenseBase)license).ActivationID, array);
+                GetRequestData = BuildPayload(license.ActivationID, request);
             }
             else
             {
@@ -54,7 +54,7 @@ namespace App.Licensing
             }
             // Text is set whether the export succeeds or fails; the host in it comes from the
             // service.
-            Text = string.Format(OperationMessages.MessageTexts[MessageId], ((ILicenseBase)license).ActivationID.ToString(), licenseService.HostId);
+            Text = string.Format(OperationMessages.MessageTexts[MessageId], license.ActivationID.ToString(), licenseService.HostId);
             return result;
         }
     }

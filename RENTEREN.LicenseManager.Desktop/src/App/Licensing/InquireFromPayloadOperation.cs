@@ -16,7 +16,7 @@ namespace App.Licensing
     {
         #region Data Members
 
-        private ILicenseService _lm;
+        private ILicenseService _licenseService;
         private byte[] _data;
 
         #endregion
@@ -26,11 +26,11 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        /// <param name="lm">The license service to be used by this instance.</param>
+        /// <param name="licenseService">The license service to be used by this instance.</param>
         /// <param name="data">The data to parse the activation ID from.</param>
-        public InquireFromPayloadOperation(ILicenseService lm, byte[] data)
+        public InquireFromPayloadOperation(ILicenseService licenseService, byte[] data)
         {
-            _lm = Validator.ThrowIfNull(lm, StringTable.StringEntry2());
+            _licenseService = Validator.ThrowIfNull(licenseService, StringTable.StringEntry2());
             _data = Validator.ThrowIfNull(data, StringTable.StringEntry434());
         }
 
@@ -43,7 +43,7 @@ namespace App.Licensing
         /// </summary>
         public void Dispose()
         {
-            _lm = null;
+            _licenseService = null;
             _data = null;
         }
 
@@ -61,7 +61,7 @@ namespace App.Licensing
             if (parsed)
             {
                 // The lookup uses the parsed ID, not the raw data.
-                var lic = await _lm.GetLicenseInfo(id);
+                var lic = await _licenseService.GetLicenseInfo(id);
 
                 #region Update All Members
 

@@ -20,7 +20,7 @@ namespace App.Licensing
         /// Both fields are cleared by Dispose, so ConfirmAsync must not run after Dispose.
         /// </summary>
         private ActivationID _aID;
-        private ILicenseService _lm;
+        private ILicenseService _licenseService;
 
         #endregion
 
@@ -29,13 +29,13 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        /// <param name="lm">The license service to be used by this instance.</param>
+        /// <param name="licenseService">The license service to be used by this instance.</param>
         /// <param name="aID">Activation ID to be inquired.</param>
-        public InquireOperation(ILicenseService lm, ActivationID aID)
+        public InquireOperation(ILicenseService licenseService, ActivationID aID)
         {
             // Both arguments are checked here, so ConfirmAsync can rely on non-null fields until
             // Dispose.
-            _lm = Validator.ThrowIfNull(lm, StringTable.StringEntry2());
+            _licenseService = Validator.ThrowIfNull(licenseService, StringTable.StringEntry2());
             _aID = Validator.ThrowIfNull(aID, StringTable.StringEntry427());
         }
 
@@ -50,7 +50,7 @@ namespace App.Licensing
         {
             // Dropping the references lets the service and ID be collected while this instance is
             // still held, for example by a notifier.
-            _lm = null;
+            _licenseService = null;
             _aID = null;
         }
 
@@ -64,7 +64,7 @@ namespace App.Licensing
         {
             // The token is not passed on, so a lookup that has started runs to the end even if the
             // caller cancels.
-            var lic = await _lm.GetLicenseInfo(_aID);
+            var lic = await _licenseService.GetLicenseInfo(_aID);
 
             #region Update All Members
 

@@ -17,7 +17,7 @@ namespace App.Licensing
     {
         #region Data Members
 
-        private ILicenseService _lm;
+        private ILicenseService _licenseService;
         private byte[] _data;
 
         #endregion
@@ -27,11 +27,11 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        /// <param name="lm">The license service to be used by this instance.</param>
+        /// <param name="licenseService">The license service to be used by this instance.</param>
         /// <param name="data">The license data to parse and load from.</param>
-        public LoadActivateResponseOperation(ILicenseService lm, byte[] data)
+        public LoadActivateResponseOperation(ILicenseService licenseService, byte[] data)
         {
-            _lm = Validator.ThrowIfNull(lm, StringTable.StringEntry2());
+            _licenseService = Validator.ThrowIfNull(licenseService, StringTable.StringEntry2());
             _data = Validator.ThrowIfNull(data, StringTable.StringEntry435());
         }
 
@@ -44,7 +44,7 @@ namespace App.Licensing
         /// </summary>
         public void Dispose()
         {
-            _lm = null;
+            _licenseService = null;
             _data = null;
         }
 
@@ -68,7 +68,7 @@ namespace App.Licensing
                     .ToArray();
 
                 // A null license means that activation failed.
-                var lic = await _lm.LoadActivateResponse(id, data);
+                var lic = await _licenseService.LoadActivateResponse(id, data);
 
                 #region Update All Members
 
@@ -81,7 +81,7 @@ namespace App.Licensing
             var aID = parsed ? id.ToString() : string.Empty;
             // The activation message uses two placeholders: the activation ID first, then the host
             // ID of the license service.
-            Text = string.Format(OperationMessages.MessageTexts[MessageId], aID, _lm.HostId);
+            Text = string.Format(OperationMessages.MessageTexts[MessageId], aID, _licenseService.HostId);
 
             #endregion
 

@@ -16,7 +16,7 @@ namespace App.Licensing
     {
         #region Data Members
 
-        private ILicenseService _lm;
+        private ILicenseService _licenseService;
         private byte[] _data;
 
         #endregion
@@ -26,11 +26,11 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        /// <param name="lm">The license service to be used by this instance.</param>
+        /// <param name="licenseService">The license service to be used by this instance.</param>
         /// <param name="data">The license data to parse and load from.</param>
-        public LoadDeactivateResponseOperation(ILicenseService lm, byte[] data)
+        public LoadDeactivateResponseOperation(ILicenseService licenseService, byte[] data)
         {
-            _lm = Validator.ThrowIfNull(lm, StringTable.StringEntry2());
+            _licenseService = Validator.ThrowIfNull(licenseService, StringTable.StringEntry2());
             _data = Validator.ThrowIfNull(data, StringTable.StringEntry435());
         }
 
@@ -43,7 +43,7 @@ namespace App.Licensing
         /// </summary>
         public void Dispose()
         {
-            _lm = null;
+            _licenseService = null;
             _data = null;
         }
 
@@ -67,16 +67,16 @@ namespace App.Licensing
 
                 // The response bytes after the ID go to LoadDeactivateResponse, and its boolean result is
                 // taken as the deactivation outcome.
-                deactivated = await _lm.LoadDeactivateResponse(id, data);
+                deactivated = await _licenseService.LoadDeactivateResponse(id, data);
             }
 
             // Unlike the other operations, success here comes from a boolean, not from a returned
             // object.
             MessageId = deactivated ? OperationMessages.MessageID.LoadDeactivateResponseOperationSuccess : OperationMessages.MessageID.LoadDeactivateResponseOperationFailed;
             var aID = parsed ? id.ToString() : string.Empty;
-            // The host ID is read from the service even when parsing failed, so _lm must not be
+            // The host ID is read from the service even when parsing failed, so _licenseService must not be
             // disposed before this point.
-            Text = string.Format(OperationMessages.MessageTexts[MessageId], aID, _lm.HostId);
+            Text = string.Format(OperationMessages.MessageTexts[MessageId], aID, _licenseService.HostId);
             return deactivated;
         }
 

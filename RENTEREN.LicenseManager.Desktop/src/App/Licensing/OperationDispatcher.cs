@@ -13,7 +13,7 @@ namespace App.Licensing
     {
         #region Data Members
 
-        private readonly IMessageNotifier _handler;
+        private readonly IMessageNotifier _notifier;
 
         #endregion
 
@@ -22,10 +22,10 @@ namespace App.Licensing
         /// <summary>
         /// Initializes a new instance of the class.
         /// </summary>
-        /// <param name="handler">A notifier to notify operation result.</param>
-        public OperationDispatcher(IMessageNotifier handler)
+        /// <param name="notifier">A notifier to notify operation result.</param>
+        public OperationDispatcher(IMessageNotifier notifier)
         {
-            _handler = Validator.ThrowIfNull(handler, StringTable.StringEntry436());
+            _notifier = Validator.ThrowIfNull(notifier, StringTable.StringEntry436());
         }
 
         #endregion
@@ -35,29 +35,29 @@ namespace App.Licensing
         /// <summary>
         /// Processes an operation and notifies its result.
         /// </summary>
-        /// <param name="holder">The operation to be processed.</param>
+        /// <param name="operation">The operation to be processed.</param>
         /// <param name="token">A cancellation token to cancel the task.</param>
         /// <returns>True: Succeeded to process data.</returns>
         /// <returns>False: Failed to process data.</returns>
         /// <exception cref="T:System.ArgumentNullException">Input argument is a null reference.</exception>
-        public async Task<bool> ProcessMessageAsync(IMessageSource holder, CancellationToken token = default)
+        public async Task<bool> ProcessMessageAsync(IMessageSource operation, CancellationToken token = default)
         {
             // A null operation throws before any notification, so the notifier never gets a
             // message without an operation behind it.
-            Validator.ThrowIfNull(holder, StringTable.StringEntry484());
+            Validator.ThrowIfNull(operation, StringTable.StringEntry484());
 
             // The operation sets MessageId and Text inside ConfirmAsync, so they can only be read
             // after this await.
-            var result = await holder.ConfirmAsync(token);
+            var result = await operation.ConfirmAsync(token);
             // The boolean result decides which notifier method is called; the message ID itself
             // already tells success from failure.
             if (result)
             {
-                _handler.Info(holder.MessageId, holder.Text);
+                _notifier.Info(operation.MessageId, operation.Text);
             }
             else
             {
-                _handler.Error(holder.MessageId, holder.Text);
+                _notifier.Error(operation.MessageId, operation.Text);
             }
 
             // The operation's result is returned as is, whichever notifier method ran.
