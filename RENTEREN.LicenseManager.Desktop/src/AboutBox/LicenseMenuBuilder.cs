@@ -42,8 +42,8 @@ namespace AboutBox
                 // time in the number of distinct titles. The match is ordinal string equality on
                 // the formatted header, so names differing only in case or version text stay
                 // apart.
-                IMenuItemViewModel l_ParentMenuItem = l_Results.FirstOrDefault(predicate =>
-                    predicate.Header == l_LicenseNameMenuItem.Header);
+                IMenuItemViewModel l_ParentMenuItem = l_Results.FirstOrDefault(item =>
+                    item.Header == l_LicenseNameMenuItem.Header);
 
                 if (l_ParentMenuItem != null)
                 {
@@ -80,8 +80,8 @@ namespace AboutBox
                 ReturnableActivationMenuItem l_ActivationIDMenuItem =
                     new ReturnableActivationMenuItem(license, then);
 
-                IMenuItemViewModel l_ParentMenuItem = l_Results.FirstOrDefault(predicate =>
-                    predicate.Header == l_LicenseNameMenuItem.Header);
+                IMenuItemViewModel l_ParentMenuItem = l_Results.FirstOrDefault(item =>
+                    item.Header == l_LicenseNameMenuItem.Header);
 
                 if (l_ParentMenuItem != null)
                 {
@@ -119,8 +119,8 @@ namespace AboutBox
 
                 LicenseNameMenuItem l_LicenseNameMenuItem = new LicenseNameMenuItem(licenseInfo);
 
-                IMenuItemViewModel l_ParentMenuItem = l_Results.FirstOrDefault(predicate =>
-                    predicate.Header == l_LicenseNameMenuItem.Header);
+                IMenuItemViewModel l_ParentMenuItem = l_Results.FirstOrDefault(item =>
+                    item.Header == l_LicenseNameMenuItem.Header);
 
                 if (l_ParentMenuItem != null)
                 {

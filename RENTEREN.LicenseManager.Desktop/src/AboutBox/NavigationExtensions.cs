@@ -13,11 +13,11 @@ namespace AboutBox
         /// <summary>
         /// Clears the whole back stack, so the Back button has nowhere to return to.
         /// </summary>
-        public static void Revertback(this NavigationWindow w)
+        public static void ClearBackStack(this NavigationWindow window)
         {
-            while (w.CanGoBack)
+            while (window.CanGoBack)
             {
-                w.RemoveBackEntry();
+                window.RemoveBackEntry();
             }
         }
 
@@ -25,11 +25,11 @@ namespace AboutBox
         /// Does nothing when the application has no NavigationWindow open. The relative URI is
         /// resolved against that window's base URI.
         /// </summary>
-        public static void Navigate(this Application w, string e)
+        public static void Navigate(this Application application, string relativeUri)
         {
-            Validator.ThrowIfNull(w, StringTable.StringEntry260());
-            var mainWindow = w.Windows.OfType<NavigationWindow>().FirstOrDefault();
-            mainWindow?.Navigate(new System.Uri(BaseUriHelper.GetBaseUri(mainWindow), e));
+            Validator.ThrowIfNull(application, StringTable.StringEntry260());
+            var mainWindow = application.Windows.OfType<NavigationWindow>().FirstOrDefault();
+            mainWindow?.Navigate(new System.Uri(BaseUriHelper.GetBaseUri(mainWindow), relativeUri));
         }
     }
 }

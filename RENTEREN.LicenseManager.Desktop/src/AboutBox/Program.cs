@@ -19,9 +19,9 @@ namespace AboutBox
         {
             SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext());
 
-            var mainWindow = new Bootstrap();
+            var bootstrap = new Bootstrap();
 
-            var mainWindowTask = mainWindow.MainWindowAsync();
+            var mainWindowTask = bootstrap.MainWindowAsync();
 
 #pragma warning disable CS4008, VSTHRD101
             Main(mainWindowTask);

@@ -25,7 +25,7 @@ namespace AboutBox
 
         protected override void OnContentChanged(object oldContent, object newContent)
         {
-            NavigationExtensions.Revertback(this);
+            NavigationExtensions.ClearBackStack(this);
 
             if (oldContent is FrameworkElement { DataContext: IDisposable disposable } oldElement)
             {
