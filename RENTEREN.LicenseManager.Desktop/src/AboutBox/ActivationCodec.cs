@@ -25,11 +25,11 @@ namespace AboutBox
         /// <summary>
         /// Serializes the Activation ID with data block to raw token.
         /// </summary>
-        protected byte[] BuildPayload(ActivationID aID, byte[] data)
+        protected byte[] BuildPayload(ActivationID activationId, byte[] data)
         {
             // The ID is written as ASCII, so TryParsePayload can read it back byte for byte. This
             // only round-trips if the ID value is ActivationIdLength characters long.
-            var bytes = Encoding.ASCII.GetBytes(aID.Clone().Value);
+            var bytes = Encoding.ASCII.GetBytes(activationId.Clone().Value);
             return bytes
                 .Concat(data)
                 .ToArray();
@@ -38,19 +38,19 @@ namespace AboutBox
         /// <summary>
         /// Try to parse the input raw token.
         /// </summary>
-        protected bool TryParsePayload(byte[] data, out ActivationID aID)
+        protected bool TryParsePayload(byte[] data, out ActivationID activationId)
         {
-            aID = default;
+            activationId = default;
 
             string value = string.Empty;
             // Data shorter than ActivationIdLength leaves value empty. For example, 22 bytes are
             // never parsed.
             if (data.Length >= ActivationIdLength)
             {
-                var activationID = data
+                var idBytes = data
                     .Take(ActivationIdLength)
                     .ToArray();
-                value = Encoding.ASCII.GetString(activationID);
+                value = Encoding.ASCII.GetString(idBytes);
             }
 
             // An empty value short-circuits, so ActivationID.Parse only ever sees a full-length
@@ -58,9 +58,9 @@ namespace AboutBox
             var parsed = !string.IsNullOrEmpty(value) && ActivationID.Parse(value);
             if (parsed)
             {
-                // aID is set only on success; otherwise it stays default and callers must check
+                // activationId is set only on success; otherwise it stays default and callers must check
                 // the return value.
-                aID = new ActivationID(value);
+                activationId = new ActivationID(value);
             }
 
             return parsed;
