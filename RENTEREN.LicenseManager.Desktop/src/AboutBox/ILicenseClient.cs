@@ -20,7 +20,7 @@ namespace AboutBox {
 		Task<IHostResponse> RequestActivationAsync( HostID hostId, IEnumerable<PartNumber> partNumbers );
 		Task<IHostResponse> RequestDeactivationAsync( HostID hostId, IEnumerable<PartNumber> partNumbers );
 		/// <summary>
-		/// Both send and exchange pass a token with a raw payload and return a host status.
+		/// Provisioning data and reverting it both pass a token with a raw payload and return a host status.
 		/// </summary>
 		Task<IHostStatus> ProvisionDataAsync( HexToken token, byte[] data );
 		Task<IHostStatus> RevertProvisionDataAsync( HexToken token, byte[] data );

@@ -17,7 +17,7 @@ namespace AboutBox {
 		IEnumerable<ILicenseInfo> LicenseInfos();
 		Task<ILicense> Activate( ActivationID activationId );
 		/// <summary>
-		/// Exports the given activations for a host as a byte array.
+		/// Creates, through the proxy, the activation response for a host as a byte array.
 		/// </summary>
 		Task<byte[]> CreateProxyActivateResponse( HostID hostId, IEnumerable<ActivationID> activationIds );
 		Task<byte[]> CreateActivateRequest( ActivationID activationId );
@@ -36,7 +36,7 @@ namespace AboutBox {
 		Task<bool> RemoveDeactivatingActivationId( ActivationID activationId );
 		Task<bool> SaveLicenseInfo( ILicenseInfo licenseInfo );
 		/// <summary>
-		/// Request and response handling both take and return raw byte arrays.
+		/// Both request senders take and return raw byte arrays.
 		/// </summary>
 		Task<byte[]> SendActivateRequest( byte[] request );
 		Task<byte[]> SendDeactivateRequest( byte[] request );
