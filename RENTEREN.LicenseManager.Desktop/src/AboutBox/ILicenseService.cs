@@ -10,8 +10,8 @@ namespace AboutBox {
 	/// </summary>
 	internal interface ILicenseService {
 		IEnumerable<ILicense> Licenses();
-		IEnumerable<ActivationID> ActivationIds();
-		IEnumerable<ActivationID> InstalledActivationIds();
+		IEnumerable<ActivationID> ActivatingActivationIds();
+		IEnumerable<ActivationID> DeactivatingActivationIds();
 		HostID HostId { get; }
 		bool IsConnected { get; }
 		IEnumerable<ILicenseInfo> LicenseInfos();

@@ -19,9 +19,9 @@ namespace AboutBox {
 		void RemoveChild( IExternalNode node );
 		void Refresh();
 		/// <summary>
-		/// Checks whether the given child may be removed before RemoveChild is called.
+		/// Checks that the child has an address that is neither this machine's nor another node's.
 		/// </summary>
-		bool CanRemoveChild( IExternalNode node );
+		bool HasValidUniqueAddress( IExternalNode node );
 		void ValidationPerformed();
 	}
 }

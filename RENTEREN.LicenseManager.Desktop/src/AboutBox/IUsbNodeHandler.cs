@@ -3,10 +3,10 @@ using System;
 
 namespace AboutBox {
 	/// <summary>
-	/// Attaches to a single USB node at a time; Detach releases it.
+	/// Takes a USB node off the page (Remove) and hears when a node's state changes (NodeChanged).
 	/// </summary>
 	internal interface IUsbNodeHandler : IDisposable {
-		void Attach( IUSBExternalNode node );
-		void Detach();
+		void Remove( IUSBExternalNode node );
+		void NodeChanged();
 	}
 }

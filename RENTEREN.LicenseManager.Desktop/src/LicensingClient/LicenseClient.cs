@@ -52,11 +52,11 @@ namespace LicensingClient
         /// <summary>
         /// Returns an enumeration of all possibly unsuccessfully activated licenses. Sample: Internet connection died during activation...
         /// </summary>
-        public IEnumerable<ActivationID> ActivationIds() => Core.PrivateDataStorage.ActivatingActivationIDs;
+        public IEnumerable<ActivationID> ActivatingActivationIds() => Core.PrivateDataStorage.ActivatingActivationIDs;
         /// <summary>
         /// Returns an enumeration of all possibly unsuccessfully deactivated licenses. Sample: Internet connection died during deactivation...
         /// </summary>
-        public IEnumerable<ActivationID> InstalledActivationIds() => Core.PrivateDataStorage.DeactivatingActivationIDs;
+        public IEnumerable<ActivationID> DeactivatingActivationIds() => Core.PrivateDataStorage.DeactivatingActivationIDs;
         /// <summary>
         /// Returns the host ID of the device.
         /// </summary>
@@ -213,7 +213,7 @@ namespace LicensingClient
             ILicense aLicense = null;
             // A response is loaded only while no deactivation is pending and this ID is among the
             // pending activations. Otherwise the core is never called and null is returned.
-            if (!InstalledActivationIds().Any() && ActivationIds().Any(o => o == anActivationID))
+            if (!DeactivatingActivationIds().Any() && ActivatingActivationIds().Any(o => o == anActivationID))
             {
                 aLicense = await Task.Run(() => Core.LicenseManager.LoadActivateResponse(anActivationID, anActivationResponse));
                 if (aLicense != null)
@@ -243,7 +243,7 @@ namespace LicensingClient
             bool aResult = false;
             // Only IDs marked as pending deactivation are accepted. Any other ID returns false
             // without calling the core.
-            if (InstalledActivationIds().Any(o => o == anActivationID))
+            if (DeactivatingActivationIds().Any(o => o == anActivationID))
             {
                 aResult = await Task.Run(() => Core.LicenseManager.LoadDeactivateResponse(anActivationID, aDeactivationResponse));
                 if (aResult)

@@ -18,7 +18,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate
             Validator.ThrowIfNull(messageProcessor, StringTable.StringEntry4());
             // IsEmpty is true only when the service reports neither known nor installed activation
             // IDs. It is computed once, at construction.
-            IsEmpty = !_licenseService.ActivationIds().Any() && !_licenseService.InstalledActivationIds().Any();
+            IsEmpty = !_licenseService.ActivatingActivationIds().Any() && !_licenseService.DeactivatingActivationIds().Any();
         }
 
         public bool IsEmpty

@@ -354,7 +354,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
 		{
 			// The Octet1 error flags the whole address as not fetchable; the tree decides that,
 			// for example for a duplicate address.
-			if (nodeTree.CanRemoveChild(this))
+			if (nodeTree.HasValidUniqueAddress(this))
 			{
 				if (errors.ContainsKey(nameof(Octet1)))
 				{

@@ -165,10 +165,10 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Common
          this.DoExecuteCommand.NotifyCanExecuteChanged();
       }
 
-      public bool CanRemoveChild (IExternalNode node)
+      public bool HasValidUniqueAddress (IExternalNode node)
       {
          var result = false;
-         // A node with no address can never be removed.
+         // A node with no address is never valid.
          var ip = node.IPAddress;
          var nodeIsValid = ip != null;
          if (nodeIsValid)

@@ -22,7 +22,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate
 
             // Empty only when there are neither activation ids nor installed activation ids. The
             // value is computed once, at construction.
-            IsEmpty = !_licenseService.ActivationIds().Any() && !_licenseService.InstalledActivationIds().Any();
+            IsEmpty = !_licenseService.ActivatingActivationIds().Any() && !_licenseService.DeactivatingActivationIds().Any();
         }
 
         public bool IsEmpty

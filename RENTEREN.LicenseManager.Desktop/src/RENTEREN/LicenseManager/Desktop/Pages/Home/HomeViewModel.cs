@@ -79,7 +79,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Home
             // Both values are computed once at construction. IsInitialized never changes
             // afterwards.
             IsInitialized = StartupController.IsLicenseValid();
-            IsDeactivating = _licenseService.InstalledActivationIds().Any();
+            IsDeactivating = _licenseService.DeactivatingActivationIds().Any();
         }
 
         public ICommand AppLanguageChangeCommand { get; }

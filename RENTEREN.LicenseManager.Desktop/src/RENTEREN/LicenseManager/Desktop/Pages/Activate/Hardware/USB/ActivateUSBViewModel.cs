@@ -123,7 +123,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
         /// <summary>
         /// Removes the node from both lists without disposing it.
         /// </summary>
-        public void Attach(IUSBExternalNode item)
+        public void Remove(IUSBExternalNode item)
         {
             this.items.Remove(item);
             this.ExternalNodes.Remove(item);
@@ -133,7 +133,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Hardware.USB
         /// <summary>
         /// Re-evaluates whether activation can run after a node's state changes.
         /// </summary>
-        public void Detach()
+        public void NodeChanged()
         {
             this.ActivateCommand.NotifyCanExecuteChanged();
         }

@@ -175,7 +175,7 @@ internal sealed class USBExternalNode : ObservableObject, IUSBExternalNode, IHan
                 DeleteStatus = ControlStatus.InProgress;
                 break;
             case DeleteRequestType.Delete:
-                _nodeHandler.Attach(this);
+                _nodeHandler.Remove(this);
                 break;
             case DeleteRequestType.Cancel:
             // Cancel and unknown values both hide the confirmation.
@@ -213,7 +213,7 @@ internal sealed class USBExternalNode : ObservableObject, IUSBExternalNode, IHan
         }
 
         // Runs after every validation, whether it passed or failed.
-        _nodeHandler.Detach();
+        _nodeHandler.NodeChanged();
     }
 
     /// <summary>

@@ -41,7 +41,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
             this.createCommand = new AsyncRelayCommand(this.OnCreateAsync, this.CanCreate);
             // Shows activations that are already pending when the page opens.
             this.activatingActivationIDs = new ObservableCollection<ActivatingActivationIDItemViewModel>(
-                this.licenseService.ActivationIds().Select(this.Create));
+                this.licenseService.ActivatingActivationIds().Select(this.Create));
         }
 
         #endregion Constructors
@@ -145,7 +145,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
             // The five text parts joined with dashes must parse as an activation ID, and fewer
             // than 32 activations may be pending.
             return ActivationID.Parse(String.Format(CreateActivateRequestViewModel.ActivationFormat, this.Text1, this.Text2, this.Text3, this.Text4, this.Text5)) &&
-                this.licenseService.ActivationIds().Count() < CreateActivateRequestViewModel.MaximumRowCount;
+                this.licenseService.ActivatingActivationIds().Count() < CreateActivateRequestViewModel.MaximumRowCount;
         }
 
         private async Task OnCreateAsync()
@@ -155,7 +155,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Activate.Offline.CreateRequest
             var activationID = new ActivationID(String.Format(CreateActivateRequestViewModel.ActivationFormat, this.Text1, this.Text2, this.Text3, this.Text4, this.Text5));
             // Captured before the request runs, so a failed save cancels only an activation this
             // call started.
-            var alreadyActivated = this.licenseService.ActivationIds().Contains(activationID);
+            var alreadyActivated = this.licenseService.ActivatingActivationIds().Contains(activationID);
 
             using (var command = new ActivateRequest(this.licenseService, activationID))
             {

@@ -91,7 +91,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
             this.SelectedID = this.selectedLicense.ActivationID.ToString();
         }
 
-        private bool CanCreate() => this.selectedLicense != null && this.licenseService.InstalledActivationIds().Count() < maxActivations;
+        private bool CanCreate() => this.selectedLicense != null && this.licenseService.DeactivatingActivationIds().Count() < maxActivations;
 
         /// <summary>
         /// Runs only when CanCreate holds, so selectedLicense is not null here.
@@ -102,7 +102,7 @@ namespace RENTEREN.LicenseManager.Desktop.Pages.Deactivate.Offline.CreateRequest
 
             // Read before the request runs, since processing the request may change the installed
             // set.
-            var alreadyDeactivating = this.licenseService.InstalledActivationIds().Contains(this.selectedLicense.ActivationID);
+            var alreadyDeactivating = this.licenseService.DeactivatingActivationIds().Contains(this.selectedLicense.ActivationID);
             using var request = new DeactivateRequest(this.licenseService, this.selectedLicense);
             if (await this.messageProcessor.ProcessMessageAsync(request, CancellationToken.None))
             {
