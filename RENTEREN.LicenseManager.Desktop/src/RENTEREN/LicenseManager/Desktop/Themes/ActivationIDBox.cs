@@ -27,7 +27,7 @@ namespace RENTEREN.LicenseManager.Desktop.Themes
         public static readonly DependencyProperty Part5TextProperty = DependencyProperty.Register(nameof(Part5Text), typeof(string), typeof(ActivationIDBox), new PropertyMetadata(@""));
 
         private static readonly Regex onlyHexadecimalMatch = new("^[0-9A-Fa-f]([0-9A-Fa-f-]{3,21}[0-9A-Fa-f])?$", RegexOptions.Compiled);
-        private static readonly Regex onlyHexadecimalText = new("[^0-9a-fA-F]", RegexOptions.Compiled);
+        private static readonly Regex onlyHexadecimalText = new("^[0-9a-fA-F]+$", RegexOptions.Compiled);
 
         private PasswordBox part1Text;
         private PasswordBox part2Text;
